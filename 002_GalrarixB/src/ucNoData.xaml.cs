@@ -1,0 +1,25 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Galrarix.B
+{
+    /// <summary>
+    /// ucNoData.xaml 的交互逻辑
+    /// </summary>
+    public partial class ucNoData : UserControl
+    {
+        public ucNoData(string tootip)
+        {
+
+            InitializeComponent();
+            // The hint is shown centred and wrapped. The parameterless constructor leaves it
+            // blank.
+            txtTip.Text = tootip;
+        }
+        public ucNoData()
+        {
+            InitializeComponent();
+
+        }
+    }
+}

@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using System.Windows;
+using System.Windows.Controls;
+
+using Galrarix.Net;
+using Galrarix.Net.Utility;
+using Galrarix.Net.Message;
+
+using Microsoft.Win32;
+
+namespace Galrarix.B
+{
+    /// <summary>
+    /// 选择表情窗体
+    /// </summary>
+    public partial class frmEmotion : Wpf.Controls.BaseWindow
+    {
+        public frmEmotion()
+        {
+            this.InitializeComponent();
+            // A missing or unreadable Thumb folder leaves the list empty, and the window still
+            // opens.
+            try
+            {
+                DirectoryInfo dir = new DirectoryInfo(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "\\Emotion\\Thumb");
+                FileInfo[] finfo = dir.GetFiles();
+                for (int i = 0; i < finfo.Length; i++)
+                {
+                    // Keeps the text after the last backslash, so ...\Thumb\smile.gif gives
+                    // smile.gif.
+                    string displayname = finfo[i].FullName.Substring(finfo[i].FullName.LastIndexOf("\\") + 1);
+                    ucChatMainEmotion uc = new ucChatMainEmotion(finfo[i].FullName, displayname);
+                    listbox.Items.Add(uc);
+                }
+            }
+            catch { }
+            
+        }
+
+        public delegate void ChooseEmotion(ucChatMainEmotion uce);
+        public event ChooseEmotion choosee;
+
+        private void ChooseE(ucChatMainEmotion uc)
+        {
+            // With no handler attached, the choice is dropped.
+            if (choosee != null)
+            {
+                choosee(uc);
+            }
+        }
+
+        private void listbox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            // SelectedItem is null when the selection is cleared, so handlers can receive null.
+            ucChatMainEmotion uc = (ucChatMainEmotion)listbox.SelectedItem;
+            this.ChooseE(uc);
+            this.Hide();
+        }
+
+        private void BaseWindow_Deactivated(object sender, EventArgs e)
+        {
+            this.Hide();
+        }
+
+
+    }
+
+}

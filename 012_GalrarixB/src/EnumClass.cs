@@ -1,0 +1,49 @@
+namespace Galrarix.B
+{
+    /// <summary>
+    /// Region depth: 0 is province, 3 is township. The numbers are stored, so keep them stable.
+    /// </summary>
+    public enum EnumClass
+    {
+        /// <summary>
+        /// 省级
+        /// </summary>
+        Level1 = 0,
+
+        /// <summary>
+        /// 市级
+        /// </summary>
+        Level2 = 1,
+
+        /// <summary>
+        /// 县区级
+        /// </summary>
+        Level3 = 2,
+
+        /// <summary>
+        /// 乡镇级
+        /// </summary>
+        Level4 = 3
+    }
+
+    /// <summary>
+    /// 分类链接
+    /// </summary>
+    public enum LeafLevel
+    {
+        /// <summary>
+        /// 关联无
+        /// </summary>
+        NoModelAndProduct = 0,
+
+        /// <summary>
+        /// 关联产品
+        /// </summary>
+        HaveProductOnly = 1,
+
+        /// <summary>
+        /// 关联产品和模式
+        /// </summary>
+        HaveModelAndProduct = 2
+    }
+}

@@ -1,0 +1,35 @@
+using Galrarix.Data;
+using Galrarix.Data.SQLite;
+using System.Data.SQLite;
+
+namespace Galrarix.B.DAL
+{
+    public static class DataConn
+    {
+        /// <summary>
+        /// Builds a connection string whose file is melvaria under the offline startup path.
+        /// </summary>
+        public static string GetSingle(string melvaria)
+        {
+            string path = AppUtility.GetStartupPath(true);
+            return string.Format("Data Source={0}{1};Initial Catalog=sqlite;Integrated Security=True;Max Pool Size=10;", path, melvaria);
+        }
+
+        /// <summary>
+        /// isoffline is passed to AppUtility.GetStartupPath to choose the folder that prefixes melvaria.
+        /// </summary>
+        public static string GetSingle(string melvaria,bool isoffline)
+        {
+            string path = AppUtility.GetStartupPath(isoffline);
+            return string.Format("Data Source={0}{1};Initial Catalog=sqlite;Integrated Security=True;Max Pool Size=10;", path, melvaria);
+        }
+
+        /// <summary>
+        /// melvaria is appended straight to strSourcePath, so the path must end with its separator.
+        /// </summary>
+        public static string GetSingle(string melvaria,string strSourcePath)
+        {
+            return string.Format("Data Source={0}{1};Initial Catalog=sqlite;Integrated Security=True;Max Pool Size=10;Password=DB_PASSWORD_PLACEHOLDER", strSourcePath, melvaria);
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using System.Data.SQLite;
+using Galrarix.Data.SQLite;
+using Galrarix.Data;
+
+namespace Galrarix.B.DAL
+{
+    /// <summary>
+    /// 数据访问类:PkgIndustryDal
+    /// </summary>
+    public class PkgIndustryDal : OfflineBaseDAL
+    {       
+        /// <summary>
+        /// PKG_INDUSTRY is the table every inherited operation here reads and writes.
+        /// </summary>
+        public override string TableName
+        {
+            get { return "PKG_INDUSTRY"; }
+        }
+
+       
+    }
+
+   
+}

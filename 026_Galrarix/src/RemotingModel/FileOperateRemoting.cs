@@ -1,0 +1,6 @@
+namespace RemotingModel
+{
+    public class FileOperateRemoting
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace RemotingModel
+{
+    public class TestChannel : MarshalByRefObject
+    {
+    }
+
+    
+}
