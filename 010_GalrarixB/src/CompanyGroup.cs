@@ -7,7 +7,6 @@ using Galrarix;
 using Galrarix.B.Cache;
 using Galrarix.Net;
 using Galrarix.Data;
-using Galrarix.IO;
 
 #endregion
 

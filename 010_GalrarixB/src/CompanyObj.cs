@@ -7,6 +7,7 @@ using Galrarix;
 
 namespace Galrarix.B
 {
+    [Serializable]
     public class CompanyObj:BaseLeaf
     {
         public int CurrentSubViewType { get; set; }
@@ -44,6 +45,10 @@ namespace Galrarix.B
         public string District { get; set; }
 
         public string Address { get; set; }
+
+        public string MainUser { get; set; }
+
+        public string PostCode { get; set; }
 
         public string Domain { get; set; }
 

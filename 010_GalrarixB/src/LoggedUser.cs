@@ -7,7 +7,6 @@ using Galrarix;
 using Galrarix.B.DB;
 using Galrarix.Net;
 using Galrarix.Data;
-using Galrarix.IO;
 
 #endregion
 
@@ -43,7 +42,7 @@ namespace Galrarix.B
             //正常时返回且用户信息存在
             if (result.Get("State").ToString2() == "1")
             {
-                List<JsonObj> dataArr = result.GetList("Data");
+                JsonObj[] dataArr = result.GetList("Data");
                 foreach (var value in dataArr)
                 {
                     UserObj user = new UserObj();

@@ -81,9 +81,4 @@ namespace Galrarix.B
         }
 
     }
-
-    public class PkgClassObj : BaseGroup
-    {
-
-    }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Text.RegularExpressions;
 using Galrarix;
 using Galrarix.Net;
-using Galrarix.Win;
 
 namespace Galrarix.B
 {

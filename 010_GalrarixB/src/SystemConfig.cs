@@ -20,7 +20,7 @@ namespace Galrarix.B
         /// </summary>
         public static bool SaveProxy(SystemConfigObj obj)
         {
-            List<Galrarix.Data.Col> cols = new List<Data.Col>();
+            List<Galrarix.Data.Col> cols = new List<Galrarix.Data.Col>();
             cols.Add(new Galrarix.Data.Col("HttpAddress", obj.HttpAddress));
             cols.Add(new Galrarix.Data.Col("HttpPort", obj.HttpPort));
             cols.Add(new Galrarix.Data.Col("HttpUser", obj.HttpUser));
@@ -64,7 +64,7 @@ namespace Galrarix.B
         /// </summary>
         public static bool SaveAutoLogin(bool isAutoLogin)
         {
-            List<Galrarix.Data.Col> cols = new List<Data.Col>();
+            List<Galrarix.Data.Col> cols = new List<Galrarix.Data.Col>();
             cols.Add(new Galrarix.Data.Col("AutoLogin", isAutoLogin ? 0 : 1));
             return Save(cols);
         }
@@ -94,7 +94,7 @@ namespace Galrarix.B
 
         public static bool UpdateSetPlugin(bool isset)
         {
-            List<Galrarix.Data.Col> cols = new List<Data.Col>();
+            List<Galrarix.Data.Col> cols = new List<Galrarix.Data.Col>();
             cols.Add(new Galrarix.Data.Col("IsSetPlugin", isset ? 1 : 0));
             return Save(cols);
         }
@@ -115,7 +115,7 @@ namespace Galrarix.B
 
         public static bool UpdateUpdateVer(string ver)
         {
-            List<Galrarix.Data.Col> cols = new List<Data.Col>();
+            List<Galrarix.Data.Col> cols = new List<Galrarix.Data.Col>();
             cols.Add(new Galrarix.Data.Col("UpdateVer", ver));
             return Save(cols);
         }

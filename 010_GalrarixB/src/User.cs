@@ -735,6 +735,7 @@ namespace Galrarix.B
     /// UserObj reports GroupID from FriendGroupID when the static CurrentGroupType is 0 and from
     /// OrgGroupID otherwise, so one flag switches grouping for every instance.
     /// </summary>
+    [Serializable]
     public class UserObj:BaseLeaf
     {
         public static int CurrentGroupType { get; set; }

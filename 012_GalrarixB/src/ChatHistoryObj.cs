@@ -3,41 +3,6 @@ using System;
 namespace Galrarix.B
 {
     /// <summary>
-    /// Stored as an int, so the numeric values must stay fixed once chat history has been saved.
-    /// </summary>
-    public enum MessageType
-    {
-        /// <summary>
-        /// 文字类型
-        /// </summary>
-        Text = 0,
-        /// <summary>
-        /// 震动
-        /// </summary>
-        Shake = 1,
-        /// <summary>
-        /// 文件
-        /// </summary>
-        File = 2
-    }
-
-    /// <summary>
-    /// Unnamed members count up from the previous one, so Go is 1.
-    /// </summary>
-    public enum MessageDirect
-    {
-        /// <summary>
-        /// 表示来信
-        /// </summary>
-        Come = 0,
-
-        /// <summary>
-        /// 去信
-        /// </summary>
-        Go
-    }
-
-    /// <summary>
     /// One chat record. The target user fields describe the other party in both directions;
     /// MessageDirect says who sent it.
     /// </summary>

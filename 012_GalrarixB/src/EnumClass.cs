@@ -25,25 +25,4 @@ namespace Galrarix.B
         /// </summary>
         Level4 = 3
     }
-
-    /// <summary>
-    /// 分类链接
-    /// </summary>
-    public enum LeafLevel
-    {
-        /// <summary>
-        /// 关联无
-        /// </summary>
-        NoModelAndProduct = 0,
-
-        /// <summary>
-        /// 关联产品
-        /// </summary>
-        HaveProductOnly = 1,
-
-        /// <summary>
-        /// 关联产品和模式
-        /// </summary>
-        HaveModelAndProduct = 2
-    }
 }

@@ -22,9 +22,9 @@ namespace Melvaria
         {
             InitializeComponent();
             txtPubCompany.Text = "";
-            txtPubName.Text = "testuser";
-            txtPubPhone.Text = "00000000";
-            txtPubEMail.Text = "test@parts.example";
+            txtPubName.Text = "";
+            txtPubPhone.Text = "";
+            txtPubEMail.Text = "";
             Icon = BmpConvert.ToIcon("melvaria.jpg");
         }
 

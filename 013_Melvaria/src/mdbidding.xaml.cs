@@ -27,8 +27,6 @@ namespace Melvaria
         public MdBidding()
         {
             InitializeComponent();
-            AppUser.Melvaria = "demouser";
-            AppUser.CompanyMelvaria = "10000";
         }
 
         #region 操作响应

@@ -4,11 +4,6 @@ using Galrarix;
 
 namespace Galrarix.B.DB
 {
-    public enum DbType
-    {
-        config=0,
-        data = 1
-    }
     public static class DataConn
     {
 
@@ -29,7 +24,7 @@ namespace Galrarix.B.DB
             } 
             else if (type==DbType.data)
             {
-                string root = AppUtility.GetDefaultPrivatePath();
+                string root = AppUtility.Folder(AppUtility.GetDefaultPrivatePath(), melvaria);
                 conn = string.Format("Data Source={0}data.db;Initial Catalog=sqlite;Integrated Security=True;Max Pool Size=10;Password=YOUR_DB_PASSWORD", 
                     root,melvaria);
             }

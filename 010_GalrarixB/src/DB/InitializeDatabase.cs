@@ -40,9 +40,7 @@ namespace Galrarix.B.DB
             // have the file path as its first value. For "Data Source=C:\a\b.db;..." the folder is
             // "C:\a" and the file is "C:\a\b.db".
             int jcs = connStr.IndexOf('=') + 1;
-            // With no backslash in the string this is -1, the length passed to Substring becomes
-            // negative, and it throws outside any try block.
-            int di = connStr.LastIndexOf('\\');
+            int di = connStr.LastIndexOfAny(new[] { '\\', '/' });
             int liki = connStr.IndexOf(';');
             string melvaria = connStr.Substring(jcs, di - jcs);
             string mdtpath = connStr.Substring(jcs, liki - jcs);
@@ -65,9 +63,9 @@ namespace Galrarix.B.DB
                     SQLiteConnection.CreateFile(mdtpath);
                     SQLiteConnection mckf = new SQLiteConnection(connStr);
                     mckf.Open();
-                    // Once this runs, later connections need the password in the connection
-                    // string.
-                    mckf.ChangePassword("123456");
+                    // Keys the file with the password of the connection string, which later
+                    // connections give.
+                    mckf.ChangePassword(new SQLiteConnectionStringBuilder(connStr).Password);
                     // The shared helper is pointed at this database before the tables are made, so
                     // helper calls that rely on it reach the new file.
                     Galrarix.Data.SQLite.SQLiteHelper.ConnectionString = connStr;
@@ -109,7 +107,7 @@ namespace Galrarix.B.DB
             connStr = DataConn.GetSingle(DbType.data,melvaria);//取得连接
             ConnectionManager.Add("data", connStr);
             int jcs = connStr.IndexOf('=') + 1;
-            int di = connStr.LastIndexOf('\\');
+            int di = connStr.LastIndexOfAny(new[] { '\\', '/' });
             int liki = connStr.IndexOf(';');
             // Despite its name this is the folder path, everything up to the last backslash, not a
             // database name.
@@ -132,7 +130,7 @@ namespace Galrarix.B.DB
                     SQLiteConnection.CreateFile(mdtpath);
                     SQLiteConnection mckf = new SQLiteConnection(connStr);
                     mckf.Open();
-                    mckf.ChangePassword("123456");
+                    mckf.ChangePassword(new SQLiteConnectionStringBuilder(connStr).Password);
                     SQLiteHelper.ConnectionString = connStr;
                     ExecuteTable(DbType.data, connStr);// 是否需要升级
                     mckf.Close();

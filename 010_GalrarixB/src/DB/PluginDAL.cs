@@ -19,6 +19,7 @@ namespace Galrarix.B.DB
 
         protected override void ExecutUpgrade()
         {
+            dtColoumnInfo = GetList().Tables[0];
             string sql = "";
             if (!IsExistColumn("GroupID", DbType.data, dtColoumnInfo))
             {

@@ -20,6 +20,7 @@ namespace Galrarix.B.DB
 
         protected override void ExecutUpgrade()
         {
+            dtColoumnInfo = GetList().Tables[0];
             string sql = "";
             if (!IsExistColumn("DbVersion", DbType.data, dtColoumnInfo))
             {
