@@ -25,7 +25,7 @@ namespace Galrarix.B
         public static string offlinetip { get; set; }
         public static bool FrmPassIsShow { get; set; }
         /// <summary>The software must be registered before a model is made.</summary>
-        public static bool NeedReg { get; set; }
+        public static bool NeedReg { get; set; } = true;
         /// <summary>The rights of the signed-in user, key to level.</summary>
         public static Hashtable UserAuth { get; set; }
         /// <summary>The server's data of each user signed in, by user id.</summary>
