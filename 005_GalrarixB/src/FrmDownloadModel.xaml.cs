@@ -220,7 +220,7 @@ namespace Galrarix.B
                                     mdFile.WriteFiles(this.skuname);
                                     var temppath = mdFile.GetTempPath;
                                     var execfile = mdFile.GetMainFile;
-                                    Galrarix.MdSld.OpenModel(mdFile, this.skuname, dicparam);
+                                    Galrarix.SolidWorksSession.OpenModel(mdFile, this.skuname, dicparam);
                                     this.Dispatcher.Invoke(new Action(() =>
                                     {
                                         this.Hide();

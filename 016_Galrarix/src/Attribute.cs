@@ -7,15 +7,15 @@ namespace Galrarix
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public Attribute(string Name)
         {
-            // Both values start null; mName does too, because the constructor keeps Name only in
-            // the private field.
+            // Both values start null; mName is the name given.
             mValue = null;
             solValue = null;
             name = Name;
+            mName = Name;
         }
 
         /// <summary>
-        /// Display name, settable separately and never derived from the constructor's name.
+        /// Display name: the constructor's name, settable separately.
         /// </summary>
         public string mName { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get => mNameValue; [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] set => mNameValue = value; }
         private string name;

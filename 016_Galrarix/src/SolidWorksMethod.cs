@@ -609,6 +609,7 @@ namespace Galrarix
         internal FeatureNameSet GetFeatureNameSet(IModelDoc2 doc)
         {
             FeatureNameSet featureNames = new FeatureNameSet();
+            featureNames.FileType = doc.GetType() == (int)swDocumentTypes_e.swDocPART ? "零件" : "";
             Feature pFeature=(Feature)doc.FirstFeature();
             int iRefCount = 0;
             // Only the first three reference planes in feature order are recorded. The loop stops
@@ -1407,6 +1408,7 @@ namespace Galrarix
             internal string FirstFeatureName;
             internal string SecondFeatureName;
             internal string ThirdFeatureName;
+            internal string FileType;
         }
 
         #endregion

@@ -5,6 +5,14 @@ namespace Galrarix
 {
     public static class sldFileType
     {
+        // Values of the TypeName column of a SKU parameter table, and the property-name marks that
+        // OpenModel tests. The original texts are not in the tree; each constant holds its own name.
+        public const string FeatureType = "FeatureType";
+        public const string DimensionType = "DimensionType";
+        public const string CustomPropertyName = "CustomPropertyName";
+        public const string Cusat = "Cusat";
+        public const string Cusat1 = "Cusat1";
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static int GetType(string filename)
         {

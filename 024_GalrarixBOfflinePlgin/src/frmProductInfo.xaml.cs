@@ -259,7 +259,7 @@ namespace Galrarix.B.Offline.Plgin
                 string strMainFile = md.GetMainFile;
 
                 // The configuration name and the row's values decide what OpenModel produces.
-                Galrarix.MdSld.OpenModel(md, stuObj.SkuName, dicSaveName);
+                Galrarix.SolidWorksSession.OpenModel(md, stuObj.SkuName, dicSaveName);
 
             }
             catch (Exception ex)

@@ -93,10 +93,10 @@ namespace OfflineLibraryDataBase
 
                     switch (type)
                     {
-                        case EnumImportType.other:
+                        case EnumImportType.None:
                             importBaseClass.DeleteTemp(item, IsDeleteZipFile, strSourcePath);
                             break;
-                        case EnumImportType.Prod:
+                        case EnumImportType.Product:
                             ImportProduct(strSourcePath, strObjId, importBaseClass);
                             break;
                         case EnumImportType.Comp:
@@ -107,7 +107,7 @@ namespace OfflineLibraryDataBase
                     // Unpacked product and component folders are kept until every archive is
                     // processed, then deleted together. Only "other" packages are removed straight
                     // away.
-                    if (type != EnumImportType.other)
+                    if (type != EnumImportType.None)
                     {
                         strDeleteList.Add(strSourcePath);
                         strDeleteZipList.Add(item);
@@ -198,7 +198,7 @@ namespace OfflineLibraryDataBase
                 var tempDirPath = mdFile.GetTempPath;
                 var _mainFile = mdFile.GetMainFile;
 
-                MdSld.OpenModel(mdFile, skuname, DictionaryValues);
+                SolidWorksSession.OpenModel(mdFile, skuname, DictionaryValues);
 
             }
             catch (Exception ex)
