@@ -5,7 +5,6 @@ using System.Linq;
 
 using Galrarix.Data;
 using Galrarix.Data.SQLite;
-using Galrarix.Data.FrameUtil;
 using Galrarix.B.DAL;
 using Galrarix.B.Model;
 
@@ -39,7 +38,7 @@ namespace Galrarix.B.Offline.BLL
             ProductDAL dalPkgClass = new ProductDAL();
             // The CPath and name are escaped by doubling single quotes before they are formatted
             // into the SQL; a null name becomes an empty string, which matches every name.
-            return ConvertToList(dalPkgClass.GetListExecSql(string.Format(strSql, "CPath", pkgClassObj.CPath.Length + 1, pkgClassObj.CPath.Replace("'", "''"), (strProName ?? "").Replace("'", "''"))));
+            return ConvertToList(dalPkgClass.GetListExecSql(string.Format(strSql, "CPath", pkgClassObj.CPath.Length + 1, pkgClassObj.CPath.Replace("'", "''"), (strProName ?? "").Replace("'", "''")), page, nCount, ref nTotal));
         }
 
         /// <summary>

@@ -5,7 +5,6 @@ using System.Linq;
 
 using Galrarix.Data;
 using Galrarix.Data.SQLite;
-using Galrarix.Data.FrameUtil;
 using Galrarix.B.DAL;
 using Galrarix.B.Model;
 namespace Galrarix.B.Offline.BLL

@@ -26,10 +26,11 @@ namespace Galrarix.B.DAL
 
         /// <summary>
         /// melvaria is appended straight to strSourcePath, so the path must end with its separator.
+        /// A "\" in the path (as JieYa writes it) stands for this system's separator: SQLite opens the path as given.
         /// </summary>
         public static string GetSingle(string melvaria,string strSourcePath)
         {
-            return string.Format("Data Source={0}{1};Initial Catalog=sqlite;Integrated Security=True;Max Pool Size=10;Password=DB_PASSWORD_PLACEHOLDER", strSourcePath, melvaria);
+            return string.Format("Data Source={0}{1};Initial Catalog=sqlite;Integrated Security=True;Max Pool Size=10;Password=DB_PASSWORD_PLACEHOLDER", strSourcePath.Replace('\\', System.IO.Path.DirectorySeparatorChar), melvaria);
         }
     }
 }

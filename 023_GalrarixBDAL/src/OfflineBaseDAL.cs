@@ -9,7 +9,7 @@ namespace Galrarix.B.DAL
     /// <summary>
     /// 数据访问基类
     /// </summary>
-    public class OfflineBaseDAL:BaseDAL
+    public abstract class OfflineBaseDAL:BaseDAL
     {
         #region 构造函数
         /// <summary>
@@ -123,7 +123,7 @@ namespace Galrarix.B.DAL
         /// </summary>
         /// <param name="strSql">Sql语句</param>
         /// <returns>DataSet</returns>
-        public DataSet GetListExecSql(string strSql, int page, int count, out int nTotal)
+        public DataSet GetListExecSql(string strSql, int page, int count, ref int nTotal)
         {
             return SQLiteHelper.Query(ConnectionManager.Get(ConnectionKey), strSql, page, count, out nTotal);
         }

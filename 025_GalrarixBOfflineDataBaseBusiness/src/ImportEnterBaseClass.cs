@@ -25,7 +25,7 @@ namespace Galrarix.B.Offline.DataBaseBusiness
         /// <param name="strTargetPath"></param>
         /// <param name="strSourcePath"></param>
         /// <returns></returns>
-        public string  JieYa(string strZipPath,string strTargetPath,out string strSourcePath)
+        public string  JieYa(string strZipPath,string strTargetPath,ref string strSourcePath)
         {
             // Returns an empty name and empty source path when the zip is missing, so callers can
             // test for "".
@@ -257,7 +257,7 @@ namespace Galrarix.B.Offline.DataBaseBusiness
         /// </summary>
         /// <param name="strFilePath"></param>
         /// <returns></returns>
-        public EnumImportType GetImportType(string strFilePath, out string strObjId)
+        public EnumImportType GetImportType(string strFilePath, ref string strObjId)
         {
             string strSourcePath = "";
             strObjId = "";

@@ -37,12 +37,9 @@ namespace Galrarix.B.Offline.DataBaseBusiness
                     //检查是否已存在
                     if (PkgClassBLL.IsExist(int.Parse(dr["Id"].ToString()), pkgWriteClassDal))
                     {
-                        // A DBNull ProdCount is not null, so it reaches Parse as an empty string.
-                        int prodCount = Int32.Parse(dr["ProdCount"] == null ? "0" : dr["ProdCount"].ToString());
-                        prodCount -=count;
                         // Existing categories are saved with the package count minus the count for
-                        // this path in dtPrk.
-                        PkgClassBLL.Update(dr, prodCount, pkgWriteClassDal);
+                        // this path in dtPrk (Update adds the change to the row's count).
+                        PkgClassBLL.Update(dr, -count, pkgWriteClassDal);
                     }
                     else
                     {
@@ -80,7 +77,7 @@ namespace Galrarix.B.Offline.DataBaseBusiness
         private int GetChildrenCount(string strCPath,DataTable dt)
         {
             return dt.AsEnumerable().Where(r => r.Field<string>("CPath").Length> strCPath.Length && r.Field<string>("CPath").Substring(0,strCPath.Length)== strCPath &&
-             r.Field<string>("CPath").Substring(strCPath.Length, 1) == "_" &&  r.Field<string>("CPath") == strCPath).Count();
+             r.Field<string>("CPath").Substring(strCPath.Length, 1) == "_" ||  r.Field<string>("CPath") == strCPath).Count();
         }
         /// <summary>
         /// 获取导入

@@ -33,10 +33,7 @@ namespace Galrarix.B.Offline.DataBaseBusiness
                     if (PkgIndustryBll.IsExist(id, pkgId))
                     {
                         int count = GetLocalIndustry(dtProduct, indPath);
-                        // A DBNull ProdCount reaches Parse as an empty string.
-                        int prodCount = Int32.Parse(dr["ProdCount"] == null ? "0" : dr["ProdCount"].ToString());
-                        prodCount -= count;
-                        PkgIndustryBll.Update(dr, prodCount, pkgId);
+                        PkgIndustryBll.Update(dr, -count, pkgId);
                     }
                     else
                         PkgIndustryBll.InsertNewData(dr, pkgId);
@@ -60,7 +57,7 @@ namespace Galrarix.B.Offline.DataBaseBusiness
         {
            // dtPkg must hold a string IndPath column; a null path throws.
            return dtPkg.AsEnumerable().Where(r => r.Field<string>("IndPath").Length > IndPath.Length && r.Field<string>("IndPath").Substring(0, IndPath.Length) == IndPath &&
-              r.Field<string>("IndPath").Substring(IndPath.Length, 1) == "_" && r.Field<string>("IndPath")==IndPath).Count();
+              r.Field<string>("IndPath").Substring(IndPath.Length, 1) == "_" || r.Field<string>("IndPath")==IndPath).Count();
         }
     }
 }

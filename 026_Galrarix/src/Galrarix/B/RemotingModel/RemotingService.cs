@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
@@ -9,9 +10,9 @@ namespace Galrarix.B.RemotingModel
 {
     public class RemotingService
     {
-        public bool InitialChannel(int portNumber = 9090)
+        public bool InitialChannel(int portNumber = 9090, string bindTo = "0.0.0.0")
         {
-            TcpChannel channel = new TcpChannel(portNumber);
+            TcpChannel channel = new TcpChannel(new Hashtable { { "port", portNumber }, { "bindTo", bindTo } }, null, null);
             ChannelServices.RegisterChannel(channel, false);
 
             if (channel == null)
