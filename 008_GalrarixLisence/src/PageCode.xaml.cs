@@ -27,13 +27,13 @@ namespace Galrarix.Lisence
             // The machine code is shown 3DES-encrypted with reg.key, and the copy button copies
             // exactly this text.
             this.txtMCode.Text = se.Encrypt3DES(reg.GetMachineCode(), reg.key);
-            DateTime? regDate;
+            DateTime? regDate = null;
             // Starting at 0 means a failed CheckLisence falls through to the last branch and shows
             // the 15-day trial text.
             int rCode = 0;
             try
             {
-                rCode = reg.CheckLisence(out regDate, false, false);
+                rCode = reg.CheckLisence(ref regDate, false, false);
             }
             catch (Exception eEx)
             {

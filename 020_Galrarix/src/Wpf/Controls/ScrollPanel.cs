@@ -58,7 +58,7 @@ namespace Galrarix.Wpf.Controls
         /// </summary>
         public void ScrollInView(int pageIndex)
         {
-            if (pageIndex == this.prePageIndex || this.Children.Count == 0)
+            if (this.Children.Count == 0)
                 return;
 
             if (pageIndex < 0)
@@ -66,6 +66,9 @@ namespace Galrarix.Wpf.Controls
 
             if (pageIndex >= this.Children.Count)
                 pageIndex = this.Children.Count - 1;
+
+            if (pageIndex == this.prePageIndex)
+                return;
 
             this.Children[pageIndex].Visibility = Visibility.Visible;
             // prePageIndex is -1 until a page has been shown, so the first call collapses nothing.
