@@ -201,6 +201,16 @@ namespace SolidWorks.Interop.sldworks
         {
             throw new NotSupportedException("The SolidWorks stand-in has no geometry.");
         }
+
+        public object ActiveView { get { return new MView(); } }
+    }
+
+    /// <summary>The view: the front view, not moved, 1 pixel a millimetre (the stand-in draws nothing).</summary>
+    internal class MView : ModelView, MathTransform
+    {
+        public MathTransform Transform { get { return this; } }
+
+        public object ArrayData { get { return new double[] { 1, 0, 0, 0, 1, 0, 0, 0, 1, 0, 0, 0, 1000, 0, 0, 0 }; } }
     }
 
     internal class PartDocument : Doc, PartDoc
@@ -212,6 +222,13 @@ namespace SolidWorks.Interop.sldworks
             Database = "";
             Config config = string.IsNullOrEmpty(ConfigName) ? active : ConfigByName(ConfigName);
             return config == null ? "" : config.material;
+        }
+
+        public void SetMaterialPropertyName2(string ConfigName, string Database, string Name)
+        {
+            Config config = string.IsNullOrEmpty(ConfigName) ? active : ConfigByName(ConfigName);
+            if (config != null)
+                config.material = Name;
         }
 
         public object GetBodies2(int BodyType, bool BVisibleOnly) { return null; }

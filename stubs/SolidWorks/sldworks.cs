@@ -56,6 +56,7 @@ namespace SolidWorks.Interop.sldworks
         bool AddCustomInfo3(string Configuration, string FieldName, int FieldType, string FieldValue);
         void set_CustomInfo2(string Configuration, string FieldName, string FieldValue);
         double ClosestDistance(object Object1, object Object2, out object Point1, out object Point2);
+        object ActiveView { get; }
     }
 
     public interface ModelDoc2 : IModelDoc2 { }
@@ -63,6 +64,7 @@ namespace SolidWorks.Interop.sldworks
     public interface PartDoc
     {
         string GetMaterialPropertyName2(string ConfigName, out string Database);
+        void SetMaterialPropertyName2(string ConfigName, string Database, string Name);
         object GetBodies2(int BodyType, bool BVisibleOnly);
         bool IsWeldment();
     }
@@ -90,6 +92,17 @@ namespace SolidWorks.Interop.sldworks
         object GetNextView();
         string ReferencedConfiguration { get; }
         ModelDoc2 ReferencedDocument { get; }
+    }
+
+    public interface ModelView
+    {
+        MathTransform Transform { get; }
+    }
+
+    /// <summary>ArrayData: double[16], [0..8] rotation, [9..11] translation, [12] scale.</summary>
+    public interface MathTransform
+    {
+        object ArrayData { get; }
     }
 
     public interface Sheet

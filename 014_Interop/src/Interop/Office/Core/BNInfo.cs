@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using SolidWorks.Interop.sldworks;
 using System.Windows.Forms;
 using SolidWorks.Interop.swconst;
-using GBComponent.Properties;
 using System.Resources;
 
 namespace Interop.Office.Core

@@ -276,8 +276,8 @@ namespace Interop.Office.Core
                 string pathImgFull = PrtdotPath + pathImg;
 
 
-                //取得另一个磁盘根位置
-                string tempRoot = AllData.StartUpPath.Substring(0, 1) + ":\\" + System.DateTime.Now.Ticks.ToString() + ".jpg";
+                //临时文件位置
+                string tempRoot = System.IO.Path.GetTempPath() + System.DateTime.Now.Ticks.ToString() + ".jpg";
                 // The .jpg extension makes SaveAs2 write an image of the current view, so the
                 // rebuild, isometric view and zoom above must come first.
                 part.SaveAs2(tempRoot,
@@ -307,7 +307,7 @@ namespace Interop.Office.Core
                 #region 生成尺寸列表和数据列表
 
 
-                string TBPath = AllData.StartUpPath.Substring(0, 1) + ":\\" + System.DateTime.Now.Ticks.ToString() + PSetUp.ExcelExtension;
+                string TBPath = System.IO.Path.GetTempPath() + System.DateTime.Now.Ticks.ToString() + PSetUp.ExcelExtension;
                 DataTable dtTable=null ;
                 //excel数据对象
                 try
@@ -503,7 +503,7 @@ namespace Interop.Office.Core
 
             // Two slots hold Style and display, and the design-table columns from index 1 fill the
             // slots from index 2.
-            string[] keys= new string [dt.Columns .Count +2];
+            string[] keys= new string [dt.Columns .Count +1];
             keys[0]="@Style";
             keys[1]="@display";
             for (int i = 1; i < dt.Columns.Count; i++)
@@ -533,7 +533,7 @@ namespace Interop.Office.Core
             for (int j = 1; j < dt.Rows.Count; j++)
             {
 
-                object[] objs = new object[dt.Columns.Count + 2];
+                object[] objs = new object[dt.Columns.Count + 1];
                 // Column 0 is the configuration name and becomes Style after TrimSqlChar.
                 objs[0] = TrimSqlChar (dt.Rows[j][0].ToString());
                 objs[1] = 1;
