@@ -16,9 +16,12 @@ namespace Galrarix
         // API endpoints, relative to IUrl.
         public const string IAddCompOrg = "AddCompOrg";
         public const string IAddCompUser = "AddCompUser";
+        public const string IAddResGroup = "AddResGroup";
         public const string IChangeOrg = "ChangeOrg";
         public const string IChangeOrgParent = "ChangeOrgParent";
         public const string IChangeRemarkName = "ChangeRemarkName";
+        public const string IChangeResComp = "ChangeResComp";
+        public const string IChangeResGroupOrder = "ChangeResGroupOrder";
         public const string IComOrg = "ComOrg";
         public const string IComOrgUser = "ComOrgUser";
         public const string IComanyInfo = "ComanyInfo";
@@ -27,6 +30,9 @@ namespace Galrarix
         public const string IDelCollectComp = "DelCollectComp";
         public const string IDeleteOrg = "DeleteOrg";
         public const string IDeleteRecordComp = "DeleteRecordComp";
+        public const string IDeleteResComp = "DeleteResComp";
+        public const string IDeleteResGroup = "DeleteResGroup";
+        public const string IDeleteResUser = "DeleteResUser";
         public const string IDeleteUser = "DeleteUser";
         public const string IDownModel = "DownModel";
         public const string IEditUserInfo = "EditUserInfo";
@@ -47,6 +53,7 @@ namespace Galrarix
         public const string ISaveOrgUserInfo = "SaveOrgUserInfo";
         public const string IUpdateComInfo = "UpdateComInfo";
         public const string IUpdateOrgName = "UpdateOrgName";
+        public const string IUpdateResGroup = "UpdateResGroup";
         public const string IUserBrowserComp = "UserBrowserComp";
         public const string IUserInfo = "UserInfo";
         public const string IUserInfot = "UserInfot";

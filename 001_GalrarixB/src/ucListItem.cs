@@ -52,7 +52,7 @@ namespace Galrarix.B
             // is shown.
             if (order.BuyCompID != 0)
             {
-                compobj = Company.GetInfo(order.BuyCompID, DataLevel.Normal);
+                compobj = Company.GetInfo(order.BuyCompID, DataLevel.Level1);
 
                 this.Dispatcher.Invoke(new Action(delegate
                 {

@@ -116,7 +116,7 @@ namespace Galrarix.B
             {
                 MessageBoxEx.Show("插件被损坏，请重新下载该插件！","插件", MessageBoxButton.OK, MessageBoxImage.Error);
                 Plugin.DeletePluginByGuid(plugin.GUID);
-                Galrarix.PluginDown.DeleteDownLog(plugin.GUID);
+                Galrarix.B.PluginDown.DeleteDownLog(plugin.GUID);
                 SingleWindowHelper.Show(new frmPluginMain());
                 return false;
             }
@@ -155,7 +155,7 @@ namespace Galrarix.B
         /// 读取客户端插件
         /// </summary>
         /// <returns></returns>
-        public List<Galrarix.PluginObj> GetLocalPlugin()
+        public List<Galrarix.B.PluginObj> GetLocalPlugin()
         {
             return null;
         }
@@ -230,7 +230,7 @@ namespace Galrarix.B
         {
             try
             {
-                Galrarix.Plugin.CheckPluginUpdate();
+                Galrarix.B.Plugin.CheckPluginUpdate();
             }
             catch (Exception)
             {

@@ -300,8 +300,8 @@ namespace Galrarix.B
                     // pluginmenu.
                     oldgroup.pluginlist.Remove(image);
                     //修改了原分组和新分组通知绑定
-                    CommonDeleteEvent.ESetChangePluginGroup(PluginGroup.GetGroupByID(oldgroup.PluginGroupID), ActionType.ActionEdit);
-                    CommonDeleteEvent.ESetChangePluginGroup(PluginGroup.GetGroupByID(newgroup.PluginGroupID), ActionType.ActionEdit);
+                    CommonDeleteEvent.ESetChangePluginGroup(PluginGroup.GetGroupByID(oldgroup.PluginGroupID), ActionType.Update);
+                    CommonDeleteEvent.ESetChangePluginGroup(PluginGroup.GetGroupByID(newgroup.PluginGroupID), ActionType.Update);
 
 
                     image.Tag = plugin;
@@ -333,7 +333,7 @@ namespace Galrarix.B
             PluginObj plugin = pluginobj as PluginObj;
             switch (type)
             {
-                case ActionType.ActionAdd:
+                case ActionType.Add:
                     //先判断是否是本组
                     if (plugin.PGroupID == this.PluginGroupID)
                     {
@@ -357,7 +357,7 @@ namespace Galrarix.B
                         }
                     }
                     break;
-                case ActionType.ActionDelete:
+                case ActionType.Delete:
                     if (plugin.PGroupID == this.PluginGroupID)
                     {
                         // Removing inside a forward loop skips the next element, so only the first
@@ -515,7 +515,7 @@ namespace Galrarix.B
                         Plugin.SetHasToolInDefaultGroup();
                     }
                     // Listeners get this control's Tag, the PluginGroupObj, not the ID.
-                    CommonDeleteEvent.ESetChangePluginGroup(this.Tag, ActionType.ActionDelete);
+                    CommonDeleteEvent.ESetChangePluginGroup(this.Tag, ActionType.Delete);
                     panel.Children.Remove(this);
                 }
             }
@@ -528,7 +528,7 @@ namespace Galrarix.B
                         MessageBoxEx.Show(Window.GetWindow(this), "删除分组失败！", "删除分组");
                         return;
                     }
-                    CommonDeleteEvent.ESetChangePluginGroup(this.Tag, ActionType.ActionDelete);
+                    CommonDeleteEvent.ESetChangePluginGroup(this.Tag, ActionType.Delete);
                     panel.Children.Remove(this);
                 }
             }
@@ -605,7 +605,7 @@ namespace Galrarix.B
                     MessageBoxEx.Show("该分组已存在,请重新添加!", "添加分组");
                     return;
                 }
-                CommonDeleteEvent.ESetChangePluginGroup(groupobj, ActionType.ActionAdd);
+                CommonDeleteEvent.ESetChangePluginGroup(groupobj, ActionType.Add);
             }
         }
 
@@ -624,7 +624,7 @@ namespace Galrarix.B
                     MessageBoxEx.Show(Window.GetWindow(this), "该分组名称已存在,请重新编辑！", "修改分组");
                     return;
                 }
-                CommonDeleteEvent.ESetChangePluginGroup(group, ActionType.ActionEdit);
+                CommonDeleteEvent.ESetChangePluginGroup(group, ActionType.Update);
                 this.PluginGroupName = group.GroupName;
                 this.exp_plugingroup.Header = this.PluginGroupName;
                 this.exp_plugingroup.ToolTip = IsDefaultGroup ? this.PluginGroupName + "(启用的插件将会在默认分组)" : this.PluginGroupName;

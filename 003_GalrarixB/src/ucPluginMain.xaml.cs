@@ -120,7 +120,7 @@ namespace Galrarix.B
         private void CommonDeleteEvent_SetChangePluginGroup(object pluginobj, ActionType type)
         {
             // Only additions are handled here. Other action types leave the panel unchanged.
-            if (type == ActionType.ADD)
+            if (type == ActionType.Add)
             {
                 //重新加载分组数据
                 AddGroup(pluginobj as PluginGroupObj);
@@ -290,7 +290,7 @@ namespace Galrarix.B
                 {
                     // The new group reaches the panel through the shared event, which this control
                     // handles in AddGroup.
-                    CommonDeleteEvent.ESetChangePluginGroup(p, ActionType.ADD);
+                    CommonDeleteEvent.ESetChangePluginGroup(p, ActionType.Add);
                 }
 
             }

@@ -43,7 +43,7 @@ namespace Galrarix.B
         {
             try
             {
-                Boolean send = obj.MessageDirect == MessageDirect.Send;
+                Boolean send = obj.MessageDirect == MessageDirect.Go;
                 if (!send)
                 {
                     String s = obj.TargetUserName;
@@ -64,9 +64,9 @@ namespace Galrarix.B
                     // The direction is passed as both IsSend and IsDriving. A sent record
                     // therefore reads as cancelled by this user, and a received one as cancelled
                     // by the other side.
-                    AppendFileCancelMessage(box, obj.FilePath, obj.RecordTime, send, obj.MessageDirect == MessageDirect.Send);
+                    AppendFileCancelMessage(box, obj.FilePath, obj.RecordTime, send, obj.MessageDirect == MessageDirect.Go);
                 }
-                else if (obj.MessageType == MessageType.Model)
+                else if (obj.MessageType == MessageType.SupportModel)
                 {
                     AppendModelMessage(box, obj.Content, obj.RecordTime, send, send ? UserConfig.LoginUserID : obj.TargetUserId, compid);
                 }

@@ -326,7 +326,7 @@ namespace Galrarix.B
                 username = obj.ViewName;
 
                 chatObj.Content = content;
-                chatObj.MessageDirect = MessageDirect.Received;
+                chatObj.MessageDirect = MessageDirect.Come;
                 chatObj.Status = (int)MessageState.ReceiveComplete;
                 chatObj.RecordTime = DateTime.Now;
                 chatObj.FilePath = "";
@@ -371,7 +371,7 @@ namespace Galrarix.B
                 ChatHistory.AddMsgRecord(new ChatHistoryObj
                 {
                     Content = text,
-                    MessageDirect = MessageDirect.Received,
+                    MessageDirect = MessageDirect.Come,
                     Status = (int)MessageState.ReceiveComplete,
                     RecordTime = DateTime.Now,
                     FilePath = "",
@@ -877,7 +877,7 @@ namespace Galrarix.B
                         ChatHistory.AddMsgRecord(new ChatHistoryObj
                         {
                             Content = text,
-                            MessageDirect = MessageDirect.Send,
+                            MessageDirect = MessageDirect.Go,
                             Status = (int)MessageState.Sending,
                             RecordTime = DateTime.Now,
                             FilePath = "",

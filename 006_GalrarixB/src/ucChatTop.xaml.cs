@@ -176,7 +176,7 @@ namespace Galrarix.B
 
             if (userId > 0)
             {
-                UserObj user = User.GetInfo(userId, DataLevel.Base, false);
+                UserObj user = User.GetInfo(userId, DataLevel.Level1, false);
                 // An unknown user leaves the header blank and attaches no Click handler, so the
                 // name button does nothing.
                 if (user == null)
@@ -202,7 +202,7 @@ namespace Galrarix.B
                         }
                         else
                         {
-                            CompanyObj comp = Company.GetInfo(user.CompID, DataLevel.Base);
+                            CompanyObj comp = Company.GetInfo(user.CompID, DataLevel.Level1);
                             this.txtSign.Text = comp.Name;
                         }
                         this.btnOpenCompanyCard.Click += delegate(object sender, RoutedEventArgs e)
@@ -223,7 +223,7 @@ namespace Galrarix.B
             else
             {
                 //客户代表，添加一个客户代表
-                CompanyObj comp = Company.GetInfo(compId, DataLevel.Detail);
+                CompanyObj comp = Company.GetInfo(compId, DataLevel.Level2);
                 this.Dispatcher.Invoke((Action)delegate()
                 {
                     this.btnOpenCompanyCard.Content = comp.Name;
@@ -281,7 +281,7 @@ namespace Galrarix.B
         {
             // The button is shown only for positive IDs that are not yet contacts, so UserID here
             // is a normal user.
-            frmFriendApply frm = new frmFriendApply(User.GetInfo(UserID, DataLevel.Base, false).MelvariaNumber);
+            frmFriendApply frm = new frmFriendApply(User.GetInfo(UserID, DataLevel.Level1, false).MelvariaNumber);
             frm.Show();
         }
     }

@@ -231,7 +231,7 @@ namespace Galrarix.B
                         // recent list, and its RecentLinkObj supplies the target.
                         if (selectid > 0)
                         {
-                            var chatUser = User.GetInfo(selectid, DataLevel.Mini, false);
+                            var chatUser = User.GetInfo(selectid, DataLevel.Level1, false);
                             if (chatUser != null)
                             {
                                 // If GetInfo returns null, targetuserid stays 0 and history is
@@ -504,7 +504,7 @@ namespace Galrarix.B
                             if (!treeleaf.IsExpanded) treeleaf.IsExpanded = true;
                         }));
                         string logopath = "";
-                        var cuser = User.GetInfo(treeleaf.ID, DataLevel.Mini, false);
+                        var cuser = User.GetInfo(treeleaf.ID, DataLevel.Level1, false);
                         if (cuser != null)
                         {
                             // CompID is 0 when the user's info cannot be loaded.

@@ -24,7 +24,7 @@ namespace Galrarix.B
             // Any failure leaves the panel blank or half filled and is not reported.
             try
             {
-                CompanyObj comp = Company.GetInfo(compId, Net.DataLevel.Mostly);
+                CompanyObj comp = Company.GetInfo(compId, DataLevel.Level2);
                 // Unknown company: no greeting and no contact links.
                 if (comp == null)
                 {

@@ -48,7 +48,7 @@ namespace Galrarix.B
                             }));
 
                             string logopath = "";
-                            UserObj user = User.GetInfo(leaf.ID, Galrarix.Net.DataLevel.Detailed, false);
+                            UserObj user = User.GetInfo(leaf.ID, DataLevel.Level2, false);
                             if (user != null)
                             {
                                 // Without user info, the logo path is looked up with company id 0.
@@ -113,7 +113,7 @@ namespace Galrarix.B
 
         private void LoadCompanyInfo(int compId)
         {
-            CompanyObj comp = Galrarix.Company.GetInfo(compId,Net.DataLevel.Detailed);
+            CompanyObj comp = Galrarix.B.Company.GetInfo(compId,DataLevel.Level2);
             if (comp == null)
             {
                 return;
@@ -149,8 +149,8 @@ namespace Galrarix.B
                 }
             }));
 
-            List<Galrarix.BaseGroup> publicGroup = Galrarix.CompanyGroup.GetPublicList(compId);
-            List<Galrarix.BaseLeaf> publicMans = Galrarix.User.GetPublicList(compId);
+            List<Galrarix.BaseGroup> publicGroup = Galrarix.B.CompanyGroup.GetPublicList(compId);
+            List<Galrarix.BaseLeaf> publicMans = Galrarix.B.User.GetPublicList(compId);
             this.Dispatcher.Invoke(new Action(() =>
             {
                 // This static setting changes before the tree binds and applies beyond this panel.

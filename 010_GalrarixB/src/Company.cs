@@ -368,10 +368,10 @@ namespace Galrarix.B
                 if (dataArr.Count > 0)
                 {
                     var value = (Dictionary<string, object>)dataArr[0];
-                    CompanyObj compObj = new CompanyObj();
+                    CompanyObj compObj = CompanyObjCache.GetCompany(id) ?? new CompanyObj();
                     InitializationObjLevel2(value, compObj);
-                    // Only a successful fetch is cached; it replaces any lower-level entry for the
-                    // same id.
+                    // Only a successful fetch is cached; a lower-level entry for the same id is
+                    // filled in place.
                     CompanyObjCache.AddCompany(compObj.ID, compObj);
 
                     return compObj;

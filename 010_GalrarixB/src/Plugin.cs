@@ -100,12 +100,12 @@ namespace Galrarix.B
             {
                 List<Galrarix.Data.SearchParameter> p = new List<Galrarix.Data.SearchParameter>();
                 p.Add(new Galrarix.Data.SearchParameter("SortID", sortid, Galrarix.Data.OperateChar.大于等于, Galrarix.Data.LogicChar.与));
-                p.Add(new Galrarix.Data.SearchParameter("SortID", location, Galrarix.Data.OperateChar.小于, Galrarix.Data.LogicChar.与));
+                p.Add(new Galrarix.Data.SearchParameter("SortID", location, Galrarix.Data.OperateChar.小于等于, Galrarix.Data.LogicChar.与));
                 p.Add(new Galrarix.Data.SearchParameter("GroupID", groupid));
                 DataTable dt = DB.Plugin.Query("SortID", "", p).Tables[0];
                 // Each row in the selected range is decremented by 1, and only then is the moved
                 // tool set to the target location. For example, with sortid 2 and location 5, rows
-                // 2, 3 and 4 become 1, 2 and 3, and the tool becomes 5.
+                // 3, 4 and 5 become 2, 3 and 4, and the tool becomes 5.
                 if (DB.Plugin.Update(new Galrarix.Data.Col[] { new Galrarix.Data.Col("SortID", "SortID-1", true) }, p.ToArray()) > 0)
                 {
                     DB.Plugin.Update(new Galrarix.Data.Col[] { new Galrarix.Data.Col("SortID", location) }, new Galrarix.Data.SearchParameter[] { new Galrarix.Data.SearchParameter("GUID", guid) });

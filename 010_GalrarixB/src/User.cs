@@ -315,7 +315,7 @@ namespace Galrarix.B
         /// With ischange, the user is re-fetched and the cache entry replaced even if cached.
         /// Otherwise the server is called only when the cached Level is below the requested one.
         /// </summary>
-        public static UserObj GetInfo(int id, DataLevel level,bool ischange=false)
+        public static UserObj GetInfo(int id, DataLevel level = DataLevel.Level1,bool ischange=false)
         {
             UserObj userObj = null;
             if (Cache.UserObjCache.IsExistKey(id))
@@ -344,6 +344,8 @@ namespace Galrarix.B
                 userObj.NickName = "";
                 userObj.ID = id;
                 GetInfoLevel2(id, userObj);
+                if (userObj.Level == DataLevel.Level2)
+                    Cache.UserObjCache.AddUserObj(id, userObj);
             }
             return userObj;
         }

@@ -8,7 +8,16 @@ namespace Galrarix.B
     /// </summary>
     public class ChatHistoryObj
     {
+        /// <summary>
+        /// 记录编号 (md_message.ID)
+        /// </summary>
+        public int MsgID { get; set; }
+
         public int TargetUserId { get; set; }
+
+        public int TargetUserCompID { get; set; }
+
+        public string TargetUserCompName { get; set; }
 
         public string TargetUserMelvaria { get; set; }
 

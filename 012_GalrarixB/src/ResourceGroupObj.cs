@@ -34,5 +34,10 @@ namespace Galrarix.B
         /// 公司ID
         /// </summary>
         public int CompID { get; set; }
+
+        /// <summary>
+        /// 排序号
+        /// </summary>
+        public int OrderID { get; set; }
     }
 }

@@ -223,7 +223,7 @@ namespace Galrarix.B
                 {
                     // Other views are notified only after the back end reports success, using the
                     // object it returned.
-                    CommonDeleteEvent.ESetChangeCompMember(temp, ActionType.insert);
+                    CommonDeleteEvent.ESetChangeCompMember(temp, ActionType.Add);
                     MessageBoxEx.Show(str, "组织架构-添加成员", MessageBoxButton.OK, MessageBoxImage.Information);
                     if(chkContaniuAdd.IsChecked==true)
                     {
@@ -247,7 +247,7 @@ namespace Galrarix.B
                 {
                     // The user is read again so listeners receive the values as saved, not the
                     // form contents.
-                    CommonDeleteEvent.ESetChangeCompMember(User.GetUserInfoByID(userId), ActionType.edit);
+                    CommonDeleteEvent.ESetChangeCompMember(User.GetUserInfoByID(userId), ActionType.Update);
                     MessageBoxEx.Show(str, null, MessageBoxButton.OK, MessageBoxImage.Information);
                     this.Close();
                 }
@@ -264,7 +264,7 @@ namespace Galrarix.B
 
         private void txtOrgName_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            var frm = new frmPersonMove(MoveType.NewOrg);
+            var frm = new frmPersonMove(MoveType.OrgMember);
             frm.Title = "选择部门";
             if (frm.ShowDialog() == true)
             {

@@ -365,8 +365,8 @@ namespace Galrarix.B
                     ChatHistory.AddMsgRecord(new ChatHistoryObj
                     {
                         Content = content,
-                        MessageDirect = MessageDirect.Receive,
-                        Status = (int)MessageStatus2.SendSuccess,
+                        MessageDirect = MessageDirect.Come,
+                        Status = (int)MessageState.SendSuccess,
                         RecordTime = DateTime.Now,
                         FilePath = "",
                         TargetUserCompID = user.CompID,
@@ -401,8 +401,8 @@ namespace Galrarix.B
                     ChatHistory.AddMsgRecord(new ChatHistoryObj
                     {
                         Content = content,
-                        MessageDirect = MessageDirect.Receive,
-                        Status = (int)MessageStatus2.SendSuccess,
+                        MessageDirect = MessageDirect.Come,
+                        Status = (int)MessageState.SendSuccess,
                         RecordTime = DateTime.Now,
                         FilePath = "",
                         TargetUserCompID = user.CompID,
@@ -410,7 +410,7 @@ namespace Galrarix.B
                         TargetUserId = user.ID,
                         TargetUserName = user.ViewName,
                         TargetUserMelvaria = user.MelvariaNumber,
-                        MessageType = MessageType.ModelMessage,
+                        MessageType = MessageType.SupportModel,
                     });
                     if (UserConfig.Popup == 0)
                     {

@@ -177,7 +177,7 @@ namespace Galrarix.B
                     string errStr = "";
                     if (MyResource.DeleteResComp(leafObj.ID, leafObj.CreateUser, leafObj.GroupID, ref errStr))
                     {
-                        CommonDeleteEvent.ESetChangeResComp(leafObj, global::ActionType.删除);
+                        CommonDeleteEvent.ESetChangeResComp(leafObj, global::ActionType.Delete);
                         MessageBoxEx.Show(errStr, "删除资源企业", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                     }
                     else
@@ -237,7 +237,7 @@ namespace Galrarix.B
                 return;
             }
 
-            frmPersonMove view = new frmPersonMove(MoveType.ResCompany, 0);
+            frmPersonMove view = new frmPersonMove(MoveType.ResComp, 0);
 
             view.Title = "移动资源企业";
             bool? b = view.ShowDialog();
@@ -250,7 +250,7 @@ namespace Galrarix.B
                 if (MyResource.ChangeResComp(compObj.GroupID, FolderId, UserConfig.LoginUserID, compObj.ID, ref error))
                 {
                     compObj.GroupID = FolderId;
-                    CommonDeleteEvent.ESetChangeResComp(compObj, global::ActionType.移动);
+                    CommonDeleteEvent.ESetChangeResComp(compObj, global::ActionType.Move);
                     MessageBoxEx.Show(error, "移动资源", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 }
                 else
@@ -948,11 +948,11 @@ namespace Galrarix.B
                             // notification with the leaf's DataContext. Group removal raises none.
                             if (leaf.LeafType == (int)LeafType.Friend)
                             {
-                                CommonDeleteEvent.ESetChangeResFriend(leaf.DataContext, global::ActionType.删除);
+                                CommonDeleteEvent.ESetChangeResFriend(leaf.DataContext, global::ActionType.Delete);
                             }
                             else if (leaf.LeafType == (int)LeafType.ResCompany)
                             {
-                                CommonDeleteEvent.ESetChangeResComp(leaf.DataContext, global::ActionType.删除);
+                                CommonDeleteEvent.ESetChangeResComp(leaf.DataContext, global::ActionType.Delete);
                             }
                             return true;
                         }

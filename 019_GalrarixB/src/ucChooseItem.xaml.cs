@@ -32,7 +32,7 @@ namespace Galrarix.B
                 // name.
                 if (obj.CompID > 0)
                 {
-                    CompName = Galrarix.B.DB.Company.GetInfo(obj.CompID).Name;
+                    CompName = Galrarix.B.Company.GetInfo(obj.CompID, DataLevel.Level1).Name;
                 }
                 else
                 {

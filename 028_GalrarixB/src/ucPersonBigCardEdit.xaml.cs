@@ -37,11 +37,11 @@ namespace Galrarix.B
             // Dispatcher.Invoke. The company is looked up only when the user was found.
             Task.Factory.StartNew(delegate()
             {
-                UserObj muobj = User.GetInfo(userid, DataLevel.中);
+                UserObj muobj = User.GetInfo(userid, DataLevel.Level2);
                 CompanyObj comobj = null;
                 if (muobj != null)
                 {
-                    comobj = Company.GetInfo(muobj.CompID, DataLevel.高);
+                    comobj = Company.GetInfo(muobj.CompID, DataLevel.Level2);
                 }
                 if (comobj != null)
                 {
@@ -178,7 +178,7 @@ namespace Galrarix.B
                     // not wait for it.
                     Task.Factory.StartNew(delegate()
                     {
-                        UserObj muobj = Galrarix.B.User.GetInfo(UserConfig.LoginUserID, DataLevel.中,true);
+                        UserObj muobj = Galrarix.B.User.GetInfo(UserConfig.LoginUserID, DataLevel.Level2,true);
                         this.Dispatcher.Invoke(new Action(() =>
                         {
                             SetShowInfo(muobj);
@@ -214,7 +214,7 @@ namespace Galrarix.B
 
         private void Image_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            UserObj uobj =  Galrarix.B.User.GetInfo(edituserid, DataLevel.中);
+            UserObj uobj =  Galrarix.B.User.GetInfo(edituserid, DataLevel.Level2);
             string[] areastr = txtArea.Text.Split(new char[] { ' ' });
             uobj.Province = areastr[0];
             // With fewer than three parts, the picker opens with an empty city and district.

@@ -19,10 +19,10 @@ namespace Galrarix.B
             // the user is not found, nothing changes. A missing company shows an empty name.
             Task.Factory.StartNew(delegate()
             {
-                UserObj muobj = User.GetInfo(userid, DataLevel.中);
+                UserObj muobj = User.GetInfo(userid, DataLevel.Level2);
                 if (muobj != null)
                 {
-                    CompanyObj Cominfo = Company.GetInfo(muobj.CompID, DataLevel.高);
+                    CompanyObj Cominfo = Company.GetInfo(muobj.CompID, DataLevel.Level2);
                     this.Dispatcher.Invoke(new Action(() =>
                     {
                         txtAddress.Text = muobj.Address;

@@ -81,9 +81,7 @@ namespace Galrarix.B.DB
                     System.IO.File.Delete(mdtpath);
                     if (CreateCount < MaxCreateCount)
                     {
-                        // The result of the retry is thrown away, so this call still returns false
-                        // even when the retry succeeds.
-                        InitializeSystemConfig();
+                        ris = InitializeSystemConfig();
                     }
                 }
             }
@@ -143,9 +141,7 @@ namespace Galrarix.B.DB
                     
                     if (CreateCount < MaxCreateCount)
                     {
-                        // As with the config database, a successful retry does not change this
-                        // call's return value of false.
-                        InitializeData(melvaria);
+                        ris = InitializeData(melvaria);
                     }
                 }
             }

@@ -468,10 +468,10 @@ namespace Galrarix.B.Support
                     try
                     {
                         message = new ChatHistoryObj();
-                        message.MessageType = MessageType.RepairLinkRequest;
+                        message.MessageType = MessageType.SupportModel;
                         message.Content = strMsg;
-                        message.MessageDirect = MessageDirect.OutBox;
-                        message.Status = (int)MessageStatus.isSend;
+                        message.MessageDirect = MessageDirect.Go;
+                        message.Status = (int)MessageState.Sending;
                         message.RecordTime = DateTime.Now;
                         message.FilePath = "";
                         message.TargetUserCompID = friend == null ? 0 : friend.CompID;

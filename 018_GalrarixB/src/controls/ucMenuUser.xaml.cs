@@ -49,7 +49,7 @@ namespace Galrarix.B.controls
                 // lookup.
                 if (obj.CompID > 0)
                 {
-                    CompName = Company.GetInfo(obj.CompID, DataLevel.Default).Name;
+                    CompName = Company.GetInfo(obj.CompID, DataLevel.Level1).Name;
                 }
                 else
                 {

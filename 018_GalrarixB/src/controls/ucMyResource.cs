@@ -86,7 +86,7 @@ namespace Galrarix.B.controls
                                 logopath = ImageUtility.GetCompLogoPath(leaf.ID, false);
                             else
                             {
-                                var user = User.GetInfo(leaf.ID,DataLevel.Base,false);
+                                var user = User.GetInfo(leaf.ID,DataLevel.Level1,false);
                                 if (user != null)
                                     logopath = ImageUtility.GetUserLogoPath(leaf.ID, user.CompID, false);
                                 else
@@ -127,9 +127,9 @@ namespace Galrarix.B.controls
             }));
             var groupitems = GetAllFriendGroup();
             UserObj Modeluser = user as UserObj;
-            // Only Insert changes the friend tree. Every other action type just updates the
+            // Only Add changes the friend tree. Every other action type just updates the
             // counts.
-            if (type == ActionType.Insert)
+            if (type == ActionType.Add)
             {
                 var friendgroup = groupitems.Find(x => x.ID == Modeluser.FriendGroupID);
                 var newfriend = new TreeViewLeaf()
@@ -154,7 +154,7 @@ namespace Galrarix.B.controls
             var groupitems = GetAllResGroup();
             switch (type)
             {
-                case ActionType.Insert:
+                case ActionType.Add:
                     var insertgroup = groupitems.Find(x => x.ID == modelcompany.GroupID);
                     var newmycompany = new TreeViewLeaf()
                     {
@@ -198,7 +198,7 @@ namespace Galrarix.B.controls
             BaseGroup resgroup = group as BaseGroup;
             switch (type)
             {
-                case ActionType.Insert:
+                case ActionType.Add:
                     TreeViewGroup parentgroup = groupitems.Find(x => x.ID == resgroup.ParentID);
                     TreeViewGroup newgroup = new TreeViewGroup(this) { Text = resgroup.Name, ID = resgroup.ID, ParentID = resgroup.ParentID };
                     parentgroup.Items.Add(newgroup);
