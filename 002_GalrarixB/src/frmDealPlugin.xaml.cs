@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 
-using MD3DToolsData.Base;
 using Galrarix.Wpf.Controls;
 
 namespace Galrarix.B

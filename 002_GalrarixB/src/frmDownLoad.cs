@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Galrarix.Net;
 using Galrarix.Wpf;
+using Galrarix.Wpf.Controls;
 using System.Threading;
 using System.Timers;
 using Galrarix;
@@ -71,7 +72,7 @@ namespace Galrarix.B
         {
             try
             {
-                client.DownloadProgressChanged += new HttpProc.WebClientDownloadEvent(Client_DownloadProgressChanged);
+                client.DownloadProgressChanged += new Galrarix.Net.HttpProc.WebClientDownloadEvent(Client_DownloadProgressChanged);
                 client.DownloadFile(url, localurl);
             }
             catch (Exception)

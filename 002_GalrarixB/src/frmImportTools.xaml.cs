@@ -78,8 +78,8 @@ namespace Galrarix.B
                 {
                     string plugnm = System.IO.Path.GetFileNameWithoutExtension(plugpath);
                     // Duplicates are judged by comparing each item's PlugInName with the picked
-                    // path, ignoring case.
-                    if (!IsExistPlugIn(plugpath))
+                    // file's name, ignoring case.
+                    if (!IsExistPlugIn(plugnm))
                     {
                         ucImportToolItem impItem = new ucImportToolItem();
                         impItem.SetPlugInPath(plugpath);

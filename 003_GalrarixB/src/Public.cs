@@ -124,8 +124,8 @@ namespace Galrarix.B
             {
                 
                 // Four-character GUIDs are bundled with the client. The three listed use pgrun.exe
-                // without a version folder; the others use it under their Version folder. The
-                // existence check above was made on PluginPath, not on this path.
+                // without a version folder; the others use the pgrun.exe in the folder PluginPath
+                // names (plugin\GUID\<version>\).
                 if (plugin.GUID.Length == 4)
                 {//客户端自带的客户端
                     if(plugin.GUID=="0109" || plugin.GUID=="0501" || plugin.GUID=="0101")
@@ -134,7 +134,7 @@ namespace Galrarix.B
                     }
                     else
                     {
-                        exePath = MdUtility.StartupPath + "plugin\\" + plugin.GUID + "\\" + plugin.Version + "\\pgrun.exe";
+                        exePath = Path.GetDirectoryName(exePath) + "\\pgrun.exe";
                     }
                    
                 }

@@ -41,7 +41,7 @@ namespace Galrarix.B
             this.Tag = "frmOnlineLibrary";
             wait = new Waiting("正在加载数据...", this);
             // The first page is a whole-library search for type 1, which matches the first tab.
-            wb1.Navigate(Galrarix.Net.AppUtility.MdHttpServer() + "search/?qt=700:1&from=sjb.webbrowser");
+            wb1.Navigate(Galrarix.AppUtility.MdHttpServer() + "search/?qt=700:1&from=sjb.webbrowser");
             wb1.Navigating += Wb1_Navigating;
 
             WebBrowserHelper helper = new WebBrowserHelper(wb1.pwb);
@@ -450,23 +450,23 @@ namespace Galrarix.B
                     {
                         if (MdConvert.ToString(txtSearch.Text.Trim(), "") == "")
                         {
-                            strurl = Galrarix.Net.AppUtility.MdHttpServer() + "search/?qt=601:" + struc.ID + "&from=sjb.webbrowser";
+                            strurl = Galrarix.AppUtility.MdHttpServer() + "search/?qt=601:" + struc.ID + "&from=sjb.webbrowser";
                         }
                         else
                         {
                             // The search text is appended as it is, without URL encoding.
-                            strurl = Galrarix.Net.AppUtility.MdHttpServer() + "search/?qt=601:" + struc.ID + "&qin=" + txtSearch.Text.Trim() + "&from=sjb.webbrowser";
+                            strurl = Galrarix.AppUtility.MdHttpServer() + "search/?qt=601:" + struc.ID + "&qin=" + txtSearch.Text.Trim() + "&from=sjb.webbrowser";
                         }
                     }
                     else
                     {
                         if (MdConvert.ToString(txtSearch.Text.Trim(), "") == "")
                         {
-                            strurl = Galrarix.Net.AppUtility.MdHttpServer() + "search/?qt=700:" + struc.Type + "&from=sjb.webbrowser";
+                            strurl = Galrarix.AppUtility.MdHttpServer() + "search/?qt=700:" + struc.Type + "&from=sjb.webbrowser";
                         }
                         else
                         {
-                            strurl = Galrarix.Net.AppUtility.MdHttpServer() + "search/?qt=700:" + struc.Type + "&q=" + txtSearch.Text.Trim() + "&from=sjb.webbrowser";
+                            strurl = Galrarix.AppUtility.MdHttpServer() + "search/?qt=700:" + struc.Type + "&q=" + txtSearch.Text.Trim() + "&from=sjb.webbrowser";
                         }
                     }
                     // The shop filter set by the combo box is added to every URL built here.
@@ -479,18 +479,18 @@ namespace Galrarix.B
                     {
                         if (MdConvert.ToString(txtSearch.Text.Trim(), "") == "")
                         {
-                            strurl = Galrarix.Net.AppUtility.MdHttpServer() + "search/?qt=701:" + struc.ID + "&from=sjb.webbrowser";
+                            strurl = Galrarix.AppUtility.MdHttpServer() + "search/?qt=701:" + struc.ID + "&from=sjb.webbrowser";
                         }
                         else
                         {
-                            strurl = Galrarix.Net.AppUtility.MdHttpServer() + "search/?qt=701:" + struc.ID + "&qin=" + txtSearch.Text.Trim() + "&from=sjb.webbrowser";
+                            strurl = Galrarix.AppUtility.MdHttpServer() + "search/?qt=701:" + struc.ID + "&qin=" + txtSearch.Text.Trim() + "&from=sjb.webbrowser";
                         }
                     }
                     else
                     {
                         // For the special-parts title node, q is always added, even when the
                         // search text is empty.
-                        strurl = Galrarix.Net.AppUtility.MdHttpServer() + "search/?qt=700:4&q=" + txtSearch.Text.Trim() + "&from=sjb.webbrowser";
+                        strurl = Galrarix.AppUtility.MdHttpServer() + "search/?qt=700:4&q=" + txtSearch.Text.Trim() + "&from=sjb.webbrowser";
                     }
                     if (DestinationUrlType == 1)
                     { strurl += "&app=shop"; }
@@ -564,16 +564,16 @@ namespace Galrarix.B
                 {
                     if (struc.ID != "")
                     {
-                        strurl = Galrarix.Net.AppUtility.MdHttpServer() + "search/?qt=601:" + struc.ID + "&qin=" + txtSearch.Text.Trim() + "&from=sjb.webbrowser";
+                        strurl = Galrarix.AppUtility.MdHttpServer() + "search/?qt=601:" + struc.ID + "&qin=" + txtSearch.Text.Trim() + "&from=sjb.webbrowser";
                     }
                     else
                     {
-                        strurl = Galrarix.Net.AppUtility.MdHttpServer() + "search/?qt=700:" + type + "&q=" + txtSearch.Text.Trim() + "&from=sjb.webbrowser";
+                        strurl = Galrarix.AppUtility.MdHttpServer() + "search/?qt=700:" + type + "&q=" + txtSearch.Text.Trim() + "&from=sjb.webbrowser";
                     }
                 }
                 else
                 {
-                    strurl = Galrarix.Net.AppUtility.MdHttpServer() + "search/?qt=700:" + type + "&q=" + txtSearch.Text.Trim() + "&from=sjb.webbrowser";
+                    strurl = Galrarix.AppUtility.MdHttpServer() + "search/?qt=700:" + type + "&q=" + txtSearch.Text.Trim() + "&from=sjb.webbrowser";
                 }
                 if (DestinationUrlType == 1)
                 { strurl += "&app=shop"; }
@@ -584,16 +584,16 @@ namespace Galrarix.B
                 {
                     if (struc.ID != "")
                     {
-                        strurl = Galrarix.Net.AppUtility.MdHttpServer() + "search/?qt=701:" + struc.ID + "&qin=" + txtSearch.Text.Trim() + "&from=sjb.webbrowser";
+                        strurl = Galrarix.AppUtility.MdHttpServer() + "search/?qt=701:" + struc.ID + "&qin=" + txtSearch.Text.Trim() + "&from=sjb.webbrowser";
                     }
                     else
                     {
-                        strurl = Galrarix.Net.AppUtility.MdHttpServer() + "search/?qt=700:4&q=" + txtSearch.Text.Trim() + "&from=sjb.webbrowser";
+                        strurl = Galrarix.AppUtility.MdHttpServer() + "search/?qt=700:4&q=" + txtSearch.Text.Trim() + "&from=sjb.webbrowser";
                     }
                 }
                 else
                 {
-                    strurl = Galrarix.Net.AppUtility.MdHttpServer() + "search/?qt=700:4&q=" + txtSearch.Text.Trim() + "&from=sjb.webbrowser";
+                    strurl = Galrarix.AppUtility.MdHttpServer() + "search/?qt=700:4&q=" + txtSearch.Text.Trim() + "&from=sjb.webbrowser";
 
                 }
                 if (DestinationUrlType == 1)
@@ -662,7 +662,7 @@ namespace Galrarix.B
                         // the server. For example, "?qt=700:1&app=shop&from=sjb.webbrowser"
                         // becomes "search/?qt=700:1&from=sjb.webbrowser".
                         string[] arrurl = url.Substring(url.IndexOf('?') + 1).Split('&');
-                        url = Galrarix.Net.AppUtility.MdHttpServer() + "search/?";
+                        url = Galrarix.AppUtility.MdHttpServer() + "search/?";
                         for (int i = 0; i < arrurl.Length; i++)
                         {
                             if (arrurl[i] != "app=shop")

@@ -165,7 +165,7 @@ namespace Galrarix.B
             foreach (PluginObj item in lst)
             {
                 ImageButton icon = new ImageButton();
-                icon.IconUrl = ImageSourceHelper.GetImageSourceByBitmap(item.Icon);
+                icon.IconUrl = ImageSourceHelper.GetImageSourceByBitmap((System.Drawing.Bitmap)item.Icon);
                 icon.ViewStyle = ViewStyle.ImageTop;
                 icon.HorizontalContentAlignment = HorizontalAlignment.Center;
                 icon.IconHeight = 43;
@@ -338,7 +338,7 @@ namespace Galrarix.B
                     if (plugin.PGroupID == this.PluginGroupID)
                     {
                         ImageButton icon = new ImageButton();
-                        icon.IconUrl = ImageSourceHelper.GetImageSourceByBitmap(plugin.Icon);
+                        icon.IconUrl = ImageSourceHelper.GetImageSourceByBitmap((System.Drawing.Bitmap)plugin.Icon);
                         icon.ViewStyle = ViewStyle.ImageTop;
                         icon.HorizontalContentAlignment = HorizontalAlignment.Center;
                         icon.IconHeight = 43;
@@ -421,7 +421,7 @@ namespace Galrarix.B
                     foreach (PluginObj item in lst)
                     {
                         ImageButton icon = new ImageButton();
-                        icon.IconUrl = ImageSourceHelper.GetImageSourceByBitmap(item.Icon);
+                        icon.IconUrl = ImageSourceHelper.GetImageSourceByBitmap((System.Drawing.Bitmap)item.Icon);
                         icon.ViewStyle = ViewStyle.ImageTop;
                         icon.HorizontalContentAlignment = HorizontalAlignment.Center;
                         icon.IconHeight = 43;
@@ -590,7 +590,7 @@ namespace Galrarix.B
 
         private void menuAdd_Click(object sender, RoutedEventArgs e)
         {
-            frmChangeName frm = new frmChangeName(frmChangeName.OpType.AddGroup, "");
+            frmChangeName frm = new frmChangeName(frmChangeName.OpType.Plugin, "");
             frm.Owner = Window.GetWindow(this);
             if (frm.ShowDialog() == true)
             {
@@ -598,6 +598,7 @@ namespace Galrarix.B
                 string name = frm.returnname;
                 PluginGroupObj groupobj = new PluginGroupObj();
                 groupobj.GroupName = name;
+                groupobj.SortID = PluginGroup.GetGroupMaxSortID() + 1;
                 // AddGroup returns a negative ID when the name already exists.
                 groupobj.ID = PluginGroup.AddGroup(groupobj);
                 if (groupobj.ID < 0)
@@ -612,7 +613,7 @@ namespace Galrarix.B
         private void menuEdit_Click(object sender, RoutedEventArgs e)
         {
             // The same dialog mode as adding is used; only the prefilled name differs.
-            frmChangeName frm = new frmChangeName(frmChangeName.OpType.AddGroup, this.PluginGroupName);
+            frmChangeName frm = new frmChangeName(frmChangeName.OpType.Plugin, this.PluginGroupName);
             frm.Owner = Window.GetWindow(this);
             if (frm.ShowDialog() == true && frm.returnname != this.PluginGroupName)
             {

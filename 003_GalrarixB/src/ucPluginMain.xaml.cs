@@ -1,4 +1,3 @@
-using butility;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -142,7 +141,7 @@ namespace Galrarix.B
                 {
                     PluginObj i1 = listplugin[i];
                     ImageButton ibtn = new ImageButton();
-                    ibtn.IconUrl = ImageSourceHelper.GetImageSourceByBitmap(i1.Icon);
+                    ibtn.IconUrl = ImageSourceHelper.GetImageSourceByBitmap((System.Drawing.Bitmap)i1.Icon);
                     ibtn.Style = this.Resources["styleplugin"] as Style;
 
                     ibtn.Text = i1.Name;
@@ -270,7 +269,7 @@ namespace Galrarix.B
         private void btnNewGroup_Click(object sender, RoutedEventArgs e)
         {
             //添加工具分组，弹出命名对话框
-            frmChangeName frm = new frmChangeName(frmChangeName.OpType.AddPluginGroup, "");
+            frmChangeName frm = new frmChangeName(frmChangeName.OpType.Plugin, "");
             frm.Owner = Window.GetWindow(this);
             var ret = frm.ShowDialog();
             if (ret.HasValue && ret.Value == true)
@@ -279,9 +278,9 @@ namespace Galrarix.B
                 PluginGroupObj p = new PluginGroupObj();
                 p.GroupName = str;
                 // AddGroup returns a negative ID when a group with this name already exists. The
-                // SortID is read after the insert, so it includes the new group.
+                // SortID is set before the insert, so the new group is stored after the others.
+                p.SortID =  PluginGroup.GetGroupMaxSortID() + 1;
                 p.ID = PluginGroup.AddGroup(p);
-                p.SortID =  PluginGroup.GetGroupMaxSortID();
                 if (p.ID < 0)
                 {
                     Galrarix.MessageBoxEx.Show("该分组已存在,请重新添加!", "添加分组");

@@ -1,5 +1,4 @@
 using Galrarix.Wpf.Controls;
-using Galrarix.Wpf.Controls.Layout;
 using System;
 using System.Collections.Generic;
 using System.Linq;
