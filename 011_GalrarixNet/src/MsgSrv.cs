@@ -383,9 +383,9 @@ namespace Galrarix.Net
 
             if (recvUdp.IsLan)
             {
-                recvUdp.StartRecvDataService();
                 if (recvUdp.SendWaitBack(msg, recvUdp.TargetEP))
                 {
+                    recvUdp.StartRecvDataService();// 收到回执后再开接收线程，免得两个线程抢同一端口的数据
                     recvUdp.FileProgressEventProperty = progressEvent;
                     return;
                 }

@@ -164,9 +164,10 @@ namespace Galrarix.Net.Sockets
                     }
                     else
                     {
-                        CometUtility.InvokeWaitMessage(completedPacket, 5);
+                        CometUtility.InvokeSendMessage(completedPacket, 5000);
                     }
                     Close();
+                    RaiseFileProgressEvent(0, null);// 通知接收完成（进度线程可能已先退出）
                 }
             }
         }

@@ -66,7 +66,7 @@ namespace Galrarix.Net.Sockets {
         MinIndex = 0;
         MaxIndex = PageArray.Length - 1;
 
-        fileStream = new FileStream(FilePath, FileMode.Open);
+        fileStream = new FileStream(FilePath, FileMode.Open, FileAccess.Read);
 
         RunSendFileContent();
         BeginFileTransProgress();

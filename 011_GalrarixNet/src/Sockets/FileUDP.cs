@@ -75,6 +75,7 @@ namespace Galrarix.Net.Sockets
             //SIO_UDP_CONNRESET: IOC_IN | IOC_VENDOR | 12
             //Input: Boolean, TRUE to accept, FALSE to discard PORT_UNREACHABLE messages
             uint dwIoControlCode2 = IOC_IN | IOC_VENDOR | 12U;
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)// 只有 Windows 有此控制码
             udp.Client.IOControl((int)dwIoControlCode2, new byte[] { Convert.ToByte(false) }, null);
         }
 

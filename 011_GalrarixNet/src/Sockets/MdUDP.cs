@@ -45,10 +45,13 @@ namespace Galrarix.Net.Sockets
             {
                 try
                 {
-                    udp = new UdpClient(LocalPort = p);
+                    udp = new UdpClient();
+                    udp.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, false);// Mono 默认复用端口，须独占
+                    udp.Client.Bind(new IPEndPoint(IPAddress.Any, LocalPort = p));
                 }
                 catch
                 {
+                    udp.Close();
                     continue;
                 }
                 break;
@@ -56,6 +59,7 @@ namespace Galrarix.Net.Sockets
             Int32 mint = Int32.MinValue;
             Int32 reList = 0x18000000;
             Int32 setIpAddress = mint | reList | 12;
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)// 只有 Windows 有此控制码
             udp.Client.IOControl(setIpAddress,
                     new Byte[] { Convert.ToByte(false) }, null);
         }
@@ -168,7 +172,7 @@ namespace Galrarix.Net.Sockets
             {
                 for (Int32 p = 7100; p <= 7110; p++)
                 {
-                    SendNoBack(datas, "255.255.255.255", p);
+                    SendNoBack(datas, MsgConfig.BroadcastAddress, p);
                     Thread.Sleep(20);
                 }
                 if (IsClosed)
@@ -191,7 +195,7 @@ namespace Galrarix.Net.Sockets
             Byte[] datas = smpacket.ToBytes();
             for (Int32 p = 7100; p <= 7110; p++)
             {
-                SendNoBack(datas, "255.255.255.255", p);
+                SendNoBack(datas, MsgConfig.BroadcastAddress, p);
                 Thread.Sleep(20);
             }
         }
@@ -204,7 +208,7 @@ namespace Galrarix.Net.Sockets
         /// <param name="NeedCallback"></param>
         private void DealWithBroadcast(MsgPacket simplePacket, IPEndPoint remoteEP, Boolean NeedCallback = true)
         {
-            if (simplePacket.ID == this.LocalBroadcastID)
+            if (NeedCallback && simplePacket.ID == this.LocalBroadcastID)// 对方的回执(BroadcastMe)带的也是本地广播ID
             {
                 //本地广播数据包
                 MsgConfig.LocalIPEndPoint = remoteEP;
