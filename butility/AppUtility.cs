@@ -42,11 +42,14 @@ namespace Galrarix
 
         #region 路径
         /// <summary>
-        /// The data folder (isOffline: the offline library's, which holds offline.db), ending with a separator.
+        /// The client's data folder (isOffline: the offline library's, which holds offline.db), ending with a
+        /// separator. A plug-in's programs run in plugin\&lt;GUID&gt;\ below the client and share its data.
         /// </summary>
         public static string GetStartupPath(bool isOffline)
         {
-            return Folder(MdUtility.StartupPath, "data", isOffline ? "offline" : "");
+            string path = MdUtility.StartupPath;
+            int plugin = path.ToLower().LastIndexOf(Path.DirectorySeparatorChar + "plugin" + Path.DirectorySeparatorChar);
+            return Folder(plugin < 0 ? path : path.Substring(0, plugin + 1), "data", isOffline ? "offline" : "");
         }
 
         /// <summary>

@@ -119,6 +119,7 @@ namespace Galrarix.B.Offline.BLL
             cobj.PostCode = dr["PostCode"] == null ? "" : dr["PostCode"].ToString();
             cobj.Province = dr["Province"] == null ? "" : dr["Province"].ToString();
             cobj.Tel = dr["Tel"] == null ? "" : dr["Tel"].ToString();
+            cobj.JoinLevel = MdConvert.ToInt32(dr["JoinLevel"]);
             return cobj;
         }
 

@@ -126,7 +126,7 @@ namespace Galrarix.B.Offline.Plgin
         /// <param name="strObjType"></param>
         /// <param name="objId"></param>
         /// <returns></returns>
-        public static ImageSource GetObjectImage(string strObjType, string objId, int imgId)
+        public static ImageSource GetObjectImage(string strObjType, string objId, int imgId = 0)
         {
             string strFilePath = "";
             switch (strObjType)

@@ -1,9 +1,4 @@
-using Galrarix.BaseGroup;
-using Galrarix.BaseLeaf;
-using Galrarix.BaseTable;
-using Galrarix.Stl;
 using Galrarix.Wpf.Controls;
-using Galrarix.Wpf.Controls.Base;
 using Microsoft.Win32;
 using System;
 using System.Collections;
@@ -49,22 +44,22 @@ namespace Galrarix.B.Offline.Plgin
         }
 
 
-        public void BindTreeParts(List<Galrarix.BaseGroup.BaseGroup> lstParts)
+        public void BindTreeParts(List<Galrarix.BaseGroup> lstParts)
         {
             // An "all classes" root with ID 1 and ParentID 0 is added to the list so the tree has
             // a root. ID 1 matches the class id used for the unfiltered first page.
-            BaseGroup.BaseGroup _fg = new BaseGroup.BaseGroup() { Name = "所有分类", ID = 1, ParentID = 0};
+            BaseGroup _fg = new BaseGroup() { Name = "所有分类", ID = 1, ParentID = 0};
             lstParts.Add(_fg);
             treeParts.BindSourceByNoFixedParent(lstParts, null);
             (this.treeParts.Items[0] as TreeViewItem).IsSelected = true;
             (this.treeParts.Items[0] as TreeViewItem).IsExpanded = true;
         }
 
-        public void BindTreeMain(List<Galrarix.BaseGroup.BaseGroup> lstMain)
+        public void BindTreeMain(List<Galrarix.BaseGroup> lstMain)
         {
         }
 
-        public void BindTreeOutSource(List<Galrarix.BaseGroup.BaseGroup> lstOutSource)
+        public void BindTreeOutSource(List<Galrarix.BaseGroup> lstOutSource)
         {
         }
 
@@ -229,7 +224,7 @@ namespace Galrarix.B.Offline.Plgin
         /// <param name="ncount"></param>
         /// <param name="nTotal"></param>
         /// <returns></returns>
-        private List<Galrarix.BaseLeaf.BaseLeaf> GetProductParts(int page, int ncount, ref int nTotal)
+        private List<Galrarix.BaseLeaf> GetProductParts(int page, int ncount, ref int nTotal)
         {
             // The search text is always passed, so an empty box lists the whole class.
             string strWords = this.txtsearch.Text;
@@ -245,9 +240,9 @@ namespace Galrarix.B.Offline.Plgin
         /// <param name="ncount"></param>
         /// <param name="nTotal"></param>
         /// <returns></returns>
-        private List<Galrarix.BaseLeaf.BaseLeaf> GetCompList(int page, int ncount, ref int nTotal)
+        private List<Galrarix.BaseLeaf> GetCompList(int page, int ncount, ref int nTotal)
         {
-            List<Galrarix.BaseLeaf.BaseLeaf> lst = new List<BaseLeaf.BaseLeaf>();
+            List<Galrarix.BaseLeaf> lst = new List<BaseLeaf>();
             string strWords = this.txtsearch.Text;
             try
             {
@@ -263,11 +258,11 @@ namespace Galrarix.B.Offline.Plgin
         {
             try
             {
-                // SelectionChanged bubbles up from the ListBox inside the tab. Only events raised
-                // by a TabItem are handled here.
-                if (e.OriginalSource is TabItem)
+                // SelectionChanged bubbles up from the ListBox inside the tab. Only the tab
+                // control's own change (to a TabItem) is handled here.
+                if (e.OriginalSource == this.tabMain)
                 {
-                    var item = e.OriginalSource as TabItem;
+                    var item = this.tabMain.SelectedItem as TabItem;
                     int nClsId = 0;
                     switch (item.Name)
                     {
@@ -305,9 +300,9 @@ namespace Galrarix.B.Offline.Plgin
                 treeParts.Items.Clear();
                 // The three branches are read by CPath "1", "2" and "3". Only the first is bound
                 // into the tree.
-                List<Galrarix.BaseGroup.BaseGroup> lstParts = pkgClsObj.GetAllChildrenByCPath("1");
-                List<Galrarix.BaseGroup.BaseGroup> lstMain = pkgClsObj.GetAllChildrenByCPath("2");
-                List<Galrarix.BaseGroup.BaseGroup> lstOutSource = pkgClsObj.GetAllChildrenByCPath("3");
+                List<Galrarix.BaseGroup> lstParts = pkgClsObj.GetAllChildrenByCPath("1");
+                List<Galrarix.BaseGroup> lstMain = pkgClsObj.GetAllChildrenByCPath("2");
+                List<Galrarix.BaseGroup> lstOutSource = pkgClsObj.GetAllChildrenByCPath("3");
                 // If all three class branches are empty, the tree stays cleared, no list is
                 // loaded, and the window still counts as loaded.
                 if (lstParts.Count == 0 && lstMain.Count == 0 && lstOutSource.Count == 0)
@@ -352,7 +347,7 @@ namespace Galrarix.B.Offline.Plgin
             }
         }
 
-        private void Pagination_SourceChanged(List<Galrarix.BaseLeaf.BaseLeaf> sender)
+        private void Pagination_SourceChanged(List<Galrarix.BaseLeaf> sender)
         {
             try
             {
@@ -476,7 +471,7 @@ namespace Galrarix.B.Offline.Plgin
             this.Pagination.ExecSearcher();
         }
 
-        private List<Galrarix.BaseLeaf.BaseLeaf> GetProductPartSearch(int page, int ncount, ref int nTotal)
+        private List<Galrarix.BaseLeaf> GetProductPartSearch(int page, int ncount, ref int nTotal)
         {
             string strWords = this.txtsearch.Text;
             Galrarix.B.RemotingModel.ProductRemoting productObj = (Galrarix.B.RemotingModel.ProductRemoting)RemotingObjFactory.GetRemotingServiceObj("ProductRemoting");
@@ -487,7 +482,7 @@ namespace Galrarix.B.Offline.Plgin
             return productObj.GetProductObjByProName(strWords, page, ncount, ref nTotal, _tclsId);
         }
 
-        private List<Galrarix.BaseLeaf.BaseLeaf> GetProductMainSearch(int page, int ncount, ref int nTotal)
+        private List<Galrarix.BaseLeaf> GetProductMainSearch(int page, int ncount, ref int nTotal)
         {
             string strWords = this.txtsearch.Text;
 
@@ -497,7 +492,7 @@ namespace Galrarix.B.Offline.Plgin
             return productObj.GetProductObjByProName(strWords, page, ncount, ref nTotal, _tclsId);
         }
 
-        private List<Galrarix.BaseLeaf.BaseLeaf> GetProductOutSearch(int page, int ncount, ref int nTotal)
+        private List<Galrarix.BaseLeaf> GetProductOutSearch(int page, int ncount, ref int nTotal)
         {
             string strWords = this.txtsearch.Text;
             Galrarix.B.RemotingModel.ProductRemoting productObj = (Galrarix.B.RemotingModel.ProductRemoting)RemotingObjFactory.GetRemotingServiceObj("ProductRemoting");
@@ -515,7 +510,7 @@ namespace Galrarix.B.Offline.Plgin
         /// <param name="ncount"></param>
         /// <param name="nTotal"></param>
         /// <returns></returns>
-        private List<Galrarix.BaseLeaf.BaseLeaf> GetCompPartsSearch(int page, int ncount, ref int nTotal)
+        private List<Galrarix.BaseLeaf> GetCompPartsSearch(int page, int ncount, ref int nTotal)
         {
             string strWords = this.txtsearch.Text;
             Galrarix.B.RemotingModel.ComparyRemoting compObj = (Galrarix.B.RemotingModel.ComparyRemoting)RemotingObjFactory.GetRemotingServiceObj("ComparyRemoting");
@@ -523,7 +518,7 @@ namespace Galrarix.B.Offline.Plgin
             return compObj.GetListCompByCompName(strWords, page, ncount, ref nTotal, _tclsId);
         }
 
-        private List<Galrarix.BaseLeaf.BaseLeaf> GetCompMainSearch(int page, int ncount, ref int nTotal)
+        private List<Galrarix.BaseLeaf> GetCompMainSearch(int page, int ncount, ref int nTotal)
         {
             string strWords = this.txtsearch.Text;
             Galrarix.B.RemotingModel.ComparyRemoting compObj = (Galrarix.B.RemotingModel.ComparyRemoting)RemotingObjFactory.GetRemotingServiceObj("ComparyRemoting");
@@ -532,7 +527,7 @@ namespace Galrarix.B.Offline.Plgin
             return compObj.GetListCompByCompName(strWords, page, ncount, ref nTotal, _tclsId);
         }
 
-        private List<Galrarix.BaseLeaf.BaseLeaf> GetCompOutSearch(int page, int ncount, ref int nTotal)
+        private List<Galrarix.BaseLeaf> GetCompOutSearch(int page, int ncount, ref int nTotal)
         {
             string strWords = this.txtsearch.Text;
             Galrarix.B.RemotingModel.ComparyRemoting compObj = (Galrarix.B.RemotingModel.ComparyRemoting)RemotingObjFactory.GetRemotingServiceObj("ComparyRemoting");

@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Data;
+using System.Linq;
 
 using Galrarix.B.Model;
 using Galrarix.B.Offline.BLL;
@@ -344,18 +345,10 @@ namespace Galrarix.B.Offline.Plgin
             iPort++;
             string strUrl = string.Format(url, RemotingObjFactory.RemotingIp, iPort.ToString());
 
-            // The window receives the product, the configuration and the target model path, and
-            // does its own work after Show returns.
-            frmDownloadModel f = new frmDownloadModel()
-                {
-
-                    prodid = strProdID ,
-                    prodname = strProName,
-                    skuname = stuObj.SkuName,
-
-                    modelpath = strFilename,
-                    dicValues = dicV
-                };
+            // 005's window takes the product, the configuration and the values in its link form
+            // (its model path is strFilename's), and does its own work after Show returns.
+            frmDownloadModel f = new frmDownloadModel("prodid=" + strProdID + "&prodname=" + AppUtility.UrlEncoder(strProName)
+                + "&skuname=" + stuObj.SkuName.Replace('&', '☆') + "&ver=0&param=" + string.Join(";", dicV.Select(x => x.Key + ":" + x.Value)));
 
 
             f.Show();

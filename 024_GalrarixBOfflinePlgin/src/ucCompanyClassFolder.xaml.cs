@@ -9,7 +9,6 @@ using System.Windows.Media.Imaging;
 using Galrarix.B.Model;
 using Galrarix.Wpf.Controls;
 using Galrarix.Wpf.Utility;
-using butility;
 
 namespace Galrarix.B.Offline.Plgin
 {

@@ -262,11 +262,11 @@ namespace Galrarix.B.Offline.Plgin
             {
                 // rowCount is returned by the service but not used; paging relies on the page size
                 // check in BtnMore_Click.
-                lst = objRoot.GetProductNoIDSearch(this.m_CurrentPage, page, out rowCount, key, m_CompId);
+                lst = objRoot.GetProductNoIDSearch(this.m_CurrentPage, page, ref rowCount, key, m_CompId);
             }
             else
             {
-                lst = objRoot.GetProductByIDSearch(cid, this.m_CurrentPage, page, out rowCount, key, m_CompId);
+                lst = objRoot.GetProductByIDSearch(cid, this.m_CurrentPage, page, ref rowCount, key, m_CompId);
             }
             return lst;
         }
@@ -289,7 +289,7 @@ namespace Galrarix.B.Offline.Plgin
                     continue;
                 }
 
-                string imgpath = RemotingObjFactory.GetObjectImage("ProductObj", prod.ID);
+                var imgpath = RemotingObjFactory.GetObjectImage("ProductObj", prod.ID);
                 string imgpathLocal = ImageUtility.GetOfflinePkgLogoPath(prod.ID, true);
                 clsFolder.ChildrenFolder.Add(new ProductFolder(prod.ID, item.ViewName, imgpathLocal));
             }

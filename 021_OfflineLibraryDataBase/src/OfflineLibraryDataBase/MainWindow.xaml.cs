@@ -9,7 +9,6 @@ using Galrarix.B.Offline.BLL;
 using Galrarix.B.OfflineLibraryDataBase;
 using Galrarix.Lisence;
 using Galrarix;
-using Galrarix.MdMessageBox;
 
 namespace OfflineLibraryDataBase
 {
@@ -97,7 +96,7 @@ namespace OfflineLibraryDataBase
                             importBaseClass.DeleteTemp(item, IsDeleteZipFile, strSourcePath);
                             break;
                         case EnumImportType.Product:
-                            ImportProduct(strSourcePath, strObjId, importBaseClass);
+                            ImportProduct(strSourcePath, strObjId, importBaseClass, item);
                             break;
                         case EnumImportType.Comp:
                             ImportComp(strSourcePath, strObjId, importBaseClass);
@@ -130,7 +129,7 @@ namespace OfflineLibraryDataBase
             t.Start();
         }
         //重新导入；
-        private void ImportProduct(string strSourcePath, string strObjId, ImportEnterBaseClass importBaseClass)
+        private void ImportProduct(string strSourcePath, string strObjId, ImportEnterBaseClass importBaseClass, string strZipPath)
         {
             ImportProductClass importProduct = new ImportProductClass();
             bool resultBool = importProduct.ExecImportFile(strSourcePath, true);
@@ -138,7 +137,7 @@ namespace OfflineLibraryDataBase
             {
                 this.Dispatcher.Invoke(new Action(() =>
                 {
-                    importBaseClass.DeleteTemp(ZipPath, IsDeleteZipFile, strSourcePath);
+                    importBaseClass.DeleteTemp(strZipPath, IsDeleteZipFile, strSourcePath);
                 }));
                 return;
             }
