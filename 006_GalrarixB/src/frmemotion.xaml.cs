@@ -4,8 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Galrarix.Net;
-using Galrarix.Net.Utility;
-using Galrarix.Net.Message;
 
 using Microsoft.Win32;
 
@@ -52,9 +50,12 @@ namespace Galrarix.B
 
         private void listbox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // SelectedItem is null when the selection is cleared, so handlers can receive null.
+            // The selection is cleared after each choice, so the same emoticon can be picked again;
+            // clearing it raises this event with null, which is ignored.
             ucChatMainEmotion uc = (ucChatMainEmotion)listbox.SelectedItem;
+            if (uc == null) return;
             this.ChooseE(uc);
+            listbox.SelectedItem = null;
             this.Hide();
         }
 

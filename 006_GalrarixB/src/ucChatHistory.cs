@@ -90,9 +90,9 @@ namespace Galrarix.B
                     int i = 0, startIndex = 0;
                     if (chats.Count > MAX_VALUE)
                     {
-                        // Page p ends at index p*50-1, and the loop walks down 50 entries, so page
+                        // Page p ends at index p*50-1, and the loop walks down to (p-1)*50, so page
                         // 1 shows indexes 49 to 0. With 120 chats, page 3 starts at 149, is
-                        // clamped to 119 and shows 119 down to 70.
+                        // clamped to 119 and shows 119 down to 100.
                         startIndex = page * MAX_VALUE - 1;
                         if (startIndex > chats.Count - 1)
                             startIndex = chats.Count - 1;
@@ -103,7 +103,7 @@ namespace Galrarix.B
                         // ignored.
                         startIndex = chats.Count - 1;
                     }
-                    for (int j = startIndex; j >= 0; j--)
+                    for (int j = startIndex; j >= (page - 1) * MAX_VALUE; j--)
                     {
                         // Invoke waits until the UI thread has run the lambda, so j is read before
                         // the loop changes it. All iterations share one j, so a queued call could

@@ -150,7 +150,7 @@ namespace Galrarix.B
                     // of the current iteration before the loop moves on.
                     this.Dispatcher.Invoke(new Action(() =>
                     {
-                        RichTextBoxMethod.AppendMessage(this.txtMsgRecord, msg, this.CompID, isnew:true);
+                        RichTextBoxMethod.AppendMessage(this.txtMsgRecord, msg, this.CompID, IsHistory: true);
                     }));
 
                 }
@@ -167,7 +167,7 @@ namespace Galrarix.B
                 {
                     this.Dispatcher.Invoke(new Action(() =>
                     {
-                        RichTextBoxMethod.AppendMessage(this.txtMsgRecord, msg, this.CompID, isnew: true);
+                        RichTextBoxMethod.AppendMessage(this.txtMsgRecord, msg, this.CompID, IsHistory: true);
                     }));
 
                     // A failed status update is ignored. The message has already been shown, and
@@ -202,7 +202,7 @@ namespace Galrarix.B
             {
                 this.Dispatcher.Invoke(new Action(() =>
                 {
-                    RichTextBoxMethod.AppendMessage(this.txtMsgRecord, model, this.CompID, isnew: true);
+                    RichTextBoxMethod.AppendMessage(this.txtMsgRecord, model, this.CompID, IsHistory: true);
 
                 }));
                 this.Dispatcher.Invoke(new Action(() =>
@@ -300,7 +300,7 @@ namespace Galrarix.B
                         this.ShakeWindow();
                     }));
                 }
-                else if (msg.Type == MsgType.Model)
+                else if (msg.Type == MsgType.ModelMessage2)
                 {
                     this.ReceiveModelMessage(msg);
                 }
@@ -344,7 +344,7 @@ namespace Galrarix.B
             {
                 try
                 {
-                    RichTextBoxMethod.AppendMessage(this.txtMsgRecord, chatObj, (int)(obj == null ? 0 : obj.CompID));
+                    RichTextBoxMethod.AppendMessage(this.txtMsgRecord, chatObj, (int)(obj == null ? 0 : obj.CompID), false);
                 }
                 catch (Exception)
                 { }
@@ -398,7 +398,7 @@ namespace Galrarix.B
                 {
                     // Direction false marks the text as received. The company id falls back to 0
                     // when no user info was loaded.
-                    RichTextBoxMethod.AppendTextMessage(this.txtMsgRecord, text, UserID, DateTime.Now, false, (int)(obj == null ? 0 : obj.CompID));
+                    RichTextBoxMethod.AppendTextMessage(this.txtMsgRecord, text, UserID, DateTime.Now, false, (int)(obj == null ? 0 : obj.CompID), false);
                 }
                 catch (Exception)
                 { }

@@ -1,7 +1,4 @@
 using Galrarix.Net;
-using Galrarix.Net.Discuss;
-using Galrarix.Net.Message;
-using Galrarix.Net.Opt;
 using Galrarix.Wpf;
 using Galrarix.Wpf.Utility;
 using System;

@@ -287,7 +287,7 @@ namespace Galrarix.B
             try
             {
                 // Download errors are swallowed, and the control stays as it was.
-                Net.WebAPI.GetClient(120000).DownloadFile("http://pic.example/dGVtcA==_" + fileName + ".png", UserConfig.ReceiveFiles + fileName + ".jpg");
+                Net.WebAPI.GetClient(120000).DownloadFile(AppUtility.PicHttpServer() + "dGVtcA==_" + fileName + ".png", UserConfig.ReceiveFiles + fileName + ".jpg");
                 if (!File.Exists(newpath))
                 {
                     ShowErrorImage();

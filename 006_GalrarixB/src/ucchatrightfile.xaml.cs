@@ -97,7 +97,7 @@ namespace Galrarix.B
                 return;
             }
             
-            if (msg.Type == MsgType.SmallFile)
+            if (msg.Type == MsgType.SendFileRequest)
             {
                 string filename = msg.GetFileName();//文件名或图片main  图片名为xx.jpg.mdtemp，以显示直径表情图片
                 // Names ending in .mdtemp are small images fetched silently, with no node in the
@@ -123,7 +123,7 @@ namespace Galrarix.B
                     }));
                 }
             }
-            else if (msg.Type == MsgType.SmallFileEmot)//接收到大表情
+            else if (msg.Type == MsgType.SendPictureComplete)//接收到大表情
             {
                 //需要直接下载的表情图片
                 try
@@ -135,7 +135,7 @@ namespace Galrarix.B
                     {
                         return;
                     }
-                    WebAPI.GetClient(120000).DownloadFile("http://pic.example/dGVtcA==_" + fileKey + ".png", UserConfig.ReceiveFiles + fileKey + ".jpg");
+                    WebAPI.GetClient(120000).DownloadFile(AppUtility.PicHttpServer() + "dGVtcA==_" + fileKey + ".png", UserConfig.ReceiveFiles + fileKey + ".jpg");
                     this.Dispatcher.Invoke(new Action(() =>
                     {
                         ChatUtility.ChatMainControl(this).ReplaceWaitImage(fileKey, true);

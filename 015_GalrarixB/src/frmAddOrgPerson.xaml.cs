@@ -27,6 +27,7 @@ namespace Galrarix.B
             row = rowp;
             txtPublicName.Visibility = Visibility.Collapsed;
             rdoNo.IsChecked = true;
+            rdoMan.IsChecked = true;
             // The removed row stays in the row field so rdoYes_Click can insert it back. The
             // button row keeps Grid.Row="10" while only 10 rows remain, and WPF places an
             // out-of-range row index in the last row, so the buttons still sit at the bottom.

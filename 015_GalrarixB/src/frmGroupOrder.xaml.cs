@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using Galrarix.Wpf.Controls;
 using System.Resources;
-using MD.B;
 using Galrarix.B.model;
 
 namespace Galrarix.B

@@ -204,7 +204,7 @@ namespace Galrarix.B
         {
             System.Windows.Forms.FolderBrowserDialog fDialog = new System.Windows.Forms.FolderBrowserDialog();
             fDialog.Description = "请选择个人数据目录...";
-            if (fDialog.ShowDialog() == DialogResult.OK)
+            if (fDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 txtReceivePath.Text = fDialog.SelectedPath;
             }

@@ -1,6 +1,5 @@
 using System;
 using System.Windows; 
-using Galrarix.Collections;
 using System.Windows.Controls; 
 using System.Threading.Tasks;
 

@@ -45,9 +45,9 @@ namespace Galrarix.B.Config
                             ucSkinItem item = new ucSkinItem(imgpath[i]);
                             item.MouseLeftButtonDown += Item_MouseLeftButtonDown;
                             panelSkin.Children.Add(item);
-                            // Only the file whose full path equals the stored skin value starts
-                            // with the check mark.
-                            if (skinPath == imgpath[i])
+                            // Only the file whose name equals the stored skin value starts with
+                            // the check mark.
+                            if (skinPath == Path.GetFileName(imgpath[i]))
                             {
                                 item.imgcheck.Visibility = Visibility.Visible;
                             }

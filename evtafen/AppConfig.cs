@@ -1,0 +1,46 @@
+using System.Data;
+
+namespace Galrarix.B
+{
+    /// <summary>
+    /// 程序设置 in memory: the proxies of md_systemconfig (config.db) as the client uses them. A status of 0 means on.
+    /// </summary>
+    public static class AppConfig
+    {
+        public static int Socket5ProxyStatus { get; set; } = 1;
+        public static string Socket5ProxyAddress { get; set; }
+        public static int Socket5ProxyPort { get; set; }
+        public static string Socket5ProxyUser { get; set; }
+        public static string Socket5ProxyPass { get; set; }
+
+        public static int HttpProxyStatus { get; set; } = 1;
+        public static string HttpProxyAddress { get; set; }
+        public static int HttpProxyPort { get; set; }
+        public static string HttpProxyUser { get; set; }
+        public static string HttpProxyPass { get; set; }
+
+        /// <summary>
+        /// Takes the settings row (SystemConfig.GetConfigInfo()); without one both proxies are off.
+        /// </summary>
+        public static void InitAppConfig(DataSet ds)
+        {
+            SystemConfigObj obj = ds == null || ds.Tables.Count == 0 ? null : DB.SystemConfig.ConvertToModel(ds.Tables[0]);
+            if (obj == null)
+            {
+                Socket5ProxyStatus = 1;
+                HttpProxyStatus = 1;
+                return;
+            }
+            Socket5ProxyStatus = obj.StartProxy;
+            Socket5ProxyAddress = obj.ProxyAddress;
+            Socket5ProxyPort = obj.ProxyPort;
+            Socket5ProxyUser = obj.ProxyUser;
+            Socket5ProxyPass = obj.ProxyPass;
+            HttpProxyStatus = obj.StartHttp;
+            HttpProxyAddress = obj.HttpAddress;
+            HttpProxyPort = obj.HttpPort;
+            HttpProxyUser = obj.HttpUser;
+            HttpProxyPass = obj.HttpPass;
+        }
+    }
+}
