@@ -1,4 +1,8 @@
+using System;
 using System.Data;
+using System.Runtime.InteropServices;
+using System.Windows;
+using System.Windows.Interop;
 
 namespace Galrarix.B
 {
@@ -7,6 +11,28 @@ namespace Galrarix.B
     /// </summary>
     public static class AppConfig
     {
+        /// <summary>
+        /// 授权的产品号与软件名（SoftReg.ProdID、SoftName），与离线库等模块同一授权
+        /// </summary>
+        public static string Soft = "MDB";
+        public static string SoftName = "迈迪宝";
+
+        /// <summary>
+        /// 主窗口（MainWindow 加载时设）
+        /// </summary>
+        public static Window manWindow;
+
+        [DllImport("user32.dll")]
+        private static extern bool FlashWindow(IntPtr hWnd, bool bInvert);
+
+        /// <summary>
+        /// 闪烁窗口的任务栏按钮，提示有新消息
+        /// </summary>
+        public static void FlashWindow(Window window)
+        {
+            FlashWindow(new WindowInteropHelper(window).Handle, true);
+        }
+
         public static int Socket5ProxyStatus { get; set; } = 1;
         public static string Socket5ProxyAddress { get; set; }
         public static int Socket5ProxyPort { get; set; }

@@ -244,7 +244,7 @@ namespace Galrarix.B.Protocol {
         }
 
         private static bool IsMainExeRunning() {
-            Process[] pss = Process.GetProcessesByName("mdb");
+            Process[] pss = Process.GetProcessesByName("evtafen");
             if (pss.Length == 0) {
                 return false;
             }
@@ -258,7 +258,7 @@ namespace Galrarix.B.Protocol {
         private static void StartLogin(string args) {
             Process process = new Process();
             process.StartInfo = new ProcessStartInfo {
-                FileName = AppDomain.CurrentDomain.BaseDirectory + "mdb.exe",
+                FileName = AppDomain.CurrentDomain.BaseDirectory + "evtafen.exe",
                 Arguments = QuoteArgument(args),
                 UseShellExecute = false
             };

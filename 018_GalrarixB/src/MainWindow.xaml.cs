@@ -20,14 +20,12 @@ using Galrarix;
 using Galrarix.Net;
 using Galrarix.B.controls;
 using Galrarix.Lisence;
-using Galrarix.Net.Model;
-using Galrarix.B.BLL;
 using Galrarix.Wpf.Controls;
 using Galrarix.Wpf.Utility;
 using Galrarix.B.Support;
 using Galrarix.B.model;
-using Galrarix.B.DBUpdate;
 using Galrarix.B.enums;
+using Galrarix.B.Config;
 
 
 namespace Galrarix.B
@@ -339,7 +337,7 @@ namespace Galrarix.B
 
         private void ReceiveBeQuit()
         {
-            MessageBoxEx.Show("该帐号被强制退出！");
+            this.Dispatcher.Invoke(() => MessageBoxEx.Show("该帐号被强制退出！"));
             new System.Diagnostics.Process
             {
                 StartInfo =
@@ -379,7 +377,7 @@ namespace Galrarix.B
                     {
                         this.Dispatcher.Invoke(() =>
                         {
-                            ChatUtility.StartChat(msg.SendID);
+                            ChatUtility.StartChat(msg.SendID, 0);
                         });
                     }
                 }
@@ -416,7 +414,7 @@ namespace Galrarix.B
                     {
                         this.Dispatcher.Invoke(() =>
                         {
-                            ChatUtility.StartChat(msg.SendID);
+                            ChatUtility.StartChat(msg.SendID, 0);
                         });
                     }
                 }
@@ -430,7 +428,7 @@ namespace Galrarix.B
             {
                 this.Dispatcher.Invoke(() =>
                 {
-                    AppUtility.ShakeWindow(ChatUtility.StartChat(msg.SendID));
+                    AppUtility.ShakeWindow(ChatUtility.StartChat(msg.SendID, 0));
                 });
             }
         }
@@ -482,6 +480,7 @@ namespace Galrarix.B
                 BindUserData();
                 CommonDeleteEvent.SetChangeBackground += ChangeBackground;
                 CommonDeleteEvent.SetChangeLineState += CommonDeleteEvent_SetChangeLineState;
+                CommonDeleteEvent.SetChangeMsgNotice += CommonDeleteEvent_SetChangeMsgNotice;
                 if (UserConfig.LoginUserID > 0)
                 {
                     CommonDeleteEvent.SetChangeUserInfo += CommonDeleteEvent_SetChangeUserInfo;
@@ -647,7 +646,8 @@ namespace Galrarix.B
 
                     if (listcount > 0)
                     {
-                        TreeViewLeaf item=  lanListIsExists(userId);
+                        TreeViewLeaf item = null;
+                        this.Dispatcher.Invoke(() => { item = lanListIsExists(userId); });
                         if (item!=null)
                         {
                             exits = true;
@@ -678,7 +678,7 @@ namespace Galrarix.B
                             if (userobj != null)
                             {
                                 lanobj.LanName = userobj.ViewName;
-                                lanobj.LanIP = userobj.ViewName;
+                                lanobj.LanIP = remoteEP == null ? "" : remoteEP.Address.ToString();
                             }
                             else
                             {
@@ -692,15 +692,8 @@ namespace Galrarix.B
                                 leaf.ID = lanobj.ID;
                                 leaf.LeafType = lanobj.LeafType;
                                 leaf.DataContext = lanobj;
-                                leaf.SubViewChild= lanobj.ViewName;
-                                if (this.ucLan.Items.Count > 0)
-                                {                                 
-                                    this.ucLan.Items.Insert(this.ucLan.Items.Count-1, leaf);
-                                }
-                                else
-                                {
-                                    this.ucLan.Items.Add(leaf);
-                                }
+                                leaf.SubViewChild= lanobj.SubViewName;
+                                this.ucLan.Items.Add(leaf);
                             });
                         });
                     
@@ -829,6 +822,7 @@ namespace Galrarix.B
                         UserConfig.OfflineType = 0;
                         UserConfig.IsOnLine = true;
                         userObj = frmpass.userlogged;
+                        UserConfig.PassWord = frmpass.returnpassword;
                         UserConfig.UUID = userObj.UUID;
                         MsgSrv.SendToServer(MsgType.ChangeLineState, string.Format("{0}^{1}^{2}", 1, userObj.CompID, userObj.UserAuth), () =>
                         {
@@ -1214,6 +1208,8 @@ namespace Galrarix.B
         private void Exit_Click(Object sender, System.EventArgs e)
         {
             notifyIcon.Visible = false;
+            MsgSrv.CloseMessageService();
+            ClosePlugin();
             Environment.Exit(0);
         }
 
@@ -1354,6 +1350,7 @@ namespace Galrarix.B
         private void btnMyTender_Click(object sender, RoutedEventArgs e)
         {
             container.ScrollInView(4);        
+            tender.InitBiddingData();
             ShowOrHiddenContent(Visibility.Visible);
         }
 

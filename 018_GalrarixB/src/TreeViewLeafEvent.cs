@@ -378,7 +378,7 @@ namespace Galrarix.B
         }
 
         /// <summary>
-        /// Moves a friend through the same dialog used for groups, in Group mode. Leaf counts are
+        /// Moves a friend through the same dialog used for groups, in Friend mode. Leaf counts are
         /// refreshed only when the dialog confirms.
         /// </summary>
         private static void ItemUserMove_Click(object sender, RoutedEventArgs e)
@@ -393,7 +393,7 @@ namespace Galrarix.B
                 TreeViewEx treeView = TreeViewItemEvent.TreeViewEx(treeViewItem);
                 frmModifyUserGroup win = new frmModifyUserGroup();
                 win.Owner = Window.GetWindow(treeViewItem);
-                win.ModifyUserGroupType = ModifyType.Group;
+                win.ModifyUserGroupType = ModifyType.Friend;
                 win.SourceTreeNode = treeViewItem;
                 win.BindFriendList();
                 bool? r = win.ShowDialog();
@@ -404,7 +404,7 @@ namespace Galrarix.B
             }
             catch (Exception ex)
             {
-                global::MessageBoxEx.Show(ex.ToString(), "提示", "", MessageBoxInfoIcon.Information, MessageBoxButton.OK, false, null);
+                new frmMessageBox(ex.ToString(), "提示", "", MessageBoxInfoIcon.Info, MessageBoxButton.OK).ShowDialog();
             }
 
         }

@@ -1,4 +1,7 @@
 using System.IO;
+using System.Windows;
+using System.Windows.Media;
+using Galrarix.Wpf.Utility;
 
 namespace Galrarix.B.Config
 {
@@ -18,6 +21,18 @@ namespace Galrarix.B.Config
             if (skin != "" && File.Exists(path))
             {
                 WinConfig.SetDefaultBackground(((System.Windows.Media.SolidColorBrush)WinConfig.BackgroundColor).Color, path);
+            }
+        }
+
+        /// <summary>
+        /// 窗体背景换为皮肤图片：skin 为图片的完整路径，空时为当前皮肤（WinConfig.BackgroundImage）
+        /// </summary>
+        public static void SetWindowBackground(Window window, string skin)
+        {
+            string path = string.IsNullOrEmpty(skin) ? WinConfig.BackgroundImage : skin;
+            if (!string.IsNullOrEmpty(path) && File.Exists(path))
+            {
+                window.Background = new ImageBrush(ImageSourceHelper.GetBitmapImageByFile(path));
             }
         }
     }

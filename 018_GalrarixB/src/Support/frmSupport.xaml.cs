@@ -16,7 +16,6 @@ using System.Web.Script.Serialization;
 using Galrarix.B.controls;
 using Galrarix.Net.HttpProc;
 using Galrarix.Net;
-using Galrarix.MsgService;
 using Galrarix;
 
 namespace Galrarix.B.Support
@@ -347,7 +346,7 @@ namespace Galrarix.B.Support
                                 if (serializer.Deserialize<Dictionary<string, object>>(uploadResult)["State"].ToString() != "1")
                                 {
                                     msg = MdConvert.ToString(jsonObj.Get("Message"), "");
-                                    Galrarix.MessageBoxEx.Show(msg, "附件上传", MessageBoxButton.OK, MessageBoxImage.Warning);
+                                    this.Dispatcher.Invoke(new Action(() => Galrarix.MessageBoxEx.Show(msg, "附件上传", MessageBoxButton.OK, MessageBoxImage.Warning)));
                                 }
                             }
                         }

@@ -1,15 +1,13 @@
-using Galrarix.B.Org;
-using Galrarix.MsgService;
 using Galrarix.Wpf.Controls;
 using Galrarix.Wpf.Utility;
 using Galrarix.Net;
-using Galrarix.Bravelix;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media;
 
 namespace Galrarix.B.controls
 {
