@@ -12,10 +12,10 @@ namespace Galrarix.B
     public static class AppConfig
     {
         /// <summary>
-        /// 授权的产品号与软件名（SoftReg.ProdID、SoftName），与离线库等模块同一授权
+        /// 授权的产品号与软件名（SoftReg.ProdID、SoftName），与离线库导入程序同一授权
         /// </summary>
         public static string Soft = "MDB";
-        public static string SoftName = "迈迪宝";
+        public static string SoftName = "DemoSoft";
 
         /// <summary>
         /// 主窗口（MainWindow 加载时设）
