@@ -10,9 +10,8 @@ namespace Galrarix.B {
     using System.Windows.Controls;
     using System.Windows.Media;
     using System.Windows.Media.Imaging;
-    using MdCtrls;
     using Galrarix.Wpf;
-    using Galrarix.Wpf.Utils;
+    using Galrarix.Wpf.Utility;
     using System.Resources;
 
     /// <summary>
@@ -26,6 +25,9 @@ namespace Galrarix.B {
 
         public ucLogindUser(UserObj obj) {
             InitializeComponent();
+            // Tag carries the UserObj that StartProtocol reads back to build the pipe
+            // name.
+            Tag = obj;
 
             // The logo path is looked up on a worker thread. The controls belong to the UI thread,
             // so all updates to them go through Dispatcher.Invoke.
@@ -33,9 +35,6 @@ namespace Galrarix.B {
                 string logopath = ImageUtility.GetUserLogoPath(obj.ID, obj.CompID, false, "");
                 Dispatcher.Invoke(new Action(() => {
                     logoFrame.Background = new ImageBrush(Wpf.Utility.ImageSourceHelper.GetImageSourceByFile(logopath));
-                    // Tag carries the UserObj that StartProtocol reads back to build the pipe
-                    // name.
-                    Tag = obj;
                     if (obj != null) {
                         txtUserName.Text = obj.ViewName;
                         txtUserMelvaria.Text = obj.MelvariaNumber;
@@ -162,7 +161,7 @@ namespace Galrarix.B.Protocol {
     using System.Resources;
     using System.Windows.Resources;
     using Galrarix.Wpf;
-    using Galrarix.Wpf.Utils;
+    using Galrarix.Wpf.Utility;
     using System.Linq;
     using System.Collections.Generic;
     using System.Diagnostics;
@@ -178,6 +177,11 @@ namespace Galrarix.B.Protocol {
 
         Mutex mutex;
         protected override void OnStartup(StartupEventArgs e) {
+            //没有链接时无可转交
+            if (e.Args.Length == 0) {
+                Shutdown();
+                return;
+            }
             //触发协议          
             if (!e.Args[0].Contains("md://message/?action")) {
                 if (e.Args[0].EndsWith(".mp")) {
@@ -194,6 +198,7 @@ namespace Galrarix.B.Protocol {
             LoadConfigInfo();
 
             bool newmutex = false;
+            DB.InitializeDatabase.InitializeSystemConfig();
             List<UserObj> users = LoggedUser.GetList();
             int mutexcount = 0;
             string mutexmdtnumber = string.Empty;
