@@ -41,8 +41,10 @@ namespace Galrarix.Data.SQLite
         {
             DataSet all = Query(conn, "select count(*) from (" + sql + ")", parameters);
             total = System.Convert.ToInt32(all.Tables[0].Rows[0][0]);
-            string paged = string.Format("select * from ({0}) limit {1} offset {2}", sql, count, (page - 1) * count);
-            return Query(conn, paged, parameters);
+            List<SQLiteParameter> ps = new List<SQLiteParameter>(parameters ?? new SQLiteParameter[0]);
+            ps.Add(new SQLiteParameter("@pageLimit", count));
+            ps.Add(new SQLiteParameter("@pageOffset", (page - 1) * count));
+            return Query(conn, "select * from (" + sql + ") limit @pageLimit offset @pageOffset", ps);
         }
 
         internal static int Execute(string conn, string sql, IList<SQLiteParameter> parameters)

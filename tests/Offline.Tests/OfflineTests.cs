@@ -128,17 +128,25 @@ namespace Galrarix.Offline.Tests
                 "insert into LINK_BRANK_INDUSTRY(Id,BkID,IndID,IndPath) values(1,4,'3','03');" +
                 "insert into LINK_CLASS_BRANK(Id,CID,CPath,BkID) values(1,2,'01_02',4);" +
                 "insert into LINK_CLASS_INDUSTRY(Id,CID,CPath,IndID,IndPath) values(1,2,'01_02','3','03');";
+            SQLiteHelper.Execute(conn, sql);
             for (int i = 0; i < prods.Length; i++)
             {
                 string p = prods[i];
-                sql += string.Format("insert into PKG_INFO(ProdID,CompID,CID,CPath,SID,SPath,IndPath,ProdName,PromoteName,RandID,ProdBrief,HasWX) values('{0}',7,2,'01_02',5,'05','03','{1} {2}','',{2},'brief','0');" +
-                    "insert into PKG_INFO_SKU(SkuID,ProdID,SkuName) values('S1','{0}','small'),('S2','{0}','large');" +
-                    "insert into PKG_INFO_PRO(ID,ProdID,SkuID,ProID,ProName,SortID,ProValue) values({2},'{0}','S1',1,'d',1,'20');" +
-                    "insert into PKG_INFO_PICTURE(Id,ProdID,PicName,SortID,EntityPicPath) values({2},'{0}','front',1,'1');", p, prodName, i + 1);
+                using (var c = new System.Data.SQLite.SQLiteConnection(conn))
+                using (var cmd = new System.Data.SQLite.SQLiteCommand("insert into PKG_INFO(ProdID,CompID,CID,CPath,SID,SPath,IndPath,ProdName,PromoteName,RandID,ProdBrief,HasWX) values(@p,7,2,'01_02',5,'05','03',@name,'',@n,'brief','0');" +
+                    "insert into PKG_INFO_SKU(SkuID,ProdID,SkuName) values('S1',@p,'small'),('S2',@p,'large');" +
+                    "insert into PKG_INFO_PRO(ID,ProdID,SkuID,ProID,ProName,SortID,ProValue) values(@n,@p,'S1',1,'d',1,'20');" +
+                    "insert into PKG_INFO_PICTURE(Id,ProdID,PicName,SortID,EntityPicPath) values(@n,@p,'front',1,'1');", c))
+                {
+                    c.Open();
+                    cmd.Parameters.AddWithValue("@p", p);
+                    cmd.Parameters.AddWithValue("@name", prodName + " " + (i + 1));
+                    cmd.Parameters.AddWithValue("@n", i + 1);
+                    cmd.ExecuteNonQuery();
+                }
                 Directory.CreateDirectory(Path.Combine(dir, "pkg", "AB", "0100", p));
                 File.WriteAllText(Path.Combine(dir, "pkg", "AB", "0100", p, "logo.jpg"), p);
             }
-            SQLiteHelper.Execute(conn, sql);
             Directory.CreateDirectory(Path.Combine(dir, "comp", "7"));
             File.WriteAllText(Path.Combine(dir, "comp", "7", "logo.jpg"), "7");
             System.Data.SQLite.SQLiteConnection.ClearAllPools();
