@@ -48,11 +48,10 @@ namespace Galrarix.Net
 
         // 同一消息在各处的其他名称，值相同，收发两端才能对上
         /// <summary>
-        /// 文件发送请求（局域网收方 MdUDP、018 MainWindow、006 ucChatRightFile 的叫法）
+        /// 文件发送请求（局域网收方 MdUDP、018 MainWindow 的叫法）
         /// </summary>
         SendFileNotice = SendFileRequest,
         File = SendFileRequest,
-        SmallFile = SendFileRequest,
         /// <summary>
         /// 取消文件传输
         /// </summary>
@@ -62,11 +61,6 @@ namespace Galrarix.Net
         /// 小图片已上传到服务器的通知
         /// </summary>
         FileUploadCompleteNotice = SendPictureComplete,
-        SmallFileEmot = SendPictureComplete,
-        /// <summary>
-        /// 智能模板消息（006 的叫法）
-        /// </summary>
-        Model = ModelMessage2,
     }
 
     /// <summary>

@@ -10,11 +10,8 @@ namespace Galrarix.B
         public ucMsgModel(string modelId, string modelName)
         {
             InitializeComponent();
-            this.ModelID = modelId;
             this.txtModelName.Text = modelName;
             this.ToolTip = modelId;
         }
-
-        public string ModelID { get; private set; }
     }
 }

@@ -18,8 +18,8 @@ public enum ActionType
 namespace Galrarix.B
 {
     /// <summary>
-    /// 全局变更通知: one event and one raiser per kind of change, so that every open view that shows the
-    /// changed thing can follow it. A raiser calls the listeners on the caller's thread.
+    /// 全局变更通知: one event per kind of change (with a raiser where the client raises it), so that every open
+    /// view that shows the changed thing can follow it. A raiser calls the listeners on the caller's thread.
     /// </summary>
     public static class CommonDeleteEvent
     {
@@ -47,19 +47,11 @@ namespace Galrarix.B
 
         public delegate void UpdatePluginImageButtonBySoftKey(string softKey);
         public static event UpdatePluginImageButtonBySoftKey SetUpdatePluginImageButtonBySoftKey;
-        public static void ESetUpdatePluginImageButtonBySoftKey(string softKey)
-        {
-            SetUpdatePluginImageButtonBySoftKey?.Invoke(softKey);
-        }
         #endregion
 
         #region 用户
         public delegate void ChangeCurrUser();
         public static event ChangeCurrUser SetChangeCurrUser;
-        public static void ESetChangeCurrUser()
-        {
-            SetChangeCurrUser?.Invoke();
-        }
 
         public delegate void ChangeUserInfo();
         public static event ChangeUserInfo SetChangeUserInfo;
@@ -70,10 +62,6 @@ namespace Galrarix.B
 
         public delegate void ChangeUserLogo();
         public static event ChangeUserLogo SetChangeUserLogo;
-        public static void ESetChangeUserLogo()
-        {
-            SetChangeUserLogo?.Invoke();
-        }
 
         public delegate void ChangeLineState(bool isOnline);
         public static event ChangeLineState SetChangeLineState;
@@ -114,17 +102,9 @@ namespace Galrarix.B
 
         public delegate void ChangeResGroup(object group, ActionType type);
         public static event ChangeResGroup SetChangeResGroup;
-        public static void ESetChangeResGroup(object group, ActionType type)
-        {
-            SetChangeResGroup?.Invoke(group, type);
-        }
 
         public delegate void ChangeCompGroup(object group, ActionType type);
         public static event ChangeCompGroup SetChangeCompGroup;
-        public static void ESetChangeCompGroup(object group, ActionType type)
-        {
-            SetChangeCompGroup?.Invoke(group, type);
-        }
 
         public delegate void ChangeCompMember(object member, ActionType type);
         public static event ChangeCompMember SetChangeCompMember;
@@ -135,10 +115,6 @@ namespace Galrarix.B
 
         public delegate void ReBindViewComp();
         public static event ReBindViewComp SetChangeViewComp;
-        public static void ESetChangeViewComp()
-        {
-            SetChangeViewComp?.Invoke();
-        }
         #endregion
 
         #region 消息

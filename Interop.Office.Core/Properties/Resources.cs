@@ -1,5 +1,4 @@
 using System.Drawing;
-using System.Globalization;
 using System.Resources;
 
 namespace Interop.Office.Core.Properties
@@ -23,11 +22,9 @@ namespace Interop.Office.Core.Properties
 			}
 		}
 
-		internal static CultureInfo Culture { get; set; }
-
 		private static Bitmap Get(string name)
 		{
-			return (Bitmap)ResourceManager.GetObject(name, Culture);
+			return (Bitmap)ResourceManager.GetObject(name);
 		}
 
 		internal static Bitmap right_16x16 { get { return Get("right_16x16"); } }

@@ -3,13 +3,11 @@ using System;
 namespace Galrarix.Wpf.Controls
 {
     /// <summary>
-    /// 屏幕 DPI：DpiX/DpiY 为相对 96 DPI 的缩放比例，GetDpi 后有效
+    /// 屏幕 DPI：DpiX 为相对 96 DPI 的横向缩放比例，GetDpi 后有效
     /// </summary>
     public static class Win32
     {
         public static double DpiX = 1d;
-
-        public static double DpiY = 1d;
 
         /// <summary>
         /// 读取屏幕 DPI
@@ -19,7 +17,6 @@ namespace Galrarix.Wpf.Controls
             using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
             {
                 DpiX = g.DpiX / 96d;
-                DpiY = g.DpiY / 96d;
             }
         }
     }
