@@ -21,11 +21,12 @@ namespace Interop.Office.Core
 		}
 
 		/// <summary>
-		/// 本程序集所在目录。017 loads the dll by a path written with '\', which Mono keeps as part of the file name.
+		/// 本程序集所在目录：加载它的目录（插件的 AppDomain 影像复制时，Location 在缓存中，CodeBase 仍是原文件）。
+		/// 017 loads the dll by a path written with '\', which Mono keeps as part of the file name.
 		/// </summary>
 		internal static string StartUpPath
 		{
-			get { return Path.GetDirectoryName(typeof(AllData).Assembly.Location.Replace('\\', Path.DirectorySeparatorChar)); }
+			get { return Path.GetDirectoryName(new Uri(typeof(AllData).Assembly.CodeBase).LocalPath.Replace('\\', Path.DirectorySeparatorChar)); }
 		}
 
 		/// <summary>

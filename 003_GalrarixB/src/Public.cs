@@ -259,6 +259,12 @@ namespace Galrarix.B
                 {
                     dynamic o = assembly.CreateInstance(type.FullName);
                     o.Run();
+                    // 插件以 Show 打开的 WinForms 窗口（如 017 的 Tools.Open）要有消息循环，直到最后一个窗口关闭
+                    if (System.Windows.Forms.Application.OpenForms.Count > 0)
+                    {
+                        System.Windows.Forms.Application.Idle += delegate { if (System.Windows.Forms.Application.OpenForms.Count == 0) System.Windows.Forms.Application.ExitThread(); };
+                        System.Windows.Forms.Application.Run();
+                    }
                     break;
                 }
             }
@@ -286,8 +292,8 @@ namespace Galrarix.B
             appDomainSetup.CachePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CachePath");
             
             // With shadow copying, assemblies run from copies under CachePath, so the plugin's own
-            // files are not locked.
-            appDomainSetup.ShadowCopyFiles = "true";
+            // files are not locked. Mono locks none, and from the copies it would not find the native libraries beside them.
+            appDomainSetup.ShadowCopyFiles = Type.GetType("Mono.Runtime") == null ? "true" : "false";
             //创建自定义设置的AppDomain对象
             appDomain = AppDomain.CreateDomain("app" + GUID, null, appDomainSetup);
             string remoteLoaderFullName = Assembly.GetExecutingAssembly().GetName().FullName; //获取RemoteLoader所在程序集的完全限定名

@@ -12,7 +12,7 @@ namespace Client.Tests
     {
         readonly string root = Path.Combine(Path.GetTempPath(), "pg" + Guid.NewGuid().ToString("N"));
 
-        // The plug-in leaves the name of the AppDomain it runs in.
+        // The plug-in shows a form (as 017's Tools.Open does) that a timer closes; closed, it leaves the name of the AppDomain it runs in.
         const string PluginSource = @"
 public class TestPlugin : Galrarix.Plugin.IPlugin
 {
@@ -25,7 +25,12 @@ public class TestPlugin : Galrarix.Plugin.IPlugin
     public void UnLoad() { }
     public void Run()
     {
-        System.IO.File.WriteAllText(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, ""ran.txt""), System.AppDomain.CurrentDomain.FriendlyName);
+        System.Windows.Forms.Form form = new System.Windows.Forms.Form();
+        System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+        timer.Tick += delegate { form.Close(); };
+        form.FormClosed += delegate { System.IO.File.WriteAllText(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, ""ran.txt""), System.AppDomain.CurrentDomain.FriendlyName); };
+        form.Show();
+        timer.Start();
     }
 }";
 
@@ -36,7 +41,7 @@ public class TestPlugin : Galrarix.Plugin.IPlugin
         }
 
         [Fact]
-        public void RunsThePluginBesideIt()
+        public void RunsThePluginBesideItUntilItsWindowCloses()
         {
             string bin = AppDomain.CurrentDomain.BaseDirectory;
             string dir = Path.Combine(root, "plugin", "ABCD", "1.2.0");
@@ -45,7 +50,7 @@ public class TestPlugin : Galrarix.Plugin.IPlugin
             foreach (string file in new[] { "pgrun.exe", "evtafen.dll", "evtafen.exe", "butility.dll", "Galrarix.Plugin.dll" })
                 if (File.Exists(Path.Combine(bin, file)))
                     File.Copy(Path.Combine(bin, file), Path.Combine(dir, file));
-            CompilerParameters options = new CompilerParameters(new[] { "System.dll", "System.Drawing.dll", Path.Combine(dir, "Galrarix.Plugin.dll") }, Path.Combine(dir, "app.dll"));
+            CompilerParameters options = new CompilerParameters(new[] { "System.dll", "System.Drawing.dll", "System.Windows.Forms.dll", Path.Combine(dir, "Galrarix.Plugin.dll") }, Path.Combine(dir, "app.dll"));
             CompilerResults compiled = new CSharpCodeProvider().CompileAssemblyFromSource(options, PluginSource);
             Assert.False(compiled.Errors.HasErrors);
 
