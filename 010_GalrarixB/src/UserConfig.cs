@@ -60,11 +60,16 @@ namespace Galrarix.B
         }
 
         /// <summary>
-        /// The folder received files and pictures go to, ending with a separator.
+        /// The folder received files and pictures go to, ending with a separator; made when missing.
         /// </summary>
         public static string ReceiveFiles
         {
-            get { return AppUtility.Folder(PrivatePath, "ReceiveFiles"); }
+            get
+            {
+                string path = AppUtility.Folder(PrivatePath, "ReceiveFiles");
+                AppUtility.CreateDirectory(path);
+                return path;
+            }
         }
 
         public static void InitUserConfig(UserSysConfigObj config)
@@ -77,6 +82,11 @@ namespace Galrarix.B
             CloseVoice = config.Voice;
             CloseBlink = config.Blink;
             ChartMerge = config.ChatMerge;
+            FontConfig = config.FontConfig;
+            // the data folder the user chose in the system settings (LoggedUser.SavePrivatePath)
+            string path = LoggedUser.GetPrivatePath();
+            if (path != "")
+                PrivatePath = path;
         }
         #endregion
     }

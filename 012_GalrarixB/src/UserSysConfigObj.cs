@@ -69,5 +69,10 @@ namespace Galrarix.B
         public int IsRememberPass { get; set; }
 
         public string PassWord { get; set; }
+
+        /// <summary>
+        /// 聊天字体
+        /// </summary>
+        public string FontConfig { get; set; }
     }
 }

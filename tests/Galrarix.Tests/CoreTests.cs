@@ -195,6 +195,40 @@ namespace Galrarix.Tests
             }, url));
         }
 
+        /// <summary>
+        /// As App.SetLoginUser fills the session of user 7 (1001) and reads the user's settings.
+        /// </summary>
+        private static void Login()
+        {
+            InitializeDatabase.InitializeSystemConfig();
+            UserConfig.LoginUserID = 7;
+            UserConfig.LoginMelvaria = "1001";
+            LoggedUser.SaveLoginInfo(new UserObj { ID = 7, MelvariaNumber = "1001" });
+            InitializeDatabase.InitializeData("1001");
+            UserConfig.InitUserConfig(UserSysConfig.GetConfigInfo());
+        }
+
+        [Fact]
+        public void TheChatFontAndDataFolderChosenInOneLoginAreUsedAtTheNextAndAPictureGoesToReceiveFiles()
+        {
+            string mine = Path.Combine(folder, "mine");
+            Assert.Equal(Path.Combine(folder, "data", "1001", "ReceiveFiles", "a.jpg") + " True", Start(path =>
+            {
+                Login();
+                // a picture inserted in a chat (ucChatMain), the chat's font, the system settings' data folder (frmSysConfig)
+                string picture = UserConfig.ReceiveFiles + "a.jpg";
+                File.WriteAllText(picture, "jpg");
+                UserSysConfig.SetFontConfig("宋体_14_1_0_0_0,255_0_0_255");
+                return picture + " " + LoggedUser.SavePrivatePath(path);
+            }, mine));
+
+            Assert.Equal("宋体_14_1_0_0_0,255_0_0_255 " + mine, Start(x =>
+            {
+                Login();
+                return UserConfig.FontConfig + " " + UserConfig.PrivatePath;
+            }));
+        }
+
         [Fact]
         public void FacadeReadsComeFromTheCacheTheSecondTime()
         {

@@ -77,6 +77,7 @@ namespace Galrarix.B.DB
                 model.LockPassWord = dt.Rows[0]["LockPassWord"].ToString();
                 model.IsRememberPass = (int)MdConvert.ToInt32(dt.Rows[0]["IsRememberPass"], 0);
                 model.PassWord = MdConvert.ToString(dt.Rows[0]["PassWord"], "");
+                model.FontConfig = MdConvert.ToString(dt.Rows[0]["FontConfig"], "");
 
                 return model;
             }
