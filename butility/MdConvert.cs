@@ -37,11 +37,11 @@ namespace Galrarix
         }
 
         /// <summary>
-        /// The time in format; with short, a time that is not today also shows its date.
+        /// The time in format; with short, a time that is not today also shows its date, unless format holds it (a "d").
         /// </summary>
         public static string ToDateTimeString(this DateTime time, string format, bool isShort)
         {
-            if (isShort && time.Date != DateTime.Today)
+            if (isShort && time.Date != DateTime.Today && !format.Contains("d"))
                 return time.ToString("yyyy-MM-dd " + format);
             return time.ToString(format);
         }

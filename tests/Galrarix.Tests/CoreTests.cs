@@ -230,6 +230,17 @@ namespace Galrarix.Tests
         }
 
         [Fact]
+        public void AListShowsTheDateOfAnotherDayOnceAndOnlyTheTimeOfToday()
+        {
+            DateTime today = DateTime.Today.AddHours(9.5), before = today.AddDays(-3);
+            // the collected and recently viewed companies ("yyyy-MM-dd"), the recently viewed users ("HH:mm")
+            Assert.Equal(before.ToString("yyyy-MM-dd") + " | " + today.ToString("yyyy-MM-dd"),
+                new CompanyObj { LastViewTime = before }.LinkTime + " | " + new CompanyObj { LastViewTime = today }.LinkTime);
+            Assert.Equal(before.ToString("yyyy-MM-dd") + " 09:30 | 09:30",
+                new UserObj { LastViewTime = before }.LinkTime + " | " + new UserObj { LastViewTime = today }.LinkTime);
+        }
+
+        [Fact]
         public void FacadeReadsComeFromTheCacheTheSecondTime()
         {
             string url = Serve((api, body) =>
