@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows;
 using Galrarix.Wpf.Controls;
 
@@ -38,11 +39,16 @@ namespace Galrarix.B
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
+            string province = this.txtProvince.Text.Trim();
             if (changecity != null)
             {
-                changecity(this.txtProvince.Text.Trim(), 0);
-                changecity(this.txtCity.Text.Trim(), 1);
-                changecity(this.txtDistrict.Text.Trim(), 2);
+                changecity(province, 0);
+                // 香港, 澳门, 台湾, 钓鱼岛 and 海外 are the province alone: the card keeps only that part
+                if (!new[] { "香港", "澳门", "台湾", "钓鱼岛", "海外" }.Any(province.Contains))
+                {
+                    changecity(this.txtCity.Text.Trim(), 1);
+                    changecity(this.txtDistrict.Text.Trim(), 2);
+                }
             }
             this.Close();
         }
