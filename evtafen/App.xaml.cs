@@ -25,6 +25,7 @@ namespace Galrarix.B
         {
             StartArgs args = new StartArgs(e.Args);
             DB.InitializeDatabase.InitializeSystemConfig();
+            AppConfig.InitAppConfig(SystemConfig.GetConfigInfo());
 
             // 上次登录的帐号（最新的在前）
             List<UserObj> users = LoggedUser.GetList();

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Net;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Interop;
@@ -46,7 +47,13 @@ namespace Galrarix.B
         public static string HttpProxyPass { get; set; }
 
         /// <summary>
-        /// Takes the settings row (SystemConfig.GetConfigInfo()); without one both proxies are off.
+        /// The process's web proxy before the HTTP proxy was set, back in use when it is turned off.
+        /// </summary>
+        private static readonly IWebProxy systemProxy = WebRequest.DefaultWebProxy;
+
+        /// <summary>
+        /// Takes the settings row (SystemConfig.GetConfigInfo()); without one both proxies are off. The HTTP proxy,
+        /// when on, becomes the process's default web proxy, which the HTTP API and the downloads use.
         /// </summary>
         public static void InitAppConfig(DataSet ds)
         {
@@ -67,6 +74,8 @@ namespace Galrarix.B
             HttpProxyPort = obj.HttpPort;
             HttpProxyUser = obj.HttpUser;
             HttpProxyPass = obj.HttpPass;
+            WebRequest.DefaultWebProxy = HttpProxyStatus != 0 ? systemProxy
+                : new WebProxy(HttpProxyAddress, HttpProxyPort) { Credentials = new NetworkCredential(HttpProxyUser, HttpProxyPass) };
         }
     }
 }
