@@ -18,6 +18,7 @@ namespace Galrarix.B
         private static ContextMenu UserMenu;
         private static ContextMenu FriendGroupMenu;
         private static ContextMenu MyMainGroupMenu;
+        private static ContextMenu OrgGroupMenu;
 
         /// <summary>
         /// Call this once. It rebuilds the menus and subscribes to the static TreeViewEx events, so
@@ -65,7 +66,7 @@ namespace Galrarix.B
 
             #region 创建好友菜单
             // Friend-node menu by position: 0 send message, 1 rename, 2 move, 3 separator, 4
-            // delete friend, 5 delete chat record.
+            // delete friend, 5 delete chat record, 6 edit member (organisation tree only).
             UserMenu = new ContextMenu();
 
             MenuItem SendInstantMes = new MenuItem() { Header = "发送即时消息" };
@@ -89,6 +90,10 @@ namespace Galrarix.B
             MenuItem DeleteRecord = new MenuItem() { Header = "删除会话记录" };
             DeleteRecord.Click += ItemUserRecordDele_Click;
             UserMenu.Items.Add(DeleteRecord);
+
+            MenuItem EditOrgPerson = new MenuItem() { Header = "修改成员" };
+            EditOrgPerson.Click += ItemOrgPersonEdit_Click;
+            UserMenu.Items.Add(EditOrgPerson);
             #endregion
 
             #region 创建好友分组菜单
@@ -129,6 +134,15 @@ namespace Galrarix.B
             Main_ReOrder.Click += ItemOrderMenu_Click;
             MyMainGroupMenu.Items.Add(Main_ReOrder);
 
+            #endregion
+
+            #region 创建组织架构菜单
+            // Department menu of the organisation tree: 0 add a member.
+            OrgGroupMenu = new ContextMenu();
+
+            MenuItem AddOrgPerson = new MenuItem() { Header = "添加成员" };
+            AddOrgPerson.Click += ItemOrgPersonAdd_Click;
+            OrgGroupMenu.Items.Add(AddOrgPerson);
             #endregion
 
             TreeViewEx.NodeDoubleClick += new NodeClickHandler(TreeViewEx_NodeDoubleClick);
@@ -632,6 +646,30 @@ namespace Galrarix.B
         }
 
         /// <summary>
+        /// Adds a member to the department (frmAddOrgPerson raises ESetChangeCompMember, which ucCompanyGroup2
+        /// applies). Both organisation entries open it modally, as its cancel sets DialogResult.
+        /// </summary>
+        private static void ItemOrgPersonAdd_Click(object sender, RoutedEventArgs e)
+        {
+            TreeViewGroup group = ((sender as MenuItem).Parent as ContextMenu).PlacementTarget as TreeViewGroup;
+            if (null == group)
+            {
+                return;
+            }
+            new frmAddOrgPerson(group.ID, group.Text) { Owner = Window.GetWindow(group) }.ShowDialog();
+        }
+
+        private static void ItemOrgPersonEdit_Click(object sender, RoutedEventArgs e)
+        {
+            TreeViewLeaf leaf = ((sender as MenuItem).Parent as ContextMenu).PlacementTarget as TreeViewLeaf;
+            if (null == leaf)
+            {
+                return;
+            }
+            new frmAddOrgPerson(leaf.ID) { Owner = Window.GetWindow(leaf) }.ShowDialog();
+        }
+
+        /// <summary>
         /// Chooses and opens a menu based on the node type and on which tree control owns it. The
         /// node's TemplatedParent is the leaf or group that was clicked. A company leaf in a tree
         /// not listed here gets no menu.
@@ -713,11 +751,13 @@ namespace Galrarix.B
                 bool isRecentTree = TreeViewItemEvent.TreeViewEx(leaf) is controls.ucRecentLinkman;
                 bool isB2BFriendTree = TreeViewItemEvent.TreeViewEx(leaf) is controls.ucCompanyGroup2;
                 bool isMyResource = TreeViewItemEvent.TreeViewEx(leaf) is controls.ucMyResource;
+                SetMenuVisibilityByIndex(UserMenu, 6, isB2BFriendTree ? Visibility.Visible : Visibility.Collapsed);
                 if (isRecomTree)
                 {
                     isOtherTab = false;
                     // The recommendation, recent-contact and B2B trees all keep only send message.
-                    // The recent-contact tree also keeps delete chat record (5).
+                    // The recent-contact tree also keeps delete chat record (5), the B2B (organisation) tree
+                    // edit member (6).
                     SetMenuVisibilityByIndex(UserMenu, 1, Visibility.Collapsed);
                     SetMenuVisibilityByIndex(UserMenu, 2, Visibility.Collapsed);
                     SetMenuVisibilityByIndex(UserMenu, 3, Visibility.Collapsed);
@@ -772,6 +812,14 @@ namespace Galrarix.B
             }
 
             parentGroup = (fNode.TemplatedParent as TreeViewGroup);
+            // Departments of the organisation tree get the department menu alone.
+            if (null != parentGroup && TreeViewItemEvent.TreeViewEx(parentGroup) is controls.ucCompanyGroup2)
+            {
+                OrgGroupMenu.PlacementTarget = parentGroup;
+                OrgGroupMenu.Placement = System.Windows.Controls.Primitives.PlacementMode.MousePoint;
+                OrgGroupMenu.IsOpen = true;
+                return;
+            }
             // Groups under top node 4 get the friend-group menu. The top group with ID 4 itself
             // keeps only add: indices 1 to 5 are disabled. This happens after IsOpen, and the
             // settings still apply while the menu is shown.
