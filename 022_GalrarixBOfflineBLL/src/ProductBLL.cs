@@ -31,9 +31,7 @@ namespace Galrarix.B.Offline.BLL
             // The class lookup comes first because its CPath is used as the prefix when matching
             // products.
             PkgClassObj pkgClassObj = PkgClassBLL.GetPkgClassObj(cId);
-            // Within the inner select, AND binds tighter than OR. The name filter therefore
-            // applies only to the child-class branch, not to the exact "{0} like '{2}'" branch.
-            string strSql = "select * from pkg_info where prodid in(select max(prodid) from pkg_info where ProdName like '%{3}%' and substr({0},1,{1}) in ('{2}_') or {0} like '{2}' group by Prodname order by randid desc)";
+            string strSql = "select * from pkg_info where prodid in(select max(prodid) from pkg_info where ProdName like '%{3}%' and (substr({0},1,{1}) in ('{2}_') or {0} like '{2}') group by Prodname order by randid desc)";
            
             ProductDAL dalPkgClass = new ProductDAL();
             // The CPath and name are escaped by doubling single quotes before they are formatted
@@ -163,10 +161,7 @@ namespace Galrarix.B.Offline.BLL
         /// <returns></returns>
         public static List<BaseLeaf> GetProductByIDSearch(int cId, int page, int nCount, ref int nTotal,string proname,int compid)
         {
-            // OR has lower precedence than AND, so the name and CompID filters apply only to the
-            // substr branch; rows whose SPath equals the class path exactly match whatever the
-            // name and company.
-            string strSql = "select * from pkg_info where prodid in(select max(prodid) from pkg_info where ProdName like '%{0}%' and CompID={3} and substr(SPath,1,{1}) in ('{2}_') or SPath like '{2}' group by Prodname order by randid desc)";
+            string strSql = "select * from pkg_info where prodid in(select max(prodid) from pkg_info where ProdName like '%{0}%' and CompID={3} and (substr(SPath,1,{1}) in ('{2}_') or SPath like '{2}') group by Prodname order by randid desc)";
            
             PkgClassExtObj pkgClassObj = PkgClassExtBLL.GetPkgClassExtObjById(cId);
             ProductDAL dalPkgClass = new ProductDAL();

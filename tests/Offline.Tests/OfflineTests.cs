@@ -196,20 +196,35 @@ namespace Galrarix.Offline.Tests
             Assert.Equal(Prod2, Rows("select ProdID from PKG_INFO"));
         }
 
-        [Fact]
-        public void ServiceAnswersCategoryCompanyAndProductQueries()
+        /// <summary>The service on a free port, and 024's client channel (frmOfflineLibrary); returns its URL.</summary>
+        private string Service()
         {
-            sandbox.Import(Package("c7.db", "Bearing", Prod1, Prod2));
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
             int port = ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
             sandbox.StartService(port);
-            // As 024 opens its client channel (frmOfflineLibrary) and its objects (RemotingObjFactory).
             if (ChannelServices.GetChannel("tcp_md") == null)
                 ChannelServices.RegisterChannel(new TcpClientChannel(new Hashtable { { "name", "tcp_md" }, { "connectionTimeout", 5000 } }, null), false);
-            string url = "tcp://127.0.0.1:" + port + "/";
+            return "tcp://127.0.0.1:" + port + "/";
+        }
 
+        /// <summary>The names the browser shows for a list.</summary>
+        private static string Names(List<BaseLeaf> leaves)
+        {
+            List<string> names = new List<string>();
+            foreach (BaseLeaf leaf in leaves)
+                names.Add(leaf.ViewName);
+            return string.Join("|", names);
+        }
+
+        [Fact]
+        public void ServiceAnswersCategoryCompanyAndProductQueries()
+        {
+            sandbox.Import(Package("c7.db", "Bearing", Prod1, Prod2));
+            string url = Service();
+
+            // As 024 gets its objects (RemotingObjFactory).
             PkgClassRemoting classes = (PkgClassRemoting)Activator.GetObject(typeof(PkgClassRemoting), url + "PkgClassRemoting");
             Assert.Equal("Ball bearings", Assert.Single(classes.GetAllChildrenByCPath("1")).Name);
 
@@ -221,6 +236,19 @@ namespace Galrarix.Offline.Tests
             Assert.Single(products.GetProductObjByProName("Bearing", 2, 1, ref total, 1));
             Assert.Equal(2, total);
             Assert.Equal("Bearing 2", products.GetProductObjById(Prod2).Name);
+        }
+
+        [Fact]
+        public void SearchInAClassReturnsOnlyTheProductsNamed()
+        {
+            sandbox.Import(Package("c7.db", "Bearing", Prod1, Prod2));
+            ProductRemoting products = (ProductRemoting)Activator.GetObject(typeof(ProductRemoting), Service() + "ProductRemoting");
+            int total = 0;
+            // The browser's search in the class the products are in (CPath 01_02) ...
+            Assert.Equal("Bearing 2", Names(products.GetProductObjByProName("Bearing 2", 1, 10, ref total, 2)));
+            // ... and the company window's, in its own class (SPath 05), of that company only.
+            Assert.Equal("Bearing 2", Names(products.GetProductByIDSearch(5, 1, 10, ref total, "Bearing 2", 7)));
+            Assert.Empty(products.GetProductByIDSearch(5, 1, 10, ref total, "Bearing", 8));
         }
     }
 }
