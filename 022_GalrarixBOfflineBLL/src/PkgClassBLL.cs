@@ -9,8 +9,8 @@ namespace Galrarix.B.Offline.BLL
     public class PkgClassBLL
     {
         /// <summary>
-        /// Process-wide category cache, loaded once on first use and never refreshed by the code
-        /// here.
+        /// Process-wide category cache, loaded on first use and again when a class id is not in it
+        /// (a class that mdofflindb imported while the service runs).
         /// </summary>
         static List<PkgClassObj> m_CacheList = new List<PkgClassObj>();
 
@@ -90,9 +90,13 @@ namespace Galrarix.B.Offline.BLL
         }
         public static PkgClassObj GetPkgClassObj(int id)
         {
-            // Lookup goes through the cache, so a class added after the first load is not found
-            // here.
-            return GetCacheList().Where(p => p.ID == id).FirstOrDefault();
+            var pobj = GetCacheList().Where(p => p.ID == id).FirstOrDefault();
+            if (pobj == null)
+            {
+                m_CacheList = GetPkgClassFromDB();
+                pobj = m_CacheList.Where(p => p.ID == id).FirstOrDefault();
+            }
+            return pobj;
         }
         public static List<BaseGroup> ConvertPkgClassToBaseGroup(List<PkgClassObj> lstPkgClass)
         {

@@ -250,5 +250,18 @@ namespace Galrarix.Offline.Tests
             Assert.Equal("Bearing 2", Names(products.GetProductByIDSearch(5, 1, 10, ref total, "Bearing 2", 7)));
             Assert.Empty(products.GetProductByIDSearch(5, 1, 10, ref total, "Bearing", 8));
         }
+
+        [Fact]
+        public void AClassImportedWhileTheServiceRunsListsItsProducts()
+        {
+            sandbox.Import(Package("c7.db", "Bearing", Prod1));
+            ProductRemoting products = (ProductRemoting)Activator.GetObject(typeof(ProductRemoting), Service() + "ProductRemoting");
+            int total = 0;
+            Assert.Equal("Bearing 1", Names(products.GetProductObjByProName("", 1, 10, ref total, 2)));
+            // As mdofflindb imports it, in another process.
+            SQLiteHelper.Execute("Data Source=" + Offline("offline.db"), "insert into PKG_CLASS(Id,PID,CPath,CName,SortID,ProdCount) values(9,0,'09','Gears',3,1);" +
+                "insert into PKG_INFO(ProdID,CompID,CID,CPath,SID,SPath,IndPath,ProdName,PromoteName,RandID,ProdBrief,HasWX) values('AB0100000009',7,9,'09',5,'05','03','Spur gear','',9,'brief','0')");
+            Assert.Equal("Spur gear", Names(products.GetProductObjByProName("", 1, 10, ref total, 9)));
+        }
     }
 }
