@@ -100,6 +100,8 @@ namespace Interop.Office.Core
 				foreach (DataColumn dc in dt.Columns)
 				{
 					if (dc.ColumnName.ToLower() == "id") continue;
+					// 新行的空单元格不写，列取其默认值
+					if (dr.RowState == DataRowState.Added && dr[dc] == DBNull.Value) continue;
 					cols.Add("[" + dc.ColumnName + "]");
 					keys.Add("@p" + keys.Count);
 					vals.Add(dr[dc]);

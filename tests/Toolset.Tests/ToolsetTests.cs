@@ -130,12 +130,21 @@ namespace Toolset.Tests
                 part.Controls.Find("txt3Name", true)[0].Text = "M8";
                 part.Controls.Find("txt3Stand", true)[0].Text = "GB/T 5782";
                 part.Controls.Find("txt3PartPath", true)[0].Text = model;
-                Answering(() => ((Button)part.Controls.Find("btnOK", true)[0]).PerformClick());
+                // In the dimension list a row is typed with only its two names, its 标记信息 (表格) left empty.
+                Answering(() => ((Button)part.Controls.Find("btnOK", true)[0]).PerformClick(), f =>
+                {
+                    if (f.Text != "请输入尺寸列表") return false;
+                    DataGridView grid = (DataGridView)f.Controls[0];
+                    Type(grid, "属性", "D1");
+                    Type(grid, "属性值", "d");
+                    ((Button)f.Controls[1].Controls[2]).PerformClick(); // 确定
+                    return true;
+                });
+                Assert.Equal("D1 d 0", gb.FirstValue("select [属性]||' '||[属性值]||' '||[表格] from [螺栓1_Updata]"));
                 DataRow dr = gb.DBTable("select * from [index_3]").Rows[0];
                 Assert.Equal("M8 GB/T 5782 1 螺栓1 六角头螺栓", dr["Name"] + " " + dr["GBNumber"] + " " + dr["ClassID"] + " " + dr["TableName"] + " " + dr["ClassName"]);
                 Assert.True(File.Exists(lib + dr["FileName"]));
                 Assert.True(File.Exists(lib + dr["FileNameIMG"]));
-                Assert.Equal(0, gb.DBTable("select * from [螺栓1_Updata]").Rows.Count);
                 Assert.True(part.bNeedRefresh);
             }
             finally
@@ -169,8 +178,18 @@ namespace Toolset.Tests
             return value;
         }
 
-        /// <summary>Runs the action, closing every dialog (message boxes too) it opens, as a user would.</summary>
-        private static void Answering(Action action)
+        /// <summary>Types a value into the current row (at first the new row), as a user would.</summary>
+        private static void Type(DataGridView grid, string column, string value)
+        {
+            grid.CurrentCell = grid.Rows[grid.CurrentCell == null ? grid.NewRowIndex : grid.CurrentCell.RowIndex].Cells[column];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = value;
+            grid.EndEdit();
+        }
+
+        /// <summary>Runs the action, closing every dialog (message boxes too) it opens, as a user would, but for
+        /// those that answer (if given) takes on.</summary>
+        private static void Answering(Action action, Func<Form, bool> answer = null)
         {
             using (Timer timer = new Timer { Interval = 100 })
             {
@@ -180,7 +199,7 @@ namespace Toolset.Tests
                     {
                         if (f.Modal)
                         {
-                            f.Close();
+                            if (answer == null || !answer(f)) f.Close();
                             break;
                         }
                     }
