@@ -31,6 +31,8 @@ namespace Interop.Office.Core
 			StartPosition = FormStartPosition.CenterParent;
 			Panel panel = new Panel();
 			panel.Dock = DockStyle.Bottom;
+			// 与窗体同宽，右锚定的“确定”才留在右边
+			panel.Width = ClientSize.Width;
 			panel.Height = 32;
 			txtColumn.SetBounds(6, 6, 120, 21);
 			btnAddColumn.Text = "添加列";
