@@ -130,9 +130,15 @@ namespace Galrarix.Net.Sockets {
       // 文件发送完成，开始将其他文件块发送过去
       if (!IsCompleted && !IsClosed) {
         MinIndex = Array.IndexOf(PageArray, (byte)0, MinIndex);
+        if (MinIndex < 0) return;// 各页都已收到回执，发送即将完成
         MaxIndex = Array.LastIndexOf(PageArray, (byte)0, MaxIndex);
         if (MaxIndex != PageArray.Length - 1) MaxIndex++;
-        fileStream.Position = MinIndex * (long)BLOCK_LENGTH;
+        try {
+          fileStream.Position = MinIndex * (long)BLOCK_LENGTH;
+        }
+        catch (Exception) {
+          return;// 文件流已被关闭（发送完成或取消）
+        }
 
         RunSendFileContent();
       }
