@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace Galrarix.Net
@@ -20,9 +21,20 @@ namespace Galrarix.Net
         /// <summary>
         /// 长连接取消息，最多等待 millisecondsTimeout 毫秒；没有消息或连接失败返回空串
         /// </summary>
-        public static string InvokeWaitMessage(MsgPacket packet, int millisecondsTimeout)
+        public static string InvokeLongLink(MsgPacket packet, int millisecondsTimeout)
         {
             return Post(packet, millisecondsTimeout) ?? string.Empty;
+        }
+
+        /// <summary>
+        /// 后台发送消息，服务器没有应答就再发，最多发 times 次
+        /// </summary>
+        public static void InvokeWaitMessage(MsgPacket packet, int times)
+        {
+            Task.Factory.StartNew(() =>
+            {
+                for (int i = 0; i < times && Post(packet, 5000) == null; i++) Thread.Sleep(1000);
+            });
         }
 
         /// <summary>

@@ -60,7 +60,7 @@ namespace Galrarix.Net
 
             while (!NetworkServiceIsClosed)
             {
-                string result = CometUtility.InvokeWaitMessage(msg, millisecondsTimeout);
+                string result = CometUtility.InvokeLongLink(msg, millisecondsTimeout);
                 if (result == R_NeedLogin) // 需要重新登录
                 {
                     Task.Factory.StartNew(() =>

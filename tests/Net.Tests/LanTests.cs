@@ -21,9 +21,16 @@ namespace Galrarix.Net.Tests
         public int ID => MsgConfig.MyID;
         public string Text { get; private set; }
 
-        public void Start(string dir)
+        public void Start(string dir, int myId = 0)
         {
             receiveDir = dir;
+            if (myId != 0)
+            {
+                // A signed-in user (Id > 0) polls the message server. An IPv4 socket can't send to ::1, so the
+                // LAN broadcast goes nowhere and the two peers don't see each other on the LAN.
+                MsgConfig.MyID = myId;
+                MsgConfig.BroadcastAddress = "::1";
+            }
             MsgEvents.LanUserOnlineChangedEvent += (userId, remoteEP, isOnline) => { lock (online) if (isOnline) online.Add(userId); };
             MsgEvents.ReceiveMessageEvent += msg =>
             {
@@ -54,15 +61,22 @@ namespace Galrarix.Net.Tests
         public readonly Peer A, B;
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "NetTests" + Guid.NewGuid().ToString("N"));
         readonly AppDomain domainA, domainB;
+        readonly MsgServer server;
 
-        public LanPeers()
+        public LanPeers() : this(0)
+        {
+        }
+
+        /// <summary>firstId != 0: users firstId and firstId + 1, who reach each other through the message server only.</summary>
+        protected LanPeers(int firstId)
         {
             Directory.CreateDirectory(Path.Combine(Dir, "a"));
             Directory.CreateDirectory(Path.Combine(Dir, "b"));
+            if (firstId != 0) server = new MsgServer();
             A = NewPeer("A", out domainA);
             B = NewPeer("B", out domainB);
-            A.Start(Path.Combine(Dir, "a"));
-            B.Start(Path.Combine(Dir, "b"));
+            A.Start(Path.Combine(Dir, "a"), firstId);
+            B.Start(Path.Combine(Dir, "b"), firstId == 0 ? 0 : firstId + 1);
         }
 
         static Peer NewPeer(string name, out AppDomain domain)
@@ -84,12 +98,31 @@ namespace Galrarix.Net.Tests
 
         public bool Online() => Wait(() => A.Sees(B.ID) && B.Sees(A.ID));
 
+        /// <summary>
+        /// A sends B a file of three pages, the last not full; B must report it done, and then it must read whole.
+        /// </summary>
+        public void SendFileAndCompare(string name, bool keepOpen)
+        {
+            byte[] bytes = new byte[4000];// 三页，最后一页不满
+            new Random(7).NextBytes(bytes);
+            string path = Path.Combine(Dir, "a", name);
+            File.WriteAllBytes(path, bytes);
+
+            using (keepOpen ? new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read) : null)
+            {
+                A.SendFile(path, B.ID);
+                Assert.True(Wait(() => B.Received(name)));
+            }
+            Assert.Equal(bytes, File.ReadAllBytes(Path.Combine(Dir, "b", name)));
+        }
+
         public void Dispose()
         {
             A.Stop();
             B.Stop();
             AppDomain.Unload(domainA);
             AppDomain.Unload(domainB);
+            server?.Dispose();
             Directory.Delete(Dir, true);
         }
     }
@@ -120,30 +153,16 @@ namespace Galrarix.Net.Tests
         [Fact]
         public void OfferedFileArrivesWhole()
         {
-            SendFileAndCompare("part.bin", false);
+            Assert.True(peers.Online());
+            peers.SendFileAndCompare("part.bin", false);
         }
 
         [Fact]
         public void FileOpenInAnotherProgramIsSent()
         {
             // FileSendUDP opened the file for writing too, so a file open elsewhere was never sent.
-            SendFileAndCompare("open.bin", true);
-        }
-
-        void SendFileAndCompare(string name, bool keepOpen)
-        {
             Assert.True(peers.Online());
-            byte[] bytes = new byte[4000];// 三页，最后一页不满
-            new Random(7).NextBytes(bytes);
-            string path = Path.Combine(peers.Dir, "a", name);
-            File.WriteAllBytes(path, bytes);
-
-            using (keepOpen ? new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read) : null)
-            {
-                peers.A.SendFile(path, peers.B.ID);
-                Assert.True(LanPeers.Wait(() => peers.B.Received(name)));
-            }
-            Assert.Equal(bytes, File.ReadAllBytes(Path.Combine(peers.Dir, "b", name)));
+            peers.SendFileAndCompare("open.bin", true);
         }
     }
 }

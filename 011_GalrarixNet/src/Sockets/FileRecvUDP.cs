@@ -164,7 +164,7 @@ namespace Galrarix.Net.Sockets
                     }
                     else
                     {
-                        CometUtility.InvokeSendMessage(completedPacket, 5000);
+                        CometUtility.InvokeWaitMessage(completedPacket, 5);
                     }
                     Close();
                     RaiseFileProgressEvent(0, null);// 通知接收完成（进度线程可能已先退出）
