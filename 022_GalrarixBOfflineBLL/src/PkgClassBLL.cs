@@ -90,13 +90,11 @@ namespace Galrarix.B.Offline.BLL
         }
         public static PkgClassObj GetPkgClassObj(int id)
         {
-            var pobj = GetCacheList().Where(p => p.ID == id).FirstOrDefault();
-            if (pobj == null)
+            if (!GetCacheList().Exists(p => p.ID == id))
             {
                 m_CacheList = GetPkgClassFromDB();
-                pobj = m_CacheList.Where(p => p.ID == id).FirstOrDefault();
             }
-            return pobj;
+            return m_CacheList.Where(p => p.ID == id).FirstOrDefault();
         }
         public static List<BaseGroup> ConvertPkgClassToBaseGroup(List<PkgClassObj> lstPkgClass)
         {
