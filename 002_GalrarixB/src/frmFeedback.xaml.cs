@@ -85,7 +85,7 @@ namespace Galrarix.B
         /// <returns></returns>
         public  bool IsTelephone(string str_telephone)
         {
-            return Regex.IsMatch(str_telephone, @"0\d{2,3}-\d{7,8}|\(0\d{2,3}\)\d{7,8}");
+            return Regex.IsMatch(str_telephone, @"0\d{2,3}-\d{7,8}|\(0\d{2,3}\)\d{7,8}|^0\d{9,11}$");
         }
         /// <summary>
         /// 验证手机/电话格式
