@@ -204,14 +204,18 @@ namespace Galrarix.B
                     if (!Directory.Exists(dirPath))
                         Directory.CreateDirectory(dirPath);
 
-                    // An IOException here (files still locked) is ignored and registration goes on
-                    // with whatever was extracted. Any other error fails the item and leaves the
-                    // method, releasing the lock.
+                    // An IOException here (files still locked) or any other error fails the item
+                    // and leaves the method, releasing the lock.
                     try
                     {
                         fz.ExtractZip(importPath, dirPath, "");
                     }
-                    catch (IOException) { }
+                    catch (IOException)
+                    {
+                        item.SetInfoToolTips("插件正在使用中, 请关闭插件");
+                        item.SetPlugInfo("导入失败");
+                        return;
+                    }
                     catch (Exception ex)
                     {
                         item.SetInfoToolTips(ex.Message);
