@@ -67,7 +67,7 @@ namespace Galrarix.B
              }
              else
              {
-                 readKey.SetValue("Enabled", "0");
+                 readKey.SetValue("Enabled", 0, RegistryValueKind.DWord);
                  txtStatus.Text = "设计宝注册功能修复完成...";
              }
              readKey.Close();
@@ -148,6 +148,7 @@ namespace Galrarix.B
                 {
                     if (process.Start())
                     {
+                        process.BeginOutputReadLine();
                         if (seconds == 0)
                             process.WaitForExit();
                         else
