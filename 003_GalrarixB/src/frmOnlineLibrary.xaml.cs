@@ -34,7 +34,7 @@ namespace Galrarix.B
         private bool IsLoadOutSource;
         private bool IsLoadSpecial;  // 专用件
         //标识网页打开的地址为什么类型（0为全部，1为商城）
-        static int DestinationUrlType = 0;
+        private int DestinationUrlType = 0;
         public frmOnlineLibrary()
         {
             InitializeComponent();
@@ -378,13 +378,17 @@ namespace Galrarix.B
             {
                 point = new Point(0, 0);
             }
+            Matrix todevice = PresentationSource.FromVisual(this).CompositionTarget.TransformToDevice;
+            point = todevice.Transform(point);
             System.Drawing.Point windposition = new System.Drawing.Point((int)point.X, (int)point.Y);
-            // The capture uses ActualWidth/ActualHeight in device-independent units and the window
-            // position as screen pixels. The two agree only at 96 DPI.
-            System.Drawing.Bitmap bmp = new System.Drawing.Bitmap((int)this.ActualWidth, (int)this.ActualHeight);
+            // The window position and ActualWidth/ActualHeight are in device-independent units and
+            // are converted to screen pixels for the capture.
+            int pixwidth = (int)(this.ActualWidth * todevice.M11);
+            int pixheight = (int)(this.ActualHeight * todevice.M22);
+            System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(pixwidth, pixheight);
             //实例化一个画布
             System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bmp);
-            g.CopyFromScreen(windposition, new System.Drawing.Point(0, 0), new System.Drawing.Size((int)this.ActualWidth, (int)this.ActualHeight));
+            g.CopyFromScreen(windposition, new System.Drawing.Point(0, 0), new System.Drawing.Size(pixwidth, pixheight));
             g.Dispose();
 
             // A default file name with a timestamp down to ten-thousandths of a second, e.g.
@@ -675,7 +679,7 @@ namespace Galrarix.B
                         wb1.Navigate(url);
 
                     }
-                    // The mode is stored in a static field, so later URLs built by OpenUrl and
+                    // The mode is stored in a field, so later URLs built by OpenUrl and
                     // Search keep it.
                     DestinationUrlType = 0;
                     break;

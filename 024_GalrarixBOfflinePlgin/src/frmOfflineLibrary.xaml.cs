@@ -618,12 +618,16 @@ namespace Galrarix.B.Offline.Plgin
                 {
                     _p = new System.Windows.Point(0, 0);
                 }
+                Matrix todevice = PresentationSource.FromVisual(this).CompositionTarget.TransformToDevice;
+                _p = todevice.Transform(_p);
                 System.Drawing.Point loc = new System.Drawing.Point((int)_p.X, (int)_p.Y);
-                // The capture is sized from ActualWidth and ActualHeight truncated to int, and
-                // copied from the screen at that location.
-                Bitmap m_Bitmap = new Bitmap((int)this.ActualWidth, (int)this.ActualHeight);
+                // The position and ActualWidth/ActualHeight are in device-independent units and are
+                // converted to screen pixels, truncated to int, for the capture.
+                int pixwidth = (int)(this.ActualWidth * todevice.M11);
+                int pixheight = (int)(this.ActualHeight * todevice.M22);
+                Bitmap m_Bitmap = new Bitmap(pixwidth, pixheight);
                 Graphics b = Graphics.FromImage(m_Bitmap);
-                b.CopyFromScreen(loc, new System.Drawing.Point(0, 0), new System.Drawing.Size((int)this.ActualWidth, (int)this.ActualHeight));
+                b.CopyFromScreen(loc, new System.Drawing.Point(0, 0), new System.Drawing.Size(pixwidth, pixheight));
                 b.Dispose();
 
                 // The default file name carries a timestamp down to ten-thousandths of a second,
