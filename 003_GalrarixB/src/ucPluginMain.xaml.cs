@@ -310,7 +310,13 @@ namespace Galrarix.B
             // Process.Start throws a Win32Exception.
             process.Verb = "runas";
             //注册插件
-            System.Diagnostics.Process.Start(process);
+            try
+            {
+                System.Diagnostics.Process.Start(process);
+            }
+            catch (System.ComponentModel.Win32Exception)
+            {
+            }
         }
     }
 }
