@@ -92,7 +92,7 @@ namespace Galrarix.B
             }
             catch (Exception)
             {
-                return GetOpenedChatWindow(IsMerge, userId, compId);
+                return null;
             }
         }
 
