@@ -375,14 +375,15 @@ namespace Galrarix.B
             Paragraph p = new Paragraph();
             double nWidthWords = 0;
 
-            // MaxWidth comes from ActualWidth, so the box must already be laid out. The verb names
+            // MaxWidth comes from ActualWidth, and is left unlimited while the box is not yet
+            // wider than 80. The verb names
             // the canceller's own direction when IsDriving is true, and the opposite direction
             // otherwise.
             Border GrayShadowBorder = new Border()
             {
                 CornerRadius = new CornerRadius(10),
                 Padding = new Thickness(10, 3, 10, 3), ////  设置输入文本和周围白框上下左右的距离
-                MaxWidth = box.ActualWidth - 80,  ////  设置文本最大宽度，超出则自动换行
+                MaxWidth = box.ActualWidth > 80 ? box.ActualWidth - 80 : double.PositiveInfinity,  ////  设置文本最大宽度，超出则自动换行
                 Background = new SolidColorBrush(Color.FromArgb(32, 0, 0, 0)),
                 Child = new TextBlock()
                 {
