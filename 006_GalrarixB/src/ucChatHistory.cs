@@ -30,8 +30,9 @@ namespace Galrarix.B
             this.m_userID = targetUserId;
             this.m_curPage = page;
             this.txtChatHistory.Document.Blocks.Clear();
-            // If the date differs, this raises SelectedDateChanged. That handler then sees m_chats
-            // from the previous load, because m_chats is refreshed only below.
+            // If the date differs, this raises SelectedDateChanged. m_chats is cleared first, so
+            // that handler draws nothing until m_chats is refreshed below.
+            this.m_chats = null;
             this.dpChatTime.SelectedDate = new DateTime?(DateTime.Now);
             this.txtDate.Text = DateTime.Now.ToString("yyyy-MM-dd");
             // Page 0 only clears the view and resets the date; nothing is loaded.
@@ -67,6 +68,11 @@ namespace Galrarix.B
             {
                 this.btnFirst.IsEnabled = false;
                 this.btnPrev.IsEnabled = false;
+            }
+            else
+            {
+                this.btnFirst.IsEnabled = true;
+                this.btnPrev.IsEnabled = true;
             }
             return true;
         }
@@ -220,6 +226,8 @@ namespace Galrarix.B
 
         private void dpChatTime_SelectedDateChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
+            if (!dpChatTime.SelectedDate.HasValue)
+                return;
             this.txtDate.Text = dpChatTime.SelectedDate.Value.ToString("yyyy-MM-dd");
             if (this.m_chats != null && this.m_chats.Count > 0)
             {
