@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -235,7 +236,7 @@ namespace Galrarix.B
 
             Style style = new Style(typeof(RichTextBox));
             style.Setters.Add(new Setter(RichTextBox.FontFamilyProperty, new FontFamily(font[0])));
-            style.Setters.Add(new Setter(RichTextBox.FontSizeProperty, double.Parse(font[1])));
+            style.Setters.Add(new Setter(RichTextBox.FontSizeProperty, double.Parse(font[1], CultureInfo.InvariantCulture)));
             // Flag positions 2–5 must match the order written by btnToolFont_Click: bold, italic,
             // strikeout, underline.
             if (font[2] == "1")
@@ -318,7 +319,7 @@ namespace Galrarix.B
             string content = Encoding.UTF8.GetString(msg.Content);
             string username = "";
             UserObj obj = null;
-            ChatHistoryObj chatObj = new ChatHistoryObj();
+            ChatHistoryObj chatObj = new ChatHistoryObj { Content = content };
 
             if (msg.SendID > 0)
             {
@@ -506,7 +507,7 @@ namespace Galrarix.B
                     // Writes the same layout SetFontConfig reads. The colour part is always
                     // "255_0_0_0", so picking a font also resets the saved colour to black. The
                     // colour picked in this dialog is not applied.
-                    sb.Append(string.Format("{0}_{1}_{2}_{3}_{4}_{5},255_0_0_0", f.FontFamily.Name, f.Size, f.Bold ? "1" : "0", f.Italic ? "1" : "0", f.Strikeout ? "1" : "0", f.Underline ? "1" : "0"));
+                    sb.Append(string.Format(CultureInfo.InvariantCulture, "{0}_{1}_{2}_{3}_{4}_{5},255_0_0_0", f.FontFamily.Name, f.Size, f.Bold ? "1" : "0", f.Italic ? "1" : "0", f.Strikeout ? "1" : "0", f.Underline ? "1" : "0"));
                     // Persist first, then update the in-memory copy that SetFontConfig reads.
                     UserSysConfig.SetFontConfig(sb.ToString());
                     UserConfig.FontConfig = sb.ToString();

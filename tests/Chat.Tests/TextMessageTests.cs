@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using Galrarix.Unitly;
 using Xunit;
@@ -20,6 +21,21 @@ namespace Chat.Tests
             Assert.Equal("宋体 14 True False False True #ff0005", string.Join(" ", msg.FontFamily, msg.FontSize, msg.FontWeight,
                 msg.FontItalic, msg.FontStrikeout, msg.FontUnderline, msg.Color));
             Assert.Equal("Text:hi FaceIcon:101 BR: Image:0123456789abcdef0123456789abcdef Text:x[12] BR:", Pieces(msg));
+        }
+
+        [Fact]
+        public void AFractionalFontSizeReadsTheSameWhereTheCultureWritesDecimalCommas()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(10.5f, new TextMessage("[宋体_10.5_0_0_0_0,255_0_0_0]hi").FontSize);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

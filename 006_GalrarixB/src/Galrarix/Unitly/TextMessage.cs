@@ -32,7 +32,7 @@ namespace Galrarix.Unitly
                     string[] strStyles = strStyle.Split('_');
                     //决定 Style
                     this.FontFamily = strStyles[0];
-                    this.FontSize = float.Parse(strStyles[1]);
+                    this.FontSize = float.Parse(strStyles[1], System.Globalization.CultureInfo.InvariantCulture);
                     this.FontWeight = strStyles[2] == "1";
                     this.FontItalic = strStyles[3] == "1";
                     this.FontStrikeout = strStyles[4] == "1";
