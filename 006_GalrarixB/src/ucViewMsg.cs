@@ -514,8 +514,12 @@ namespace Galrarix.B
                         {
                             logopath = ImageUtility.GetUserLogoPath(treeleaf.ID, 0, false, "");
                         }
-                        ControlTemplate myControlTemplate = treeleaf.Template;
-                        var bord = myControlTemplate.FindName("logopath", treeleaf) as Border;
+                        Border bord = null;
+                        Dispatcher.Invoke(new Action(() =>
+                        {
+                            ControlTemplate myControlTemplate = treeleaf.Template;
+                            bord = myControlTemplate.FindName("logopath", treeleaf) as Border;
+                        }));
                         if (bord != null)
                         {
                             Dispatcher.Invoke(new Action(() =>

@@ -59,10 +59,15 @@ namespace Galrarix.B
                                 logopath = ImageUtility.GetUserLogoPath(leaf.ID, 0, false);
                             }
 
-                            ControlTemplate templete = leaf.Template;
+                            ControlTemplate templete = null;
+                            System.Windows.Controls.Border border = null;
                             // Only leaves whose template has a Border named "logopath" get a
                             // photo; the others are skipped.
-                            System.Windows.Controls.Border border = templete.FindName("logopath", leaf) as System.Windows.Controls.Border;
+                            this.Dispatcher.Invoke(new Action(() =>
+                            {
+                                templete = leaf.Template;
+                                border = templete.FindName("logopath", leaf) as System.Windows.Controls.Border;
+                            }));
                             if (border != null)
                             {
                                 this.Dispatcher.Invoke(new Action(() =>
