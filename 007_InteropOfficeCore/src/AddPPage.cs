@@ -95,6 +95,7 @@ namespace Interop.Office.Core
 			// names a referenced model.
 			while (v!=null&& v.GetReferencedModelName() == "")
 				v = (SolidWorks.Interop.sldworks.View) v.GetNextView();
+			if (v == null) return;
 			string refConfig = v.ReferencedConfiguration;
 			ModelDoc2 refDoc = v.ReferencedDocument;
 			// If the referenced model is not loaded, it is opened from the referenced name as a
