@@ -38,8 +38,9 @@ namespace Galrarix.Plugin.Tools.OnlineAccessories
                 // FileMode.Open throws if app.png is not beside the assembly, and every read of
                 // Icon opens the file again.
                 using (FileStream fs = new System.IO.FileStream(filename, System.IO.FileMode.Open))
+                using (Image srcImg = System.Drawing.Image.FromStream(fs))
                 {
-                    iftImg = System.Drawing.Image.FromStream(fs);
+                    iftImg = new Bitmap(srcImg);
                 }
                 return iftImg;
             }
