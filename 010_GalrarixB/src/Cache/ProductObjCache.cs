@@ -19,11 +19,11 @@ namespace Galrarix.B.Cache
         /// <param name="value">证券品种对象</param>
         public static void AddProductObjObj(string key, ProductObj value)
         {
-            // Between this check and Add another thread can add the same key, and Add would then
-            // throw on the duplicate.
+            // Another thread can add the same key between this check and the write; the indexer
+            // then overwrites it instead of throwing on the duplicate.
             if (!productObjQueue.ContainsKey(key))
             {
-                productObjQueue.Add(key, value);
+                productObjQueue[key] = value;
             }
         }
 
