@@ -36,9 +36,8 @@ namespace Galrarix.B
             para.Add("compid", UserConfig.LoginCompanyID.ToString());
 
             Dictionary<string, object> result = WebAPI.Get(url, para).GetList();
-            // Unlike the other loaders, there is no empty-result check, so a failed request that
-            // returns an empty dictionary throws KeyNotFoundException here.
-            if (result["State"].ToString2() == "1")
+            // A failed request that returns an empty dictionary yields an empty list.
+            if (result.Count > 0 && result["State"].ToString2() == "1")
             {
                 ArrayList valArr = (ArrayList)result["comps"];
                 for (var j = 0; j < valArr.Count; j++)
@@ -187,8 +186,8 @@ namespace Galrarix.B
                         compObj.CollectID = value["CollectID"].ToInt();
                         compObj.ID = value["CompID"].ToInt();
                         compObj.Name = value["CompName"].ToString();
-                        compObj.MelvariaNumber = value["Melvaria"].ToString() ?? "";
-                        compObj.Domain = value["Domain"].ToString() ?? "";
+                        compObj.MelvariaNumber = (value["Melvaria"] ?? "").ToString();
+                        compObj.Domain = (value["Domain"] ?? "").ToString();
 
                         // CollectDate is parsed as ticks and stored in LastViewTime, so LinkTime
                         // shows the collect date for saved companies.
@@ -296,9 +295,8 @@ namespace Galrarix.B
 
             Dictionary<string, object> result = WebAPI.Get(InterfaceUrl.IUrl + InterfaceUrl.ICompGetIdByQybs, para).GetList();
 
-            // No empty-result check is made, so a network failure throws here instead of returning
-            // null.
-            if (result["State"].ToString2() == "1")
+            // A network failure that returns an empty dictionary yields null.
+            if (result.Count > 0 && result["State"].ToString2() == "1")
             {
                 var obj = (Dictionary<string, object>)result["Data"];
                 int compId = obj["ID"].ToInt();
@@ -486,9 +484,8 @@ namespace Galrarix.B
             JsonObj result = WebAPI.Post(InterfaceUrl.IUrl + InterfaceUrl.IUpdateComInfo + "?qybs=" + UserConfig.LoginCompanyID.ToString(), para);
 
             var dic = result.GetList();
-            // No empty-result check is made, so a failed request that returns an empty dictionary
-            // throws KeyNotFoundException.
-            if (dic["State"].ToString2() == "1")
+            // A failed request that returns an empty dictionary is reported as false.
+            if (dic.Count > 0 && dic["State"].ToString2() == "1")
                 return true;
             else
                 return false;

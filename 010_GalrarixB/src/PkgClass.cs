@@ -16,7 +16,7 @@ namespace Galrarix.B
             // Asks the online library service for the child categories of pid.
             Dictionary<string, object> dicRes = Galrarix.Net.WebAPI.Get(InterfaceUrl.IOnlineLibraryType, dicPara).GetList();
             // Only State "1" is read as success; any other state returns an empty list.
-            if (Galrarix.MdConvert.ToString(dicRes["State"], "") == "1")
+            if (dicRes.Count > 0 && Galrarix.MdConvert.ToString(dicRes["State"], "") == "1")
             { 
                 ArrayList arrayList = (ArrayList)dicRes["Rows"];
                 for (int i = 0; i < arrayList.Count; i++)

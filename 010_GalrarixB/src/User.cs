@@ -123,7 +123,7 @@ namespace Galrarix.B
             dicCol.Add("isTransfo", "false");
 
             Dictionary<string, object> dic = Net.WebAPI.Get(InterfaceUrl.IUrl + InterfaceUrl.IComOrgUser,dicCol).GetList();
-            if (MdConvert.ToString(dic["State"], "") == "1")
+            if (dic.Count > 0 && MdConvert.ToString(dic["State"], "") == "1")
             {
                 ArrayList datas = (ArrayList)dic["Data"];
                 for (int i = 0; i < datas.Count; i++)
@@ -159,7 +159,7 @@ namespace Galrarix.B
         {
             List<BaseLeaf> list = new List<BaseLeaf>();
             Dictionary<string, object> dic = Net.WebAPI.Get(InterfaceUrl.IPublicCompUser + "?id=" + compid.ToString()+"&userid="+UserConfig.LoginUserID.ToString(),null).GetList();
-            if (MdConvert.ToString(dic["State"], "") == "1")
+            if (dic.Count > 0 && MdConvert.ToString(dic["State"], "") == "1")
             {
                 ArrayList datas = (ArrayList)dic["Data"];
                 for (int i = 0; i < datas.Count; i++)
@@ -705,7 +705,7 @@ namespace Galrarix.B
             dicCol.Add("CreateUser", createUserId.ToString());
 
             Dictionary<string, object> dic = Net.WebAPI.Post(url + "?userid=" + userId.ToString(), dicCol).GetList();
-            if (MdConvert.ToString(dic["State"], "") == "1")
+            if (dic.Count > 0 && MdConvert.ToString(dic["State"], "") == "1")
             {
                 return true;
             }
@@ -722,7 +722,7 @@ namespace Galrarix.B
             Dictionary<string,string> dicCol = new Dictionary<string,string>();
             dicCol.Add("pwd", pwd);
             Dictionary<string, object> dic = Net.WebAPI.Post(changePwdUrl + "?id=" + UserConfig.LoginUserID.ToString(), dicCol).GetList();
-            if (MdConvert.ToString(dic["State"], "") == "1")
+            if (dic.Count > 0 && MdConvert.ToString(dic["State"], "") == "1")
             {
                 return true;
             }

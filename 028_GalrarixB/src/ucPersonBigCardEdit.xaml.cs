@@ -169,7 +169,7 @@ namespace Galrarix.B
                 // "State" of "1" means success.
                 Dictionary<string, object> msdict = Galrarix.Net.WebAPI.Post(InterfaceUrl.IUrl + InterfaceUrl.IEditUserInfo + "?id=" + UserConfig.LoginUserID, key).GetList();
 
-                if (Galrarix.MdConvert.ToString(msdict["State"], "") == "1")
+                if (msdict.Count > 0 && Galrarix.MdConvert.ToString(msdict["State"], "") == "1")
                 {
                     // The refresh runs in the background. The message and notifications below do
                     // not wait for it.
@@ -193,7 +193,9 @@ namespace Galrarix.B
                 }
                 else
                 {
-                      MessageBoxEx.Show(msdict["Message"].ToString(), null, MessageBoxButton.OK, MessageBoxImage.Error);
+                      object message;
+                      msdict.TryGetValue("Message", out message);
+                      MessageBoxEx.Show(Galrarix.MdConvert.ToString(message, ""), null, MessageBoxButton.OK, MessageBoxImage.Error);
                        if (SetChange != null)
                        {
                          SetChange(true,false);

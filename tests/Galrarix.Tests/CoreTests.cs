@@ -273,5 +273,21 @@ namespace Galrarix.Tests
             Assert.Equal(1, hits["UserInfo"]);
             Assert.Equal(1, hits["ComanyInfo"]);
         }
+
+        [Fact]
+        public void AFailedRequestGivesNoCompaniesAndACollectedCompanyWithoutANumberOrDomainStillLists()
+        {
+            string url = Serve((api, body) => api != "GetCollectComp" ? ""
+                : "{\"State\":\"1\",\"Rows\":[{\"CollectID\":3,\"CompID\":5,\"CompName\":\"A Ltd\",\"Melvaria\":null,\"Domain\":null,\"CollectDate\":\"0\"}]}");
+
+            Assert.Equal("0 True False | A Ltd  ", Start(u =>
+            {
+                InterfaceUrl.IUrl = u;
+                // the company tab's resources, a company looked up by its number, saving the company's info, the collected companies
+                CompanyObj collected = (CompanyObj)Company.GetCollectComp(1, 20).Single();
+                return Company.GetAllResouceList().Count + " " + (Company.GetCompanyInfoByMelvaria("88886666") == null) + " "
+                    + Company.SaveCompany(new CompanyObj()) + " | " + collected.Name + " " + collected.MelvariaNumber + " " + collected.Domain;
+            }, url));
+        }
     }
 }
