@@ -17,8 +17,9 @@ namespace Interop.Office.Core
 		{
 			Image src;
 			using (MemoryStream ms = new MemoryStream(File.ReadAllBytes(path)))
+			using (Image img = Image.FromStream(ms))
 			{
-				src = Image.FromStream(ms);
+				src = new Bitmap(img);
 			}
 			double scale = Math.Min(1.0, Math.Min((double)width / src.Width, (double)height / src.Height));
 			using (Bitmap bmp = new Bitmap(Math.Max(1, (int)(src.Width * scale)), Math.Max(1, (int)(src.Height * scale))))

@@ -966,7 +966,10 @@ namespace Galrarix.B
                     try
                     {
                         System.IO.MemoryStream ms = new System.IO.MemoryStream(dt.Rows[i]["icon"] as byte[]);
-                        obj.Icon = System.Drawing.Image.FromStream(ms);
+                        using (System.Drawing.Image img = System.Drawing.Image.FromStream(ms))
+                        {
+                            obj.Icon = new System.Drawing.Bitmap(img);
+                        }
                         ms.Close();
                     }
                     catch (Exception ex)

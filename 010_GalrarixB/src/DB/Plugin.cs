@@ -225,7 +225,10 @@ namespace Galrarix.B.DB
                         try
                         {
                             MemoryStream ms = new MemoryStream(dt.Rows[i]["icon"] as byte[]);
-                            kj.Icon = System.Drawing.Image.FromStream(ms);
+                            using (System.Drawing.Image img = System.Drawing.Image.FromStream(ms))
+                            {
+                                kj.Icon = new System.Drawing.Bitmap(img);
+                            }
                             ms.Close();
                         }
                         catch(Exception ex)
