@@ -22,9 +22,9 @@ namespace Galrarix.B
                 for (int i = 0; i < arrayList.Count; i++)
                 {
                      Dictionary<string, object> dicPkgClassObj = (Dictionary<string, object>)arrayList[i];
-                     // The cache lookup uses CID, but the object is built and cached under its ID
-                     // field; the two keys differ unless the service sends equal values.
-                     int classId = int.Parse(dicPkgClassObj["CID"].ToString());
+                     // The cache lookup uses the same ID field that the object is built and
+                     // cached under.
+                     int classId = MdConvert.ToInt32(dicPkgClassObj["ID"], 0);
                      if (PkgClassObjCache.IsExistKey(classId))
                      {
                          PkgClassObj tmp = PkgClassObjCache.GetPkgClassObj(classId);
