@@ -158,7 +158,10 @@ namespace Galrarix.B
         public static List<BaseLeaf> GetCompanyPublicUserList(int compid)
         {
             List<BaseLeaf> list = new List<BaseLeaf>();
-            Dictionary<string, object> dic = Net.WebAPI.Get(InterfaceUrl.IPublicCompUser + "?id=" + compid.ToString()+"&userid="+UserConfig.LoginUserID.ToString(),null).GetList();
+            Dictionary<string, string> dicCol = new Dictionary<string, string>();
+            dicCol.Add("id", compid.ToString());
+            dicCol.Add("userid", UserConfig.LoginUserID.ToString());
+            Dictionary<string, object> dic = Net.WebAPI.Get(string.Format(InterfaceUrl.IUrl + InterfaceUrl.IPublicCompUser, compid.ToString()), dicCol).GetList();
             if (dic.Count > 0 && MdConvert.ToString(dic["State"], "") == "1")
             {
                 ArrayList datas = (ArrayList)dic["Data"];
