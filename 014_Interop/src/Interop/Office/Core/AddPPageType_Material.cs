@@ -130,7 +130,7 @@ namespace Interop.Office.Core{
             // Setting the scroll index on an empty grid throws, hence the row check.
             if (dataGridViewMain.Rows.Count > 0)
             {
-                dataGridViewMain.FirstDisplayedScrollingRowIndex = idx;
+                dataGridViewMain.FirstDisplayedScrollingRowIndex = Math.Min(idx, dataGridViewMain.Rows.Count - 1);
             }
         }
 
@@ -427,7 +427,7 @@ namespace Interop.Office.Core{
                     {
                         val = val.Replace("o", "0").Replace("l", "1").Replace("O", "0").Replace("D", "0").Replace(" ", "").Replace("F", "e").Replace("I", "1").Replace("]", "1");
                         val = val.TrimEnd(new char[] { '.' });
-                        if (Convert.ToDouble(val) == 0)
+                        if (val.Length > 0 && Convert.ToDouble(val) == 0)
                         {
                             val = "0";
                         }
