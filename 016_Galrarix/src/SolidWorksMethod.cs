@@ -107,7 +107,7 @@ namespace Galrarix
                 string[] aNames = (string[])manager.GetNames();
                 // Any existing property of the same name is deleted and then added again as text.
                 // This makes the stored type text even if it was something else before.
-                foreach (string t in aNames)
+                foreach (string t in aNames ?? new string[0])
                 {
                     if (t == sName)
                     {
@@ -580,7 +580,7 @@ namespace Galrarix
             }
             // Toggle 32 is switched on only while the dimensions are listed, and only turned back
             // off if it was off before.
-            bool bOldShowDimension = doc.GetUserPreferenceToggle(32);
+            bool bOldShowDimension = doc == null || doc.GetUserPreferenceToggle(32);
             if (!bOldShowDimension)
                 doc.SetUserPreferenceToggle(32, true);
             List<DisplayDimension> disDims;
@@ -709,6 +709,12 @@ namespace Galrarix
                     }
                     else
                         continue;
+                }
+                if (child.GetModelDoc2() == null)
+                {
+                    if (needReturn)
+                        child.SetSuppression2(lastSuppressInfo);
+                    continue;
                 }
                 var props = GetComponentPropertyValues(new string[] { propName }, child);
                 // An empty value, "0" or "NULL" counts as no thickness, and the component is
@@ -849,7 +855,9 @@ namespace Galrarix
             double y22)
         {
             // Slope and intercept divide by the x difference, so vertical segments give infinite
-            // or NaN values. Equal slopes, and parallel lines among them, report no intersection.
+            // or NaN values; a vertical segment's crossing point is taken at its own x, and its y
+            // is checked against that segment. Equal slopes, and parallel lines among them,
+            // report no intersection.
             double k1 = (y12 - y11)/(x12 - x11);
             double c1 = y11 - (y12 - y11)*x11/(x12 - x11);
             double k2 = (y22 - y21)/(x22 - x21);
@@ -857,7 +865,21 @@ namespace Galrarix
             if (k1 == k2)
                 return false;
             double x0 = (c2 - c1)/(k1 - k2);
-            // Only the x of the crossing point is checked against the extents of both segments.
+            if (x12 == x11)
+            {
+                x0 = x11;
+                double y0 = k2*x0 + c2;
+                if (y0 > Math.Max(y11, y12) || y0 < Math.Min(y11, y12))
+                    return false;
+            }
+            else if (x22 == x21)
+            {
+                x0 = x21;
+                double y0 = k1*x0 + c1;
+                if (y0 > Math.Max(y21, y22) || y0 < Math.Min(y21, y22))
+                    return false;
+            }
+            // The x of the crossing point is checked against the extents of both segments.
             if (x0 > Math.Max(x11, x12) || x0 < Math.Min(x11, x12))
                 return false;
             if (x0 > Math.Max(x21, x22) || x0 < Math.Min(x21, x22))
@@ -1201,8 +1223,9 @@ namespace Galrarix
 
                             object p1;
                             object p2;
-                            // model is used here without the fallback to the active document that
-                            // the sweep branch has.
+                            // model falls back to the active document, as in the sweep branch.
+                            if (model == null)
+                                model = (ModelDoc2)SolidWorksSession.iSwApp.ActiveDoc;
                             double x = model.ClosestDistance(planeFace1, planeFace2, out p1, out p2);
                             x = Math.Round(x*1000, SampleDigits);
 
