@@ -25,9 +25,9 @@ namespace Galrarix
         private const int FileLoadWarningAlreadyOpen = 128;
         private const int FileLoadErrorFutureVersion = 8192;
         private const int EditConfigurationOptions = 32;
-        private const int MillimetreDimension = 0;
-        private const int DegreeDimension = 1;
-        private const int ScaledDimension = 2;
+        private const int MillimetreDimension = (int)swDimensionParamType_e.swDimensionParamTypeDoubleLinear;
+        private const int DegreeDimension = (int)swDimensionParamType_e.swDimensionParamTypeDoubleAngular;
+        private const int ScaledDimension = (int)swDimensionParamType_e.swDimensionParamTypeInteger;
         private const int RollbackBarPosition = 3;
         private const int CustomPropertySetOk = 0;
         private const int CustomPropertyAdded = 1;
@@ -322,7 +322,7 @@ namespace Galrarix
             {
                 MessageBox.Show("文件系统储存故障\r\n生产结果的文件非可写入状态");
             }
-            else
+            else if (openSldDoc != null)
             {
                 string oldconfig1 = (((ConfigurationManager)openSldDoc.ConfigurationManager).ActiveConfiguration).Name;
                 openSldDoc.EditConfiguration3(oldconfig1, SkuName, "", "", EditConfigurationOptions);
@@ -556,7 +556,7 @@ namespace Galrarix
                                     Object cusPropValue = dr["valu"];
                                     if (cusPropName.StartsWith(sldFileType.Cusat))
                                     {
-                                        cusPropName = cusPropName + sldFileType.Cusat1;
+                                        cusPropName = sldFileType.Cusat1 + cusPropName;
                                     }
                                     bool newValue = SetCusProp(cusPropName, cusPropValue, swCusPropMgr);
 

@@ -3,7 +3,7 @@
 //   type      <1 part | 2 assembly | 3 drawing>                       (first line)
 //   config    <name>                                                   (the first one is active)
 //   feature   <name> <type name>
-//   dim       <name@feature> <kind 0 length | 1 angle | 2 scaled> <value in m / rad>
+//   dim       <name@feature> <kind 1 length | 2 angle | 3 integer> <value in m / rad>
 //   value     <config> <name@feature> <value>                          (a configuration's own value)
 //   suppress  <config> <feature>
 //   prop      <config, empty = document> <name> <type> <text>

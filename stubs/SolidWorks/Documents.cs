@@ -4,8 +4,8 @@
 // equations, the selection, and for a drawing its views and sheet.
 // There is no geometry: no bodies, faces or mates, mass 0, an empty box; a rebuild has nothing to regenerate.
 // Property texts are kept as written; link expressions ("SW-...") are not evaluated.
-// Dimension kinds are the ones 016's OpenModel names: 0 length (reads back in mm), 1 angle (reads back in
-// degrees), 2 scaled (reads back as stored); values are kept in system units (m, rad).
+// Dimension kinds are swDimensionParamType_e's: an angle reads back in degrees, an integer as stored, any
+// other kind as a length in mm; values are kept in system units (m, rad).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -445,16 +445,16 @@ namespace SolidWorks.Interop.sldworks
             return 0;
         }
 
-        /// <summary>The named configuration's value ("" = the active one) in mm, degrees, or as stored for a scaled dimension.</summary>
+        /// <summary>The named configuration's value ("" = the active one) in mm, degrees, or as stored for an integer.</summary>
         public double GetValue2(string ConfigName)
         {
             Config config = string.IsNullOrEmpty(ConfigName) ? feat.Doc.active : feat.Doc.ConfigByName(ConfigName);
             double value;
             if (config == null || !config.values.TryGetValue(name, out value))
                 value = defaultValue;
-            if (kind == 1)
+            if (kind == (int)swDimensionParamType_e.swDimensionParamTypeDoubleAngular)
                 return value * 180.0 / Math.PI;
-            if (kind == 2)
+            if (kind == (int)swDimensionParamType_e.swDimensionParamTypeInteger)
                 return value;
             return value * 1000.0;
         }

@@ -18,6 +18,8 @@ namespace SolidWorks.Interop.swconst
 
     public enum swInConfigurationOpts_e { swThisConfiguration = 1 }
 
+    public enum swDimensionParamType_e { swDimensionParamTypeDoubleLinear = 1, swDimensionParamTypeDoubleAngular = 2, swDimensionParamTypeInteger = 3 }
+
     public enum swOpenDocOptions_e { swOpenDocOptions_Silent = 1, swOpenDocOptions_ViewOnly = 2 }
 
     public enum swRebuildOptions_e { swRebuildAll = 1, swForceRebuildAll = 2 }

@@ -27,11 +27,14 @@ namespace MdSld.Tests
         [Fact]
         public void OpenModel_BuildsThePartOfTheSku_WithPassedValuesOverTheFormula()
         {
+            // D3 is a linear dimension and A1 an angle, as Dimension.GetType() reports them.
             string part = "type\t1\nconfig\tDefault\nfeature\tSketch1\tProfileFeature\ndim\tD1@Sketch1\t0\t0.05\ndim\tD2@Sketch1\t0\t0.03\n"
+                + "dim\tD3@Sketch1\t1\t0.02\ndim\tA1@Sketch1\t2\t0.5\n"
                 + "feature\tBoss-Extrude1\tExtrusion\ndim\tD1@Boss-Extrude1\t0\t0.01\nfeature\tFillet1\tFillet\nfeature\tCut-Extrude1\tICE\n"
                 + "suppress\tDefault\tCut-Extrude1\n";
             string md = Package("part.sldprt", part,
                 "A-100\t" + Formula("FeatureType", "Fillet1", "", "DimensionType", "D1@Sketch1", "100", "DimensionType", "D2@Sketch1", "60",
+                    "DimensionType", "D3@Sketch1", "30", "DimensionType", "A1@Sketch1", "45",
                     "DimensionType", "D1@Boss-Extrude1", "20", "CustomPropertyName", "材料", "Q235"),
                 "B-200\t" + Formula("FeatureType", "Cut-Extrude1", "", "DimensionType", "D1@Sketch1", "200", "CustomPropertyName", "材料", "45#"));
 
@@ -44,6 +47,8 @@ namespace MdSld.Tests
             Assert.Equal(120.0, ((Dimension)doc.Parameter("D1@Sketch1")).GetValue2("A-100"), 6);
             Assert.Equal(120.0, ((Dimension)doc.Parameter("D1@Boss-Extrude1")).GetValue2("A-100"), 6);
             Assert.Equal(60.0, ((Dimension)doc.Parameter("D2@Sketch1")).GetValue2("A-100"), 6);
+            Assert.Equal(30.0, ((Dimension)doc.Parameter("D3@Sketch1")).GetValue2("A-100"), 6);
+            Assert.Equal(45.0, ((Dimension)doc.Parameter("A1@Sketch1")).GetValue2("A-100"), 6);
             CustomPropertyManager props = doc.Extension.get_CustomPropertyManager("A-100");
             Assert.Equal("Q235", Value(props, "材料"));
             Assert.Equal("法兰", Value(props, "CustomPropertyName"));
