@@ -319,6 +319,8 @@ namespace Galrarix.B.Support
                         borMain.IsEnabled = false;
                     }));
 
+                    try
+                    {
                     jsonObj = Galrarix.Net.WebAPI.Post(strUrl, strObj);
                     // Only State "1" counts as success. Any other state just closes the wait
                     // dialog and re-enables the form, with no message shown.
@@ -372,6 +374,18 @@ namespace Galrarix.B.Support
                         }));
                     }
                     else
+                    {
+                        this.Dispatcher.Invoke(new Action(() =>
+                        {
+                            if (wait != null)
+                            {
+                                wait.Close();
+                            }
+                            borMain.IsEnabled = true;
+                        }));
+                    }
+                    }
+                    catch (Exception)
                     {
                         this.Dispatcher.Invoke(new Action(() =>
                         {
