@@ -21,6 +21,8 @@ namespace Galrarix.B.controls
         bool IsBoundCompleted = false;
         MainWindow mainwin;
         bool IsHasParent;
+        readonly object bindLock = new object();
+        volatile int bindVersion;
         public ucDownComp()
         {
             ScrolToBottomEvent += new RoutedEventHandler(UcRecentViewComp_ScrolToBottomEvent);
@@ -46,9 +48,17 @@ namespace Galrarix.B.controls
             PageCount = 20;
             IsBoundCompleted = false;
             Items.Clear();
+            bindVersion++;
+            int version = bindVersion;
             Task.Factory.StartNew(() =>
             {
-                BindData(true);
+                lock (bindLock)
+                {
+                    if (version == bindVersion)
+                    {
+                        BindData(true);
+                    }
+                }
             });
         }
 
@@ -71,15 +81,22 @@ namespace Galrarix.B.controls
                 IsHasParent = true;
                 mainwin = Window.GetWindow(this) as MainWindow;
             }
+            int version = bindVersion;
             Task.Factory.StartNew(() =>
             {
-                BindData(false);
+                lock (bindLock)
+                {
+                    if (version == bindVersion)
+                    {
+                        BindData(false);
+                    }
+                }
             });
         }
 
         void BindData(bool isreload)
         {
-
+            int version = bindVersion;
             try
             {
                 if (IsHasParent && !IsBoundCompleted)
@@ -97,7 +114,7 @@ namespace Galrarix.B.controls
                 this.Dispatcher.Invoke(new Action(() =>
                 {
 
-                    if (UserConfig.LoginUserID > 0)
+                    if (version == bindVersion && UserConfig.LoginUserID > 0)
                     {
 
                         try
@@ -176,8 +193,12 @@ namespace Galrarix.B.controls
                         string logopath = ImageUtility.GetCompLogoPath(leaf.ID);
                         
 
-                        ControlTemplate t = leaf.Template as ControlTemplate;
-                        Border logo = t.FindName("logopath", leaf) as Border;
+                        Border logo = null;
+                        this.Dispatcher.Invoke(new Action(() =>
+                        {
+                            ControlTemplate t = leaf.Template as ControlTemplate;
+                            logo = t.FindName("logopath", leaf) as Border;
+                        }));
                         if (logo != null)
                         {
                             this.Dispatcher.Invoke(new Action(() =>
