@@ -20,6 +20,8 @@ namespace Galrarix.B.controls
         bool IsBoundCompleted;
         MainWindow mainwin;
         bool IsHasParent;
+        readonly object bindLock = new object();
+        volatile int bindVersion;
         public ucAttentionComp()
             : base()
         {
@@ -44,10 +46,18 @@ namespace Galrarix.B.controls
             this.PageCount = 20;
             this.IsBoundCompleted = false;
             this.Items.Clear();
+            this.bindVersion++;
+            int version = this.bindVersion;
             Task.Factory.StartNew(new Action(
                 () =>
                 {
-                    BindData(true);
+                    lock (bindLock)
+                    {
+                        if (version == this.bindVersion)
+                        {
+                            BindData(true);
+                        }
+                    }
                 }));
         }
 
@@ -63,10 +73,17 @@ namespace Galrarix.B.controls
                 IsHasParent = true;
                 this.mainwin = Window.GetWindow(this) as MainWindow;
             }
+            int version = this.bindVersion;
             Task.Factory.StartNew(new Action(
             () =>
             {
-                BindData(false);
+                lock (bindLock)
+                {
+                    if (version == this.bindVersion)
+                    {
+                        BindData(false);
+                    }
+                }
             }));
         }
         /// <summary>
@@ -74,6 +91,7 @@ namespace Galrarix.B.controls
         /// </summary>
         private void BindData(bool isreload)
         {
+            int version = this.bindVersion;
             try
             {
                 // The wait dialog is shown only after the control has a parent window and while
@@ -92,7 +110,7 @@ namespace Galrarix.B.controls
                 this.Dispatcher.Invoke(new Action(
                 () =>
                 {
-                    if (UserConfig.LoginUserID > 0)
+                    if (version == this.bindVersion && UserConfig.LoginUserID > 0)
                     {
                         try
                         {
@@ -167,10 +185,15 @@ namespace Galrarix.B.controls
                             }
                         }));
                         string logopath = ImageUtility.GetCompLogoPath(leaf.ID, false);
-                        ControlTemplate content = leaf.Template;
-                        if (content.FindName("logopath", leaf) is Border)
+                        Border compLogo = null;
+                        this.Dispatcher.Invoke(new Action(
+                        () =>
                         {
-                            Border compLogo = content.FindName("logopath", leaf) as Border;
+                            ControlTemplate content = leaf.Template;
+                            compLogo = content.FindName("logopath", leaf) as Border;
+                        }));
+                        if (compLogo != null)
+                        {
                             this.Dispatcher.Invoke(new Action(
                         () =>
                         {
