@@ -117,8 +117,12 @@ namespace Galrarix.B.controls
                                 logopath = ImageUtility.GetUserLogoPath(leaf.ID);
 
                             }
-                            ControlTemplate t = leaf.Template as ControlTemplate;
-                            Border logo = t.FindName("logopath", leaf) as Border;
+                            Border logo = null;
+                            this.Dispatcher.Invoke(new Action(() =>
+                            {
+                                ControlTemplate t = leaf.Template as ControlTemplate;
+                                logo = t.FindName("logopath", leaf) as Border;
+                            }));
                             if (logo != null)
                             {
                                 this.Dispatcher.Invoke(new Action(() =>
@@ -256,17 +260,20 @@ namespace Galrarix.B.controls
             {
                 case ActionType.Add:
                     {
-                        // Find returns null when the department is not in the tree, and the Add
-                        // below then throws.
+                        // Find returns null when the department is not in the tree, and the staff
+                        // member is then not added.
                         TreeViewGroup group = listallgroup.Find(x => x.ID == user.OrgGroupID);
                         TreeViewLeaf member = new TreeViewLeaf() { ID = user.ID, LeafType = (byte)LeafType.Member, DataContext = user };
-                        group.Items.Add(member);
+                        if (group != null)
+                        {
+                            group.Items.Add(member);
+                        }
                     }
                     break;
                 case ActionType.Delete:
                     TreeViewItem group1 = listallgroup.Find(x => x.ID == user.OrgGroupID);
 
-                    TreeViewLeaf delmember = GetLeaf(group1, user.ID);
+                    TreeViewLeaf delmember = group1 == null ? null : GetLeaf(group1, user.ID);
                     if (delmember != null)
                     {
                         group1.Items.Remove(delmember);
@@ -282,12 +289,15 @@ namespace Galrarix.B.controls
                     TreeViewLeaf selmemberleaf;
                     GetLeaf(user.ID, out oldtren, out selmemberleaf);
                     TreeViewGroup selgroup = listallgroup.Find(x => x.ID == user.OrgGroupID);
-                    if (oldtren != null)
+                    if (selmemberleaf != null && selgroup != null)
                     {
-                        oldtren.Items.Remove(selmemberleaf);
+                        if (oldtren != null)
+                        {
+                            oldtren.Items.Remove(selmemberleaf);
+                        }
+                        selmemberleaf.DataContext = user;
+                        selgroup.Items.Add(selmemberleaf);
                     }
-                    selmemberleaf.DataContext = user;
-                    selgroup.Items.Add(selmemberleaf);
                     break;
 
 
