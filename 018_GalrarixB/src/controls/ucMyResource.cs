@@ -92,10 +92,15 @@ namespace Galrarix.B.controls
                                 else
                                     logopath = ImageUtility.GetUserLogoPath(leaf.ID, 0, false);
                             }
-                            var templ = leaf.Template;
+                            Border border = null;
+                            Dispatcher.Invoke(new Action(() =>
+                            {
+                                var templ = leaf.Template;
+                                border = templ.FindName("logopath", leaf) as Border;
+                            }));
                             // The logo is drawn only when the leaf's template contains a Border
                             // named "logopath". Other leaves are skipped without error.
-                            if (templ.FindName("logopath", leaf) is Border border)
+                            if (border != null)
                             {
                                 Dispatcher.Invoke(new Action(() =>
                                 {
