@@ -25,7 +25,7 @@ namespace Galrarix.Wpf.Controls
         protected static void OnPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             // Writes the new value back onto the same property.
-            d.SetValue(e.Property, e.NewValue);
+            d.SetCurrentValue(e.Property, e.NewValue);
         }
 
         public ComboBoxEx()

@@ -16,7 +16,7 @@ namespace Galrarix.Wpf.Controls
 
         private static void OnPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            d.SetValue(e.Property, e.NewValue);
+            d.SetCurrentValue(e.Property, e.NewValue);
         }
     }
 }
