@@ -282,6 +282,7 @@ namespace Galrarix.Wpf.Utility
 
                 if (dragtarget == null || _data == null)
                 {
+                    this._canDrag = true;
                     return;
                 }
 
@@ -304,6 +305,7 @@ namespace Galrarix.Wpf.Utility
                 if (!CreateDragDropWindow(dragtarget))
                 {
                     IsDragging = false;
+                    this._canDrag = true;
                     return;
                 }
 
@@ -340,6 +342,7 @@ namespace Galrarix.Wpf.Utility
             }
             catch (Exception exc)
             {
+                this._canDrag = true;
                 MessageBox.Show(exc.ToString());
             }
         }
@@ -553,8 +556,12 @@ namespace Galrarix.Wpf.Utility
 
                     // Keeps the grab point under the cursor. For example, cursor (500,300) with a
                     // click at (20,10) inside the element puts the window at (480,290).
-                    _dragdropWindow.Left = pCurrent.X - _pointClickInTheHost.X;
-                    _dragdropWindow.Top = pCurrent.Y - _pointClickInTheHost.Y;
+                    Point pDip = new Point(pCurrent.X, pCurrent.Y);
+                    PresentationSource source = _dragSource != null ? PresentationSource.FromVisual(_dragSource) : null;
+                    if (source != null && source.CompositionTarget != null)
+                        pDip = source.CompositionTarget.TransformFromDevice.Transform(pDip);
+                    _dragdropWindow.Left = pDip.X - _pointClickInTheHost.X;
+                    _dragdropWindow.Top = pDip.Y - _pointClickInTheHost.Y;
                 }
             }
             catch (Exception exc)
