@@ -81,8 +81,12 @@ namespace Galrarix.Wpf.Utility
             if (!File.Exists(bitmapPath))
                 return null;
 
-            // Image.FromFile keeps the file locked while the bitmap is alive.
-            return GetImageSourceByBitmap((System.Drawing.Bitmap)System.Drawing.Image.FromFile(bitmapPath));
+            // Image.FromFile keeps the file locked while the bitmap is alive; the pixels are
+            // copied, so the bitmap is disposed right after.
+            using (System.Drawing.Bitmap bitmap = (System.Drawing.Bitmap)System.Drawing.Image.FromFile(bitmapPath))
+            {
+                return GetImageSourceByBitmap(bitmap);
+            }
         }
 
 
@@ -182,10 +186,10 @@ namespace Galrarix.Wpf.Utility
                 {
                     //设置当前流的位置
                     smarket.Position = 0;
-                    using (BinaryReader br = new BinaryReader(smarket))
+                    using (BinaryReader br = new BinaryReader(smarket, System.Text.Encoding.UTF8, true))
                     {
-                        // Disposing the reader also closes the image's StreamSource, so a later
-                        // call on the same image ends in the catch and returns null.
+                        // The reader leaves the image's StreamSource open, so the image stays
+                        // usable and can be read again.
                         bytearray = br.ReadBytes((int)smarket.Length);
                     }
                 }
@@ -222,7 +226,10 @@ namespace Galrarix.Wpf.Utility
             {
                 //returning Bitmap
                 pngEncoder.Save(stream);
-                return new System.Drawing.Bitmap(stream);
+                using (System.Drawing.Bitmap loaded = new System.Drawing.Bitmap(stream))
+                {
+                    return new System.Drawing.Bitmap(loaded);
+                }
             }
         }
 
@@ -235,11 +242,11 @@ namespace Galrarix.Wpf.Utility
         {
             Image image = null;
             // A null array throws here, outside any catch.
-            using (MemoryStream ms = new MemoryStream(bytes))
-            {
-                ms.Write(bytes, 0, bytes.Length);
-                image = Image.FromStream(ms, true);
-            }
+            // The stream is left open, as the image reads from it for its whole lifetime.
+            MemoryStream ms = new MemoryStream(bytes);
+            ms.Write(bytes, 0, bytes.Length);
+            ms.Position = 0;
+            image = Image.FromStream(ms, true);
 
             return image;
         }
