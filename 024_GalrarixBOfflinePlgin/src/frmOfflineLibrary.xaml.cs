@@ -326,7 +326,14 @@ namespace Galrarix.B.Offline.Plgin
                 // in BindTreeParts therefore triggers no load, and the first page is loaded
                 // explicitly below with the root class 1.
                 this.treeParts.SelectedItemChanged += new RoutedPropertyChangedEventHandler<object>(treeParts_SelectedItemChanged);
-                this.Pagination.ButtonClickLogicStart = this.GetProductParts;
+                if (m_LoadDataType == LoadObjType.Product)
+                {
+                    this.Pagination.ButtonClickLogicStart = this.GetProductParts;
+                }
+                else
+                {
+                    this.Pagination.ButtonClickLogicStart = this.GetCompList;
+                }
                 m_clsId = 1;
                 this.Pagination.ExecSearcher();
                 LoadDataFlag = true;
@@ -712,7 +719,7 @@ namespace Galrarix.B.Offline.Plgin
                 // does not stop it from loading.
                 ChannelServices.RegisterChannel(tcpChannel, false);
             }
-            catch { }
+            catch { tcpChannel = null; }
         }
 
         private void BaseWindow_Closed(object sender, EventArgs e)
