@@ -39,6 +39,10 @@ namespace Galrarix.B.Offline.Plgin
         public void BandProductList(List<BaseLeaf> lst)
         {
             lstProductList.Items.Clear();
+            AppendProductList(lst);
+        }
+        private void AppendProductList(List<BaseLeaf> lst)
+        {
             foreach (BaseLeaf item in lst)
             {
                 Galrarix.Wpf.Controls.ImageButton subItem = new Galrarix.Wpf.Controls.ImageButton();
@@ -419,9 +423,8 @@ namespace Galrarix.B.Offline.Plgin
                     btnMore.IsEnabled = true;
                 }
 
-                // BandProductList clears the list first, so each "more" replaces the shown
-                // products with the next page rather than appending.
-                BandProductList(lstLeaf);
+                // Each "more" appends the next page after the products already shown.
+                AppendProductList(lstLeaf);
             }
             catch (Exception ex)
             {
