@@ -74,7 +74,15 @@ namespace Galrarix.B.Offline.Plgin
                 }
                 this.CurrentPage -= 1;
 
-                ExecSearcher();
+                try
+                {
+                    ExecSearcher(true);
+                }
+                catch (Exception)
+                {
+                    this.CurrentPage += 1;
+                    throw;
+                }
 
                 if (this.CurrentPage == 1)
                 {
@@ -88,7 +96,10 @@ namespace Galrarix.B.Offline.Plgin
             }
         }
 
-        public void ExecSearcher()
+        /// <summary>
+        /// A failed query is passed on only to a caller that asks for it with throwOnError.
+        /// </summary>
+        public void ExecSearcher(bool throwOnError = false)
         {
             try
             {
@@ -115,7 +126,10 @@ namespace Galrarix.B.Offline.Plgin
                 }
             }
             catch (Exception)
-            { }
+            {
+                if (throwOnError)
+                    throw;
+            }
         }
 
         /// <summary>
@@ -157,7 +171,15 @@ namespace Galrarix.B.Offline.Plgin
                 }
                 this.CurrentPage += 1;
 
-                ExecSearcher();
+                try
+                {
+                    ExecSearcher(true);
+                }
+                catch (Exception)
+                {
+                    this.CurrentPage -= 1;
+                    throw;
+                }
 
               
                 // Compares against the total read before the query, not the one the query just
