@@ -47,6 +47,7 @@ namespace Galrarix.B.Offline.DataBaseBusiness
             catch (Exception ex)
             {
                 compDAL.RollbackCommand();
+                throw;
             }
 
         }
