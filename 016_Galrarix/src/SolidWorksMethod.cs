@@ -776,12 +776,12 @@ namespace Galrarix
         internal double[] GetSheetSize(ModelDoc2 model)
         {
             var drawingDoc = (DrawingDoc)model;
-            var seht = (Sheet)drawingDoc.GetCurrentSheet();
+            var sheet = (Sheet)drawingDoc.GetCurrentSheet();
             double dWidth = 0;
             double dHeight = 0;
             // The paper-type code from GetSize is not used here. Only width and height are
             // returned.
-            int nType = seht.GetSize(ref dWidth, ref dHeight);
+            int nType = sheet.GetSize(ref dWidth, ref dHeight);
             return new double[] { dWidth, dHeight };
         }
 
@@ -1307,12 +1307,12 @@ namespace Galrarix
 
             if (dDoc != null)
             {
-                Sheet seht = (Sheet)dDoc.GetCurrentSheet();
+                Sheet sheet = (Sheet)dDoc.GetCurrentSheet();
                 // Returning here skips the close, so a drawing opened above stays open.
-                if (seht == null) return "";
+                if (sheet == null) return "";
                 double dWidth = 0;
                 double dHeight = 0;
-                int nType = seht.GetSize(ref dWidth, ref dHeight);
+                int nType = sheet.GetSize(ref dWidth, ref dHeight);
 
                 //没有打开的只读的工程图，如果不需要用了，就关闭一下
                 if (needClose && !listFilePath.Contains((dDoc as ModelDoc2).GetPathName()))

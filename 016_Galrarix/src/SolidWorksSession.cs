@@ -48,9 +48,9 @@ namespace Galrarix
 
                     if (procArry.Length == 0)
                     {
-                        DialogResult xrsp = MessageBox.Show("请确保操作的设备中已安装了SolidWorks", "提示", MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
+                        DialogResult result = MessageBox.Show("请确保操作的设备中已安装了SolidWorks", "提示", MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
 
-                        if (xrsp == DialogResult.No)
+                        if (result == DialogResult.No)
                         {
                             return null;
                         }
@@ -630,9 +630,9 @@ namespace Galrarix
                     L2Feat = L3Feat;
                     L3Feat = (Feature)L3Feat.GetNextFeature();
                 }
-                var hdfjh = openSldDoc.FeatureManager.EditRollback(RollbackBarPosition, L1Feat.Name);
-                var hdfjh2 = openSldDoc.FeatureManager.EditRollback(RollbackBarPosition, L2Feat.Name);
-                var hdfjh3 = openSldDoc.FeatureManager.EditRollback(RollbackBarPosition, "");
+                openSldDoc.FeatureManager.EditRollback(RollbackBarPosition, L1Feat.Name);
+                openSldDoc.FeatureManager.EditRollback(RollbackBarPosition, L2Feat.Name);
+                openSldDoc.FeatureManager.EditRollback(RollbackBarPosition, "");
 
 
             }

@@ -71,10 +71,10 @@ namespace Galrarix.B.Offline.Plgin
         private DataTable MakeJSCS(string strPkgId, Dictionary<string, string> dicColumnName)
         {
             ProductProRemoting prdtproremoting = (ProductProRemoting)RemotingObjFactory.GetRemotingServiceObj("ProductProRemoting");
-            ProductStuRemoting prdtstuemoting = (ProductStuRemoting)RemotingObjFactory.GetRemotingServiceObj("ProductStuRemoting");
+            ProductStuRemoting prdtsturemoting = (ProductStuRemoting)RemotingObjFactory.GetRemotingServiceObj("ProductStuRemoting");
 
             List<ProductProObj> lstPdtPro = prdtproremoting.GetProductProListByPkgID(strPkgId);
-            List<ProductStuObj> lstPdtStu = prdtstuemoting.GetProductStuObjList(strPkgId);
+            List<ProductStuObj> lstPdtStu = prdtsturemoting.GetProductStuObjList(strPkgId);
             // The parameter table is built from the parameter list together with the structure
             // list of the same package.
             return ProductProBLL.MakeJSSC(lstPdtPro, lstPdtStu, dicColumnName);
@@ -198,10 +198,10 @@ namespace Galrarix.B.Offline.Plgin
                 Dictionary<string, string> dicSaveName = dataGrid.MakeDicValue(gd);
 
 
-                ProductStuRemoting prstremoting =
+                ProductStuRemoting prdtsturemoting =
                     (ProductStuRemoting)RemotingObjFactory.GetRemotingServiceObj("ProductStuRemoting");
 
-                ProductStuObj stuObj = prstremoting.GetProductStuObjById(strStuid, m_ProductObj.ID);
+                ProductStuObj stuObj = prdtsturemoting.GetProductStuObjById(strStuid, m_ProductObj.ID);
 
                 //先取单文件
 
@@ -330,10 +330,10 @@ namespace Galrarix.B.Offline.Plgin
 
 
 
-            ProductStuRemoting prstremoting =
+            ProductStuRemoting prdtsturemoting =
                 (ProductStuRemoting)RemotingObjFactory.GetRemotingServiceObj("ProductStuRemoting");
 
-            ProductStuObj stuObj = prstremoting.GetProductStuObjById(stuId,strProdID);
+            ProductStuObj stuObj = prdtsturemoting.GetProductStuObjById(stuId,strProdID);
 
             //先取单文件
 

@@ -16,7 +16,7 @@ namespace Interop.Office.Core{
     /// </summary>
     class AddPPageType_Material : Form
     {
-        private DBMethod zzzzdbtool;
+        private DBMethod gbDb;
         private DBMethod mydb;
         string CurrTBName = "";
         string SortColName = "";
@@ -59,11 +59,11 @@ namespace Interop.Office.Core{
         {
             get
             {
-                if (zzzzdbtool == null)
+                if (gbDb == null)
                 {
-                    zzzzdbtool = AllData.getDBMethod(dbnames.gb);
+                    gbDb = AllData.getDBMethod(dbnames.gb);
                 }
-                return zzzzdbtool;
+                return gbDb;
             }
         }
         /// <summary>
