@@ -32,7 +32,7 @@ namespace Galrarix.B
             // The company lookup blocks, so it runs off the UI thread; every control update below
             // goes back through Dispatcher.Invoke.
             Thread thread_loaddata = new Thread(new ParameterizedThreadStart(LoadData));
-            thread_loaddata.Start((object)order);
+            thread_loaddata.Start(order);
         }
 
         /// <summary>

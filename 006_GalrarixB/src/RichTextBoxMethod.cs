@@ -417,7 +417,7 @@ namespace Galrarix.B
         /// <param name="box"></param>
         /// <param name="fileName"></param>
         /// <returns></returns>
-        public static Boolean AppendImage(RichTextBox box, string fileName, double maxWidth = 280)
+        public static Boolean AppendImage(RichTextBox box, string fileName, double maxWidth = ImageWidth)
         {
             // Returns false without inserting anything when the file is missing.
             Grid imageElement = GetImageElement(fileName, maxWidth);
@@ -436,7 +436,7 @@ namespace Galrarix.B
         /// <param name="container"></param>
         /// <param name="fileName"></param>
         /// <returns></returns>
-        public static Boolean AppendImage(InlineUIContainer container, string fileName, double maxWidth = 280)
+        public static Boolean AppendImage(InlineUIContainer container, string fileName, double maxWidth = ImageWidth)
         {
             Grid imageElement = GetImageElement(fileName, maxWidth);
             if (imageElement == null)

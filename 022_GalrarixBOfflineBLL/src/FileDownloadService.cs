@@ -18,8 +18,7 @@ namespace Galrarix.B.Offline.BLL
         }
         public bool DownloadFile(string serverFileName, string localFileName)
         {
-            bool result = true;
-            return result;
+            return true;
         }
     }
 }

@@ -196,7 +196,7 @@ namespace GBConfig
                 }
                 if (dtAtt.Columns.Contains("InPPt") && dr["InPPT"].ToString().Length > 0)
                 {
-                    this.InPPt = (bool)Convert.ToBoolean(dr["InPPt"]);
+                    this.InPPt = Convert.ToBoolean(dr["InPPt"]);
                     // InPPtGeneral is read only when InPPt is true. The cast requires the column
                     // to hold bool values.
                     if (this.InPPt && dr.Table.Columns.Contains("InPPtGeneral"))
