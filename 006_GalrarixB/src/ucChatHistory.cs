@@ -14,10 +14,10 @@ namespace Galrarix.B
         private int m_curPage;
         private int m_userID;
         /// <summary>
-        /// The page count of m_chats, at MAX_VALUE per page.
+        /// The page count of m_chats, at PAGE_SIZE per page.
         /// </summary>
         private int m_nPage;
-        public const int MAX_VALUE = 50;
+        public const int PAGE_SIZE = 50;
         private List<ChatHistoryObj> m_chats;
 
         public ucChatHistory()
@@ -62,7 +62,7 @@ namespace Galrarix.B
                 return false;
 
             // Rounds up: 120 chats give 3 pages, and 50 give 1.
-            this.m_nPage = MdConvert.ToInt32(Math.Ceiling((decimal)m_chats.Count / decimal.Parse(MAX_VALUE + "")), 0);
+            this.m_nPage = MdConvert.ToInt32(Math.Ceiling((decimal)m_chats.Count / PAGE_SIZE), 0);
 
             if (this.m_nPage <= 1)
             {
@@ -79,7 +79,7 @@ namespace Galrarix.B
 
         private void LoadChatHistory(int userId, int page, List<ChatHistoryObj> chats)
         {
-            var maxPage = chats == null ? 0 : MdConvert.ToInt32(Math.Ceiling((decimal)chats.Count / decimal.Parse(MAX_VALUE + "")), 0);
+            var maxPage = chats == null ? 0 : MdConvert.ToInt32(Math.Ceiling((decimal)chats.Count / PAGE_SIZE), 0);
 
             try
             {
@@ -94,12 +94,12 @@ namespace Galrarix.B
                 if (userId > 0 && chats != null && chats.Count > 0)
                 {
                     int i = 0, startIndex = 0;
-                    if (chats.Count > MAX_VALUE)
+                    if (chats.Count > PAGE_SIZE)
                     {
                         // Page p ends at index p*50-1, and the loop walks down to (p-1)*50, so page
                         // 1 shows indexes 49 to 0. With 120 chats, page 3 starts at 149, is
                         // clamped to 119 and shows 119 down to 100.
-                        startIndex = page * MAX_VALUE - 1;
+                        startIndex = page * PAGE_SIZE - 1;
                         if (startIndex > chats.Count - 1)
                             startIndex = chats.Count - 1;
                     }
@@ -109,7 +109,7 @@ namespace Galrarix.B
                         // ignored.
                         startIndex = chats.Count - 1;
                     }
-                    for (int j = startIndex; j >= (page - 1) * MAX_VALUE; j--)
+                    for (int j = startIndex; j >= (page - 1) * PAGE_SIZE; j--)
                     {
                         // Invoke waits until the UI thread has run the lambda, so j is read before
                         // the loop changes it. All iterations share one j, so a queued call could
@@ -118,7 +118,7 @@ namespace Galrarix.B
                         {
                             RichTextBoxMethod.AppendMessage(this.txtChatHistory, chats[j], chats[j].TargetUserCompID, true);
                         })); i++;
-                        if (i == MAX_VALUE)
+                        if (i == PAGE_SIZE)
                             break;
                     }
                 }
@@ -246,7 +246,7 @@ namespace Galrarix.B
                     // This is the page that holds the day's first match: index 75 gives
                     // ceil(76/50) = 2. Only the day's messages are drawn, as page 1 of that list,
                     // so at most 50 are shown.
-                    m_curPage = MdConvert.ToInt32(Math.Ceiling((decimal)(index + 1) / decimal.Parse(MAX_VALUE + "")), 0);
+                    m_curPage = MdConvert.ToInt32(Math.Ceiling((decimal)(index + 1) / PAGE_SIZE), 0);
                     this.LoadChatHistory(m_userID, 1, list);
                     if (m_curPage == 1)
                     {
