@@ -39,11 +39,11 @@ namespace Galrarix.B.DB
             // The path is cut out of the connection string, which must begin with "key=path;" and
             // have the file path as its first value. For "Data Source=C:\a\b.db;..." the folder is
             // "C:\a" and the file is "C:\a\b.db".
-            int jcs = connStr.IndexOf('=') + 1;
-            int di = connStr.LastIndexOfAny(new[] { '\\', '/' });
-            int liki = connStr.IndexOf(';');
-            string melvaria = connStr.Substring(jcs, di - jcs);
-            string mdtpath = connStr.Substring(jcs, liki - jcs);
+            int pathStart = connStr.IndexOf('=') + 1;
+            int lastSeparator = connStr.LastIndexOfAny(new[] { '\\', '/' });
+            int firstSemicolon = connStr.IndexOf(';');
+            string folder = connStr.Substring(pathStart, lastSeparator - pathStart);
+            string mdtpath = connStr.Substring(pathStart, firstSemicolon - pathStart);
             // An existing file only gets any missing tables added; it is never recreated or opened
             // with the new password here.
             if (System.IO.File.Exists(mdtpath))
@@ -55,9 +55,9 @@ namespace Galrarix.B.DB
             {
                 try
                 {
-                    if (!System.IO.Directory.Exists(melvaria))
+                    if (!System.IO.Directory.Exists(folder))
                     {
-                        System.IO.Directory.CreateDirectory(melvaria);
+                        System.IO.Directory.CreateDirectory(folder);
                     }
                     //数据库的名字
                     SQLiteConnection.CreateFile(mdtpath);
@@ -104,13 +104,11 @@ namespace Galrarix.B.DB
             // database apply to it.
             connStr = DataConn.GetSingle(DbType.data,melvaria);//取得连接
             ConnectionManager.Add("data", connStr);
-            int jcs = connStr.IndexOf('=') + 1;
-            int di = connStr.LastIndexOfAny(new[] { '\\', '/' });
-            int liki = connStr.IndexOf(';');
-            // Despite its name this is the folder path, everything up to the last backslash, not a
-            // database name.
-            string mdtname = connStr.Substring(jcs, di - jcs);
-            string mdtpath = connStr.Substring(jcs, liki - jcs);
+            int pathStart = connStr.IndexOf('=') + 1;
+            int lastSeparator = connStr.LastIndexOfAny(new[] { '\\', '/' });
+            int firstSemicolon = connStr.IndexOf(';');
+            string folder = connStr.Substring(pathStart, lastSeparator - pathStart);
+            string mdtpath = connStr.Substring(pathStart, firstSemicolon - pathStart);
             if (System.IO.File.Exists(mdtpath))
             {
                 ExecuteTable(DbType.data, connStr);// 是否需要升级
@@ -120,9 +118,9 @@ namespace Galrarix.B.DB
             {
                 try
                 {
-                    if (!System.IO.Directory.Exists(mdtname))
+                    if (!System.IO.Directory.Exists(folder))
                     {
-                        System.IO.Directory.CreateDirectory(mdtname);
+                        System.IO.Directory.CreateDirectory(folder);
                     }
                     //数据库的名字
                     SQLiteConnection.CreateFile(mdtpath);
