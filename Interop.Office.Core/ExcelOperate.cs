@@ -13,7 +13,7 @@ namespace Interop.Office.Core
 		/// <summary>
 		/// 读取第 sheetIndex 个工作表（从 1 起）的单元格：表的第 0 行是工作表的第一行，不作列标题
 		/// </summary>
-		internal DataTable GetTableFromExcelbyCOM(string path, int sheetIndex)
+		internal DataTable GetTableFromExcel(string path, int sheetIndex)
 		{
 			DataTable dt = new DataTable();
 			using (FileStream fs = File.Open(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))

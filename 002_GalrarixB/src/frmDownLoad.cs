@@ -30,14 +30,14 @@ namespace Galrarix.B
         {
             InitializeComponent();
         }
-        public frmDownLoad(string melvaria)
+        public frmDownLoad(string packageId)
         {
             InitializeComponent();
             Rectangle workingArea = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea;
             this.Top = workingArea.Height - this.Height + 5;
             this.Left = workingArea.Width - this.Width + 5;
-            url = url + melvaria + ".zip";
-            localurl = localurl + melvaria + ".zip";
+            url = url + packageId + ".zip";
+            localurl = localurl + packageId + ".zip";
             timer.Interval = 1000;
             timer.Elapsed += Timer_Elapsed;
             timer.Start();

@@ -37,14 +37,14 @@ namespace Galrarix.B
         }
 
         public delegate void ChooseEmotion(ucChatMainEmotion uce);
-        public event ChooseEmotion choosee;
+        public event ChooseEmotion ChooseEmotionEvent;
 
         private void ChooseE(ucChatMainEmotion uc)
         {
             // With no handler attached, the choice is dropped.
-            if (choosee != null)
+            if (ChooseEmotionEvent != null)
             {
-                choosee(uc);
+                ChooseEmotionEvent(uc);
             }
         }
 

@@ -526,7 +526,7 @@ namespace Galrarix.B
             if (this.frmEmotion == null)
             {
                 this.frmEmotion = new frmEmotion();
-                this.frmEmotion.choosee += new Galrarix.B.frmEmotion.ChooseEmotion(this.ChooseEmotion);
+                this.frmEmotion.ChooseEmotionEvent += new Galrarix.B.frmEmotion.ChooseEmotion(this.ChooseEmotion);
             }
             frmChat owner = Window.GetWindow(this) as frmChat;
             double newtop = 0;

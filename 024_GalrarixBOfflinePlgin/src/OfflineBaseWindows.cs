@@ -18,7 +18,7 @@ namespace Galrarix.B.Offline.Plgin
         /// 数据加载标志
         /// </summary>
         private bool m_LoadDataFlag = false;
-        public event EventHandler DataLoadFishEvent;
+        public event EventHandler DataLoadFinishEvent;
         public bool LoadDataFlag
         {
             get
@@ -30,8 +30,8 @@ namespace Galrarix.B.Offline.Plgin
                 m_LoadDataFlag = value;
                 // The event fires only on a set to true, and with null sender and args; the
                 // progress window closes only if the derived class sets the flag.
-                if (value && DataLoadFishEvent != null)
-                    DataLoadFishEvent(null, null);
+                if (value && DataLoadFinishEvent != null)
+                    DataLoadFinishEvent(null, null);
             }
         }
 
@@ -42,7 +42,7 @@ namespace Galrarix.B.Offline.Plgin
         {
             // Each call adds the handler again, so after repeated loads it runs several times;
             // this is harmless because it checks for a null progress window.
-            DataLoadFishEvent += new EventHandler(OfflineBaseWindows_DataLoadFishEvent);
+            DataLoadFinishEvent += new EventHandler(OfflineBaseWindows_DataLoadFinishEvent);
             if (m_ProcessFrm == null)
                 m_ProcessFrm = new frmProcess();
 
@@ -66,7 +66,7 @@ namespace Galrarix.B.Offline.Plgin
         /// <summary>
         /// Closes the progress window once and clears it, so the next load creates a fresh one.
         /// </summary>
-        void OfflineBaseWindows_DataLoadFishEvent(object sender, EventArgs e)
+        void OfflineBaseWindows_DataLoadFinishEvent(object sender, EventArgs e)
         {
             if (m_ProcessFrm != null)
             {
@@ -98,7 +98,7 @@ namespace Galrarix.B.Offline.Plgin
         {
             try
             {
-                DataLoadFishEvent += new EventHandler(OfflineBaseWindows_DataLoadFishEvent);
+                DataLoadFinishEvent += new EventHandler(OfflineBaseWindows_DataLoadFinishEvent);
                 if (m_ProcessFrm == null)
                     m_ProcessFrm = new frmProcess();
 

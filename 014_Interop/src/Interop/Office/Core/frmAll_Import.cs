@@ -321,7 +321,7 @@ namespace Interop.Office.Core
                         dt3.SaveAsExcelFile(TBPath);
                         dt3.Detach();
                         ExcelOperate excel = new ExcelOperate();
-                        dtTable = excel.GetTableFromExcelbyCOM(TBPath, 1);
+                        dtTable = excel.GetTableFromExcel(TBPath, 1);
 
                         if (dtTable != null)
                         {
