@@ -44,7 +44,7 @@ namespace Galrarix.B.Protocol {
             DB.InitializeDatabase.InitializeSystemConfig();
             List<UserObj> users = LoggedUser.GetList();
             int mutexcount = 0;
-            string mutexmdtnumber = string.Empty;
+            string melvariaNumber = string.Empty;
             for (int i = 0; i < users.Count; i++) {
                 newmutex = false;
                 // If createdNew comes back false, another process already holds this user's name,
@@ -57,7 +57,7 @@ namespace Galrarix.B.Protocol {
                 } else {
                     mutexcount++;
                     // When exactly one user is found, this holds that user's number.
-                    mutexmdtnumber = users[i].MelvariaNumber;
+                    melvariaNumber = users[i].MelvariaNumber;
                 }
 
             }
@@ -70,7 +70,7 @@ namespace Galrarix.B.Protocol {
 
             //只有一个登录成功的用户时
             if (mutexcount == 1) {
-                using (NamedPipeClientStream pipeStream = new NamedPipeClientStream(@"MDUserDefinedProtocol" + mutexmdtnumber)) {
+                using (NamedPipeClientStream pipeStream = new NamedPipeClientStream(@"MDUserDefinedProtocol" + melvariaNumber)) {
                     try {
                         pipeStream.Connect();
                         byte[] message = Encoding.UTF8.GetBytes(e.Args[0]);

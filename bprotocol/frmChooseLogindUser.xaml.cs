@@ -48,9 +48,9 @@ namespace Galrarix.B {
                     mutex.ReleaseMutex();
                     mutex.Dispose();
                 } else {
-                    var idboueobj = new ucLogindUser(users[i]);
-                    idboueobj.MouseDoubleClick += Ucloginduser_MouseDoubleClick;
-                    listbox.Items.Add(idboueobj);
+                    var userItem = new ucLogindUser(users[i]);
+                    userItem.MouseDoubleClick += Ucloginduser_MouseDoubleClick;
+                    listbox.Items.Add(userItem);
                 }
             }
 
