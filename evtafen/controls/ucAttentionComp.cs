@@ -20,8 +20,6 @@ namespace Galrarix.B.controls
         bool IsBoundCompleted;
         MainWindow mainwin;
         bool IsHasParent;
-        readonly object bindLock = new object();
-        volatile int bindVersion;
         public ucAttentionComp()
             : base()
         {
@@ -46,19 +44,7 @@ namespace Galrarix.B.controls
             this.PageCount = 20;
             this.IsBoundCompleted = false;
             this.Items.Clear();
-            this.bindVersion++;
-            int version = this.bindVersion;
-            Task.Factory.StartNew(new Action(
-                () =>
-                {
-                    lock (bindLock)
-                    {
-                        if (version == this.bindVersion)
-                        {
-                            BindData(true);
-                        }
-                    }
-                }));
+            StartBind(true, version => BindData(true, version));
         }
 
         void UcRecentViewComp_ScrolToBottomEvent(object sender, RoutedEventArgs e)
@@ -73,25 +59,13 @@ namespace Galrarix.B.controls
                 IsHasParent = true;
                 this.mainwin = Window.GetWindow(this) as MainWindow;
             }
-            int version = this.bindVersion;
-            Task.Factory.StartNew(new Action(
-            () =>
-            {
-                lock (bindLock)
-                {
-                    if (version == this.bindVersion)
-                    {
-                        BindData(false);
-                    }
-                }
-            }));
+            StartBind(false, version => BindData(false, version));
         }
         /// <summary>
         /// 数据绑定
         /// </summary>
-        private void BindData(bool isreload)
+        private void BindData(bool isreload, int version)
         {
-            int version = this.bindVersion;
             try
             {
                 // The wait dialog is shown only after the control has a parent window and while
@@ -110,7 +84,7 @@ namespace Galrarix.B.controls
                 this.Dispatcher.Invoke(new Action(
                 () =>
                 {
-                    if (version == this.bindVersion && UserConfig.LoginUserID > 0)
+                    if (IsCurrentBind(version) && UserConfig.LoginUserID > 0)
                     {
                         try
                         {

@@ -21,8 +21,6 @@ namespace Galrarix.B.controls
         bool IsBoundCompleted = false;
         MainWindow mainwin;
         bool IsHasParent;
-        readonly object bindLock = new object();
-        volatile int bindVersion;
         public ucDownComp()
         {
             ScrolToBottomEvent += new RoutedEventHandler(UcRecentViewComp_ScrolToBottomEvent);
@@ -48,18 +46,7 @@ namespace Galrarix.B.controls
             PageCount = 20;
             IsBoundCompleted = false;
             Items.Clear();
-            bindVersion++;
-            int version = bindVersion;
-            Task.Factory.StartNew(() =>
-            {
-                lock (bindLock)
-                {
-                    if (version == bindVersion)
-                    {
-                        BindData(true);
-                    }
-                }
-            });
+            StartBind(true, version => BindData(true, version));
         }
 
         void UcRecentViewComp_ScrolToBottomEvent(object sender, RoutedEventArgs e)
@@ -81,22 +68,12 @@ namespace Galrarix.B.controls
                 IsHasParent = true;
                 mainwin = Window.GetWindow(this) as MainWindow;
             }
-            int version = bindVersion;
-            Task.Factory.StartNew(() =>
-            {
-                lock (bindLock)
-                {
-                    if (version == bindVersion)
-                    {
-                        BindData(false);
-                    }
-                }
-            });
+            StartBind(false, version => BindData(false, version));
         }
 
-        void BindData(bool isreload)
+        void BindData(bool isreload, int version)
         {
-            int version = bindVersion;
+
             try
             {
                 if (IsHasParent && !IsBoundCompleted)
@@ -114,7 +91,7 @@ namespace Galrarix.B.controls
                 this.Dispatcher.Invoke(new Action(() =>
                 {
 
-                    if (version == bindVersion && UserConfig.LoginUserID > 0)
+                    if (IsCurrentBind(version) && UserConfig.LoginUserID > 0)
                     {
 
                         try

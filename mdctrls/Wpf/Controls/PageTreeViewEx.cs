@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
+using System.Threading.Tasks;
 
 namespace Galrarix.Wpf.Controls
 {
@@ -15,6 +16,9 @@ namespace Galrarix.Wpf.Controls
         private const int LeafHeight = 30;
 
         private bool IsLoading;
+
+        private readonly object bindLock = new object();
+        private volatile int bindVersion;
 
         public PageTreeViewEx()
         {
@@ -58,6 +62,31 @@ namespace Galrarix.Wpf.Controls
             // PageIndex starts at 1 and advances only here.
             this.PageIndex += 1;
             this.IsLoading = false;
+        }
+
+        /// <summary>
+        /// Runs bind on a worker task, one bind at a time. A reload starts a new version: a bind
+        /// still waiting from before it is skipped, and one already running sees IsCurrentBind
+        /// turn false for its version.
+        /// </summary>
+        protected void StartBind(bool reload, Action<int> bind)
+        {
+            if (reload)
+                bindVersion++;
+            int version = bindVersion;
+            Task.Factory.StartNew(() =>
+            {
+                lock (bindLock)
+                {
+                    if (IsCurrentBind(version))
+                        bind(version);
+                }
+            });
+        }
+
+        protected bool IsCurrentBind(int version)
+        {
+            return version == bindVersion;
         }
 
         public int PageIndex { get; set; }
