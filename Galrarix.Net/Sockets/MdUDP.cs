@@ -349,6 +349,12 @@ namespace Galrarix.Net.Sockets
         private void DealWidthFileSendNotice(MsgPacket sourcePacket, IPEndPoint remoteEP)
         {
             this.SendCallback(sourcePacket, remoteEP);
+            // 回执丢失时对方重发同一通知：与 ReceiveMessage 一样只处理一次
+            lock (this.receive_msg_lock)
+            {
+                if (msgList.ContainsKey(sourcePacket.ID)) return;
+                msgList[sourcePacket.ID] = true;
+            }
             FileRecvUDP queueItem = new FileRecvUDP(sourcePacket.ID, sourcePacket.SendID, remoteEP);
             queueItem.IsLan = true;
             queueItem.TotalLength = sourcePacket.GetFileLength();
