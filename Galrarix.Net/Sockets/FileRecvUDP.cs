@@ -134,15 +134,17 @@ namespace Galrarix.Net.Sockets
                 PageArray[index] = 1;
 
                 int receLength = datas.Length - 20 - 4;
-                TransLength += receLength;
 
                 fileStream.Position = index * BLOCK_LENGTH;
                 fileStream.Write(datas, 19, receLength);
 
-                // 数据发送完成
-                if (TransLength >= TotalLength)
+                // 最后一块在文件关闭后才计入，进度线程不会在文件写完之前报告完成
+                if (TransLength + receLength < TotalLength)
                 {
-                    TransLength = TotalLength;
+                    TransLength += receLength;
+                }
+                else
+                {
                     IsCompleted = true;
 
                     // 完成之后给发方(对方）返回一个验证包,如果没有收到发方返回，收方一直发送，直到对方收到！
@@ -167,6 +169,7 @@ namespace Galrarix.Net.Sockets
                         CometUtility.InvokeWaitMessage(completedPacket, 5);
                     }
                     Close();
+                    TransLength = TotalLength;
                     RaiseFileProgressEvent(0, null);// 通知接收完成（进度线程可能已先退出）
                 }
             }
