@@ -22,20 +22,23 @@ namespace Galrarix.Net
         /// <returns>新增加的队列，true标识新增，false标识覆盖重复</returns> 
         public static bool Add(int userId, IPEndPoint remoteEP)
         {
-            if (LanUserList[userId] is LanUser user)
+            lock (LanUserList.SyncRoot)
             {
-                user.EndPoint = remoteEP;
-                user.LastTime = DateTime.Now;
-                return false;
-            }
+                if (LanUserList[userId] is LanUser user)
+                {
+                    user.EndPoint = remoteEP;
+                    user.LastTime = DateTime.Now;
+                    return false;
+                }
 
-            LanUserList[userId] = new LanUser
-            {
-                ID = userId,
-                EndPoint = remoteEP,
-                LastTime = DateTime.Now
-            };
-            return true;
+                LanUserList[userId] = new LanUser
+                {
+                    ID = userId,
+                    EndPoint = remoteEP,
+                    LastTime = DateTime.Now
+                };
+                return true;
+            }
         }
 
         /// <summary>
@@ -45,17 +48,20 @@ namespace Galrarix.Net
         /// <returns>ture标识删除成功，false标识失败</returns> 
         public static bool Remove(int userId)
         {
-            if (LanUserList.ContainsKey(userId))
+            lock (LanUserList.SyncRoot)
             {
-                if (LanUserList[userId] is LanUser user)
+                if (LanUserList.ContainsKey(userId))
                 {
-                    user.IsSelfTesting = false;// 关闭自测线程
-                }
+                    if (LanUserList[userId] is LanUser user)
+                    {
+                        user.IsSelfTesting = false;// 关闭自测线程
+                    }
 
-                LanUserList.Remove(userId);
-                return true;
+                    LanUserList.Remove(userId);
+                    return true;
+                }
+                return false;
             }
-            return false;
         }
 
         /// <summary>
