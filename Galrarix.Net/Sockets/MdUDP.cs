@@ -145,9 +145,12 @@ namespace Galrarix.Net.Sockets
                     this.DealWidthFileTransCacelled(packet, remoteEP);
                     break;
                 case MsgType.Answer:
-                    if (this.msgList.ContainsKey(packet.ID))
+                    lock (this.receive_msg_lock)
                     {
-                        this.msgList[packet.ID] = true;
+                        if (this.msgList.ContainsKey(packet.ID))
+                        {
+                            this.msgList[packet.ID] = true;
+                        }
                     }
                     break;
                 default :
@@ -304,7 +307,10 @@ namespace Galrarix.Net.Sockets
         /// <returns>消息发送回馈的状态</returns>
         public String SendMessage(MsgPacket packet, IPEndPoint targetEp)
         {
-            msgList[packet.ID] = false;
+            lock (this.receive_msg_lock)
+            {
+                msgList[packet.ID] = false;
+            }
 
             Byte[] datas = packet.ToBytes();
             for (Int32 i = 1; i <= 5; i++)
@@ -313,7 +319,10 @@ namespace Galrarix.Net.Sockets
                 Thread.Sleep(200);
                 if ((Boolean)msgList[packet.ID])
                 {
-                    msgList.Remove(packet.ID);
+                    lock (this.receive_msg_lock)
+                    {
+                        msgList.Remove(packet.ID);
+                    }
                     return "[1]";
                 }
             }
