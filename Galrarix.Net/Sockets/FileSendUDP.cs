@@ -121,7 +121,7 @@ namespace Galrarix.Net.Sockets {
       }
 
       // 保证文件推送完成再进行下一步
-      long oldTransLength = 0;
+      long oldTransLength = -1;
       while (oldTransLength != TransLength) {
         oldTransLength = TransLength;
         Thread.Sleep(500);
