@@ -127,6 +127,10 @@ namespace Galrarix.Tests
             Assert.Equal(new[] { "md_linkman", "md_message", "md_plugin", "md_plugin_group", "md_userconfig" }, Tables(conns[1]));
             Assert.Throws<SQLiteException>(() => Tables("Data Source=" + Path.Combine(folder, "config.db")));
             Assert.Throws<SQLiteException>(() => Tables("Data Source=" + Path.Combine(folder, "data", "1001", "data.db")));
+            // a data.db that isn't a database gets no tables, and that is reported
+            Directory.CreateDirectory(Path.Combine(folder, "data", "1002"));
+            File.WriteAllText(Path.Combine(folder, "data", "1002", "data.db"), "not a database");
+            Assert.Equal(false, Start(x => InitializeDatabase.InitializeData("1002")));
 
             // md_systemconfig as an older version made it, with its row
             SQLiteHelper.Execute(conns[0], "drop table md_systemconfig");

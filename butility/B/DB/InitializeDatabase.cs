@@ -48,8 +48,7 @@ namespace Galrarix.B.DB
             // with the new password here.
             if (System.IO.File.Exists(mdtpath))
             {
-                ExecuteTable(DbType.config, connStr);// 是否需要升级
-                ris = true;
+                ris = ExecuteTable(DbType.config, connStr);// 是否需要升级
             }
             else
             {
@@ -69,11 +68,8 @@ namespace Galrarix.B.DB
                     // The shared helper is pointed at this database before the tables are made, so
                     // helper calls that rely on it reach the new file.
                     Galrarix.Data.SQLite.SQLiteHelper.ConnectionString = connStr;
-                    ExecuteTable(DbType.config, connStr);// 是否需要升级
+                    ris = ExecuteTable(DbType.config, connStr);// 是否需要升级
                     mckf.Close();
-                    // Also true when ExecuteTable fails, because it swallows its own exceptions
-                    // and never reports them.
-                    ris = true;
                 }
                 catch (Exception)
                 {
@@ -111,8 +107,7 @@ namespace Galrarix.B.DB
             string mdtpath = connStr.Substring(pathStart, firstSemicolon - pathStart);
             if (System.IO.File.Exists(mdtpath))
             {
-                ExecuteTable(DbType.data, connStr);// 是否需要升级
-                ris = true;
+                ris = ExecuteTable(DbType.data, connStr);// 是否需要升级
             }
             else
             {
@@ -128,9 +123,8 @@ namespace Galrarix.B.DB
                     mckf.Open();
                     mckf.ChangePassword(new SQLiteConnectionStringBuilder(connStr).Password);
                     SQLiteHelper.ConnectionString = connStr;
-                    ExecuteTable(DbType.data, connStr);// 是否需要升级
+                    ris = ExecuteTable(DbType.data, connStr);// 是否需要升级
                     mckf.Close();
-                    ris = true;
                 }
                 catch (Exception)
                 {
@@ -148,8 +142,8 @@ namespace Galrarix.B.DB
         /// <summary>
         /// 执行Table操作
         /// </summary>
-        /// <returns></returns>
-        private static void ExecuteTable(DbType type, string conn)
+        /// <returns>false when the table list can't be read or a script fails</returns>
+        private static bool ExecuteTable(DbType type, string conn)
         {
             // The lock keeps table creation single-threaded so two callers cannot both find a
             // table missing and both create it.
@@ -201,9 +195,10 @@ namespace Galrarix.B.DB
                 }
                 catch (Exception)
                 {
-
+                    return false;
                 }
             }
+            return true;
         }
          /// <summary>
         /// 取得系统数据库
