@@ -195,18 +195,18 @@ namespace Galrarix.B.Offline.DataBaseBusiness
             if (dtNew.Rows.Count <= 0)
                 return;
             ProductDAL hotDAL = new ProductDAL();
-            //导入之前先进行删除相关的数据
-            if (compId > 0)
-            {
-               // This company's products are deleted outside the transaction, so they stay deleted
-               // even if the insert below rolls back.
-               ProductBLL.Delete(compId, hotDAL);
-               
-            }
             //开启事务
             hotDAL.BeginCommand();
             try
             {
+                //导入之前先进行删除相关的数据
+                if (compId > 0)
+                {
+                   // This company's products are deleted inside the transaction, so a failed insert
+                   // below rolls the delete back too.
+                   ProductBLL.Delete(compId, hotDAL);
+                   
+                }
                 foreach (DataRow dr in dtNew.Rows)
                 {
                     //检查是否已存在
