@@ -169,8 +169,8 @@ namespace Galrarix.B.Offline.DataBaseBusiness
 
             catch (Exception ex)
             {
-                // Each step commits or rolls back its own table, so an exception here can leave
-                // earlier tables already written.
+                // A failed step rolls back its own table and passes the error here, which ends the
+                // import; the tables earlier steps committed stay written.
                 System.Windows.MessageBox.Show(ex.Message);
                 return false;
                

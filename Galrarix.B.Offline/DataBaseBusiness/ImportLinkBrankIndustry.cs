@@ -42,8 +42,9 @@ namespace Galrarix.B.Offline.DataBaseBusiness
             }
             catch (Exception ex)
             {
-                // Errors are not passed on, so ImportDB goes on to the next table.
+                // The error is passed on, so ImportDB stops and reports the import as failed.
                 hotDAL.RollbackCommand();
+                throw;
             }
         }
 
@@ -78,6 +79,7 @@ namespace Galrarix.B.Offline.DataBaseBusiness
             catch (Exception ex)
             {
                 hotDAL.RollbackCommand();
+                throw;
             }
         }
 
@@ -113,6 +115,7 @@ namespace Galrarix.B.Offline.DataBaseBusiness
             catch (Exception ex)
             {
                 hotDAL.RollbackCommand();
+                throw;
             }
         }
 
@@ -147,6 +150,7 @@ namespace Galrarix.B.Offline.DataBaseBusiness
             catch (Exception ex)
             {
                 hotDAL.RollbackCommand();
+                throw;
             }
         }
 
@@ -181,6 +185,7 @@ namespace Galrarix.B.Offline.DataBaseBusiness
             catch (Exception ex)
             {
                 hotDAL.RollbackCommand();
+                throw;
             }
         }
 
@@ -225,6 +230,7 @@ namespace Galrarix.B.Offline.DataBaseBusiness
             catch (Exception ex)
             {
                 hotDAL.RollbackCommand();
+                throw;
             }
         }
         /// <summary>
@@ -263,6 +269,7 @@ namespace Galrarix.B.Offline.DataBaseBusiness
             catch (Exception ex)
             {
                 hotDAL.RollbackCommand();
+                throw;
             }
         }
 
@@ -300,6 +307,7 @@ namespace Galrarix.B.Offline.DataBaseBusiness
             catch (Exception ex)
             {
                 hotDAL.RollbackCommand();
+                throw;
             }
         }
         /// <summary>
@@ -338,6 +346,7 @@ namespace Galrarix.B.Offline.DataBaseBusiness
             catch (Exception ex)
             {
                 hotDAL.RollbackCommand();
+                throw;
             }
         }
        

@@ -53,8 +53,8 @@ namespace Galrarix.B.Offline.DataBaseBusiness
             catch (Exception ex)
             {
                 pkgWriteClassDal.RollbackCommand();
+                throw;
             }
-            // Returns true even when the transaction was rolled back.
             return true;
         }
 

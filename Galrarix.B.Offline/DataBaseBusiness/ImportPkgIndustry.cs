@@ -44,6 +44,7 @@ namespace Galrarix.B.Offline.DataBaseBusiness
             catch (Exception ex)
             {
                 pkgId.RollbackCommand();
+                throw;
             }
         }
 

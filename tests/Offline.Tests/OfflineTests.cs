@@ -88,6 +88,7 @@ namespace Galrarix.Offline.Tests
         private readonly string folder = Path.Combine(Path.GetTempPath(), "galrarix-offline-" + Guid.NewGuid().ToString("N"));
         private readonly AppDomain domain;
         private readonly Sandbox sandbox;
+        private string extraSql = "";
 
         public OfflineTests()
         {
@@ -127,7 +128,7 @@ namespace Galrarix.Offline.Tests
                 "insert into PKG_BRANK(Id,BkName,ProdCount) values(4,'AcmeBrand',1);" +
                 "insert into LINK_BRANK_INDUSTRY(Id,BkID,IndID,IndPath) values(1,4,'3','03');" +
                 "insert into LINK_CLASS_BRANK(Id,CID,CPath,BkID) values(1,2,'01_02',4);" +
-                "insert into LINK_CLASS_INDUSTRY(Id,CID,CPath,IndID,IndPath) values(1,2,'01_02','3','03');";
+                "insert into LINK_CLASS_INDUSTRY(Id,CID,CPath,IndID,IndPath) values(1,2,'01_02','3','03');" + extraSql;
             SQLiteHelper.Execute(conn, sql);
             for (int i = 0; i < prods.Length; i++)
             {
@@ -194,6 +195,16 @@ namespace Galrarix.Offline.Tests
 
             Assert.Equal("Comp 7 True", sandbox.Import(Package("c7.db", "Bearing", Prod2)));
             Assert.Equal(Prod2, Rows("select ProdID from PKG_INFO"));
+        }
+
+        [Fact]
+        public void ACompanyPackageWhoseProductsCantBeWrittenKeepsTheCompanysProducts()
+        {
+            sandbox.Import(Package("c7.db", "Bearing", Prod1, Prod2));
+            // A package from a server whose product table has a column this program's doesn't.
+            extraSql = "alter table PKG_INFO add column Weight text;";
+            Assert.Equal("Comp 7 False", sandbox.Import(Package("c7.db", "Bearing", Prod2)));
+            Assert.Equal(Prod1 + ";" + Prod2, Rows("select ProdID from PKG_INFO order by ProdID"));
         }
 
         /// <summary>The service on a free port, and 024's client channel (frmOfflineLibrary); returns its URL.</summary>
