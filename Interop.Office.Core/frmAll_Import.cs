@@ -258,11 +258,14 @@ namespace Interop.Office.Core
 
                
                 #region 保存零件到指定
-                // An existing template of the same name is never overwritten. A tick-count name is
-                // used instead, and that relative path is what gets stored in FileName.
-                if (System.IO.File.Exists(PrtdotPath + pathPrtDot))
+                // An existing template or image of the same name is never overwritten. One tick-count
+                // name is used for both instead, and those relative paths are what get stored in
+                // FileName and FileNameIMG.
+                if (System.IO.File.Exists(PrtdotPath + pathPrtDot) || System.IO.File.Exists(PrtdotPath + pathImg))
                 {
-                    pathPrtDot = strDaName + "\\" + System.DateTime.Now.Ticks.ToString() + ".prtdot";
+                    string strTicks = System.DateTime.Now.Ticks.ToString();
+                    pathPrtDot = strDaName + "\\" + strTicks + ".prtdot";
+                    pathImg = strDaName + "\\" + strTicks + ".jpg";
                 }
 
                 string  strPartPathTemp = System.IO.Path.GetDirectoryName(PrtdotPath+pathPrtDot );

@@ -146,6 +146,17 @@ namespace Toolset.Tests
                 Assert.True(File.Exists(lib + dr["FileName"]));
                 Assert.True(File.Exists(lib + dr["FileNameIMG"]));
                 Assert.True(part.bNeedRefresh);
+
+                // An M8 in a second subcategory of 螺栓 gets its own template and image, named alike.
+                gb.Excute("insert into [index_2](FatherID,[Name]) values(1,'内六角螺栓')");
+                frmAll_Import second = new frmAll_Import(gb, 2, "螺栓", "内六角螺栓", lib);
+                second.Show();
+                second.Controls.Find("txt3Name", true)[0].Text = "M8";
+                second.Controls.Find("txt3PartPath", true)[0].Text = model;
+                Answering(() => ((Button)second.Controls.Find("btnOK", true)[0]).PerformClick());
+                dr = gb.DBTable("select * from [index_3] where [ID]=2").Rows[0];
+                Assert.Equal(Path.ChangeExtension(dr["FileName"].ToString(), ".jpg"), dr["FileNameIMG"]);
+                Assert.True(File.Exists(lib + dr["FileName"]) && File.Exists(lib + dr["FileNameIMG"]) && File.Exists(lib + "螺栓\\M8.jpg"));
             }
             finally
             {
