@@ -159,8 +159,13 @@ namespace Interop.Office.Core
                     StringOperate.Alert("请输入子类的名称后重试");
                     return;
                 }
-                // Assumes the category exists, since ToString is called on the result directly.
-                string strFatherID = db.FirstValue("select ID from [index] where [Name]='" + SqlText(TypeName) + "'").ToString();
+                // The category box can be typed in, so a name that matches no category is refused.
+                string strFatherID = Convert.ToString(db.FirstValue("select ID from [index] where [Name]='" + SqlText(TypeName) + "'"));
+                if (strFatherID.Length == 0)
+                {
+                    StringOperate.Alert("此大类不存在!请选择已有的大类!");
+                    return;
+                }
 
                 string SubTypeName = txt2SubTypeName.Text;
                 DataTable dt = db.DBTable("select * from [index_2] where [Name]='" + SqlText(SubTypeName) + "' and FatherID=" + strFatherID);
@@ -199,10 +204,20 @@ namespace Interop.Office.Core
                     return;
                 }
                 string strDaName = cmb3TypeNames.Text;
-                string strDaID = db.FirstValue("select ID from [index] where [Name]='" + SqlText(strDaName) + "'").ToString();
+                string strDaID = Convert.ToString(db.FirstValue("select ID from [index] where [Name]='" + SqlText(strDaName) + "'"));
+                if (strDaID.Length == 0)
+                {
+                    StringOperate.Alert("请选择标准件的大类!");
+                    return;
+                }
 
                 string strZiName = cmb3SubTypeNames.Text;
-                string strZiID = db.FirstValue("select ID from [index_2] where [Name]='" + SqlText(strZiName) + "' and FatherID=" + strDaID).ToString();
+                string strZiID = Convert.ToString(db.FirstValue("select ID from [index_2] where [Name]='" + SqlText(strZiName) + "' and FatherID=" + strDaID));
+                if (strZiID.Length == 0)
+                {
+                    StringOperate.Alert("请选择标准件的子类!");
+                    return;
+                }
 
                 DataTable dt = db.DBTable("select * from [index_3] where [Name]='" + SqlText(dimenName) + "' and ClassID=" + strZiID);
                 if (dt != null && dt.Rows.Count > 0)

@@ -157,6 +157,17 @@ namespace Toolset.Tests
                 dr = gb.DBTable("select * from [index_3] where [ID]=2").Rows[0];
                 Assert.Equal(Path.ChangeExtension(dr["FileName"].ToString(), ".jpg"), dr["FileNameIMG"]);
                 Assert.True(File.Exists(lib + dr["FileName"]) && File.Exists(lib + dr["FileNameIMG"]) && File.Exists(lib + "螺栓\\M8.jpg"));
+
+                // OK with a category or subcategory that isn't there (typed, or left empty) alerts and returns, adding nothing.
+                foreach (object[] c in new[] { new object[] { 1, "螺钉" }, new object[] { 2, "" }, new object[] { 2, "螺栓" } })
+                {
+                    frmAll_Import none = new frmAll_Import(gb, (int)c[0], (string)c[1], "", lib);
+                    none.Show();
+                    none.Controls.Find("txt2SubTypeName", true)[0].Text = none.Controls.Find("txt3Name", true)[0].Text = "M10";
+                    Answering(() => ((Button)none.Controls.Find("btnOK", true)[0]).PerformClick());
+                    Assert.False(none.bNeedRefresh);
+                    none.Close();
+                }
             }
             finally
             {
