@@ -526,18 +526,21 @@ namespace Interop.Office.Core
             keys[1]="@display";
             for (int i = 1; i < dt.Columns.Count; i++)
             {
-                string key = dt.Rows[0][i].ToString();
+                string head = dt.Rows[0][i].ToString(), key = null;
                 //查找转换值
                 foreach (DataRow dr in tempDt.Rows)
                 {
                     // Maps a design-table header to the column name chosen in the dimension table.
-                    // A header with no match is used unchanged as the column name.
-                    if (dr[0].ToString() == key)
+                    // A header with no match (e.g. "$颜色") has no column, so it is left out, and its
+                    // value with it: its keys slot stays null, and System.Data.SQLite binds a
+                    // parameter the SQL doesn't name to nothing.
+                    if (dr[0].ToString() == head)
                     {
                         key = dr[1].ToString();
                         break;
                     } 
                 }
+                if (key == null) continue;
                 insertSql += ",[" + key + "]";
                 insertSqlVal += ",@" + key;
                 keys[i+1] = "@" + key;

@@ -168,6 +168,16 @@ namespace Toolset.Tests
                     Assert.False(none.bNeedRefresh);
                     none.Close();
                 }
+
+                // A design table's property columns ($颜色, and 备注 with no '@') have no dimension row, so they are
+                // left out of each configuration's row.
+                DataTable design = new DataTable();
+                for (int i = 0; i < 4; i++) design.Columns.Add();
+                design.Rows.Add("", "$颜色", "D1@Sketch1", "备注");
+                design.Rows.Add("M10", "黑", "10", "x");
+                typeof(frmAll_Import).GetMethod("createDimTable", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(part, new object[] { "T_Updata", design });
+                typeof(frmAll_Import).GetMethod("createDataTable", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(part, new object[] { "T", "T_Updata", design });
+                Assert.Equal("M10 10", gb.FirstValue("select [Style]||' '||[D1] from [T]"));
             }
             finally
             {
