@@ -531,16 +531,16 @@ namespace Interop.Office.Core
                 foreach (DataRow dr in tempDt.Rows)
                 {
                     // Maps a design-table header to the column name chosen in the dimension table.
-                    // A header with no match (e.g. "$颜色") has no column, so it is left out, and its
-                    // value with it: its keys slot stays null, and System.Data.SQLite binds a
-                    // parameter the SQL doesn't name to nothing.
+                    // A header with no match (e.g. "$颜色"), or whose 属性值 was left empty, has no
+                    // column, so it is left out, and its value with it: its keys slot stays null, and
+                    // System.Data.SQLite binds a parameter the SQL doesn't name to nothing.
                     if (dr[0].ToString() == head)
                     {
                         key = dr[1].ToString();
                         break;
                     } 
                 }
-                if (key == null) continue;
+                if (string.IsNullOrEmpty(key)) continue;
                 insertSql += ",[" + key + "]";
                 insertSqlVal += ",@" + key;
                 keys[i+1] = "@" + key;
