@@ -29,6 +29,11 @@ namespace Galrarix.B
         private frmViewPictureEx frm = new frmViewPictureEx();
 
         /// <summary>
+        /// 图片的最大宽度(重新下载后按它显示)
+        /// </summary>
+        private double maxWidth;
+
+        /// <summary>
         /// 显示图片消息
         /// </summary> 
         public ucMsgFDJ(string fileName, double maxWidth)
@@ -37,6 +42,7 @@ namespace Galrarix.B
             // image instead.
             InitializeComponent();
             this.FileName = fileName;
+            this.maxWidth = maxWidth;
             if (!ShowNormalImage(maxWidth))
             {
                 //错误图片
@@ -56,6 +62,7 @@ namespace Galrarix.B
         {
             InitializeComponent();
             this.FileName = fileName;
+            this.maxWidth = maxWidth;
             // For downloaded pictures, a missing file shows only the refresh button, with no
             // image. A file of exactly 1009 bytes counts as a failed download, the same test
             // btnReresh_Click uses.
@@ -295,11 +302,13 @@ namespace Galrarix.B
                     return;
                 }
                 FileInfo info = new FileInfo(newpath);
+                this.FileName = newpath;
                 // Same 1009-byte test as the constructor.
-                if (info.Length != 1009)
+                if (info.Length != 1009 && ShowNormalImage(maxWidth))
                 {
                     //显示正常图片
-                    this.imgPicture.Source = Wpf.Utility.ImageSourceHelper.GetBitmapImageByFile(newpath);
+                    this.IsReplace = true;
+                    this.btnView.Visibility = Visibility.Visible;
                     this.btnReresh.Visibility = Visibility.Collapsed; 
                 }
                 else
