@@ -1064,6 +1064,12 @@ namespace Galrarix.B
 
                     StreamReader sr = new StreamReader(pipeServer);
                     string sLine = sr.ReadLine();
+                    // 对方没发就断开，或不是 md://message/?action=<类型>&<名>=<值> 的链接：不处理，等下一个
+                    if (sLine == null || !System.Text.RegularExpressions.Regex.IsMatch(sLine, @"^md://message/\?action=[^&=]*&[^&=]*="))
+                    {
+                        pipeServer.Close();
+                        continue;
+                    }
                     var readResult = System.Text.Encoding.UTF8.GetString(System.Text.Encoding.UTF8.GetBytes(sLine));
                     readResult = readResult.Substring(14);
                     string[] args = readResult.Split('&');
