@@ -75,6 +75,7 @@ namespace Galrarix.B {
             // Nothing is closed unless every transfer cancels. On false the panel stays as it was,
             // and the user stays in CurrentChatUsers.
             if (this.chatFile.CancelAllFileTrans()) {
+                this.chatTop.CloseMe();
                 this.chatCompany.CloseMe();
                 this.chatRecord.CloseMe();
                 this.chatFile.CloseMe();

@@ -94,7 +94,7 @@ namespace Galrarix.B
                 }
 
                 // Keeps the add-contact button in step when this contact is added or removed
-                // elsewhere.
+                // elsewhere, until CloseMe.
                 CommonDeleteEvent.SetChangeResFriend += new CommonDeleteEvent.ChangeResFriend(CommonDeleteEvent_SetChangeResFriend);
             }
             catch (Exception err)
@@ -103,6 +103,14 @@ namespace Galrarix.B
             }
         }
 
+
+        /// <summary>
+        /// 关闭会话：不再跟随联系人的增删
+        /// </summary>
+        public void CloseMe()
+        {
+            CommonDeleteEvent.SetChangeResFriend -= CommonDeleteEvent_SetChangeResFriend;
+        }
 
         /// <summary>
         /// Events for other users are ignored. The sender must be a UserObj or the cast throws.
@@ -278,7 +286,13 @@ namespace Galrarix.B
         {
             // The button is shown only for positive IDs that are not yet contacts, so UserID here
             // is a normal user.
-            frmFriendApply frm = new frmFriendApply(User.GetInfo(UserID, DataLevel.Level1, false).MelvariaNumber);
+            UserObj user = User.GetInfo(UserID, DataLevel.Level1, false);
+            if (user == null)
+            {
+                MessageBoxEx.Show("访问网络失败！", "添加联系人", MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
+            }
+            frmFriendApply frm = new frmFriendApply(user.MelvariaNumber);
             frm.Show();
         }
     }
