@@ -35,11 +35,16 @@ namespace Melvaria
 
             try
             {
-                // The id is stored before loading, so even if the load throws and the exception is
-                // swallowed, publishing still updates this tender rather than creating a new one.
+                // The id is stored before loading, so publishing updates this tender rather than
+                // creating a new one. A failed load is shown and the window is not opened, so a
+                // half-filled form can't overwrite the tender.
                 LoadBiddingInfo(CurrentBidID = bidid);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "招标信息", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                throw;
+            }
         }
 
         private void LoadBiddingInfo(string bidid)
@@ -50,8 +55,8 @@ namespace Melvaria
             {
                 txtBidName.Text = ds.Tables[0].Rows[0]["BidName"].ToString();
                 txtBidKind.Text = ds.Tables[0].Rows[0]["BidKind"].ToString();
-                // A DBNull date would throw here and abort the rest of the fill; the constructor's
-                // empty catch hides that.
+                // A DBNull date would throw here and abort the rest of the fill; the constructor
+                // then shows the error and the window doesn't open.
                 txtBidEndDate.Text = ((DateTime)ds.Tables[0].Rows[0]["BidEndDate"]).ToString("yyyy-MM-dd");
                 txtPubCompany.Text = ds.Tables[0].Rows[0]["PubCompany"].ToString();
                 txtPubName.Text = ds.Tables[0].Rows[0]["PubName"].ToString();
